@@ -1,0 +1,234 @@
+using Hashing;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+[DataContract]
+public partial class MediaClip {
+    [DataMember, DoNotRename] [JsonProperty("marks")] List<Mark> marks;
+    [DataMember, DoNotRename] [JsonProperty("DurationSec")] public float DurationSec;
+    [DataMember] public string Name { get; private set; }
+    [DataMember] public string FilePath { get; private set; }
+    [DataMember] public int UniqueID { get; private set; }
+    /// <summary>
+    /// Write-only, so JSON under this key fills marks on read but is never written out.
+    /// </summary>
+    [JsonProperty("AAAAAAAAAAAAAAAcl")] List<Mark> LegacyMarks { set { marks = value; } }
+    /// <summary>
+    /// Not serialized and starts at 0, so the first seek counts as backward only for negative
+    /// times.
+    /// </summary>
+    float lastSeekTime;
+    /// <summary>
+    /// Write-only, so JSON under this key fills DurationSec on read but is never written out.
+    /// </summary>
+    [JsonProperty("AAAAAAAAAAAAAAAAAAcy")] float LegacyDurationSec { set { DurationSec = value; } }
+    [DataMember] public float Volume { get; private set; }
+    [DataMember] public float Opacity { get; private set; }
+
+    public MediaClip(string name, string filePath, int uniqueId, Mark[] initialMarks = null) {
+        marks = new List<Mark>();
+        gi = new Dictionary<MarkData, MarkStyle>();
+        Name = name;
+        FilePath = filePath;
+        UniqueID = uniqueId;
+        if (initialMarks != null) {
+            // Copies the array, so later changes to the caller's array do not reach this clip.
+            marks = new List<Mark>(initialMarks);
+        }
+        Volume = 1f;
+        Opacity = 1f;
+    }
+
+    public Mark AddMark(MarkData type, float time, float length, bool applyTarget = true, int id = 0, float[] values = null, string text = null) {
+        Mark mark = new Mark(type, time, length, id, false, 0, values, text);
+        marks.Add(mark);
+        if (applyTarget && gi.ContainsKey(type)) {
+            mark.bzj(gi[type]);
+        }
+        return mark;
+    }
+
+    public void RemoveMark(Mark mark) {
+        marks.Remove(mark);
+    }
+
+    public Mark[] GetMarks() {
+        return marks.ToArray();
+    }
+
+    public void SetName(string name) {
+        Name = name;
+    }
+
+    public void SetFilePath(string filePath) {
+        FilePath = filePath;
+    }
+
+    public void SetUniqueId(int uniqueId) {
+        UniqueID = uniqueId;
+    }
+
+    /// <summary>
+    /// A style is recorded only when a mark of this type already exists, and only the first style
+    /// per type is kept for later AddMark calls.
+    /// </summary>
+    public void SetTargetForType(MarkData type, MarkStyle style) {
+        for (int i = 0; i < marks.Count; i++) {
+            if (type == marks[i].Type) {
+                marks[i].bzj(style);
+                if (!gi.ContainsKey(type)) {
+                    gi.Add(type, style);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Leaves any recorded style in place, so marks added later still receive it.
+    /// </summary>
+    public void RemoveTargetForType(MarkData type, MarkStyle style) {
+        for (int i = 0; i < marks.Count; i++) {
+            if (type == marks[i].Type) {
+                marks[i].bzk(style);
+            }
+        }
+    }
+
+    public void ResetMarksOfType(MarkData type) {
+        for (int i = 0; i < marks.Count; i++) {
+            if (type == marks[i].Type) {
+                marks[i].bzl();
+            }
+        }
+    }
+
+    public void ResetAllMarks() {
+        for (int i = 0; i < marks.Count; i++) {
+            marks[i].bzl();
+        }
+    }
+
+    /// <summary>
+    /// A backward seek first sends negative infinity to marks of type fy or the default type, and
+    /// to the latest mark at or before the new time unless it is fz. Only then does every mark
+    /// receive the new time.
+    /// </summary>
+    public void SeekToTime(float time, MarkData[] types = null) {
+        if (types == null) {
+            types = (MarkData[])Enum.GetValues(typeof(MarkData));
+        }
+        if (time < lastSeekTime) {
+            float num = float.NegativeInfinity;
+            Mark latest = null;
+            for (int i = 0; i < marks.Count; i++) {
+                if (marks[i].Type == MarkData.fy || marks[i].Type == default(MarkData)) {
+                    marks[i].bzm(float.NegativeInfinity);
+                }
+                // Picks the largest Time not after the target, with the first one in list order
+                // winning ties. Marks at 2, 5 and 8 with a seek from 9 to 6 pick the mark at 5.
+                if (marks[i].Time <= time && marks[i].Time > num) {
+                    num = marks[i].Time;
+                    latest = marks[i];
+                }
+            }
+            if (latest != null && latest.Type != MarkData.fz) {
+                latest.bzm(float.NegativeInfinity);
+            }
+        }
+        for (int j = 0; j < marks.Count; j++) {
+            marks[j].bzm(time);
+        }
+        // Stored after the pass, so seeking to the same time again does not count as backward.
+        lastSeekTime = time;
+    }
+
+    /// <summary>
+    /// MemberwiseClone is shallow, so the clone shares the marks list and style dictionary with the
+    /// original.
+    /// </summary>
+    public MediaClip Clone() {
+        return (MediaClip)MemberwiseClone();
+    }
+
+    /// <summary>
+    /// Volume, Opacity and DurationSec are not compared, and marks must match in the same order.
+    /// </summary>
+    public override bool Equals(object obj) {
+        if (obj == null) {
+            return false;
+        }
+        MediaClip other = null;
+        try {
+            other = (MediaClip)obj;
+        }
+        catch (Exception) {
+            return false;
+        }
+        if (other == null) {
+            return false;
+        }
+        if (FilePath != other.FilePath) {
+            return false;
+        }
+        if (Name != other.Name) {
+            return false;
+        }
+        if (UniqueID != other.UniqueID) {
+            return false;
+        }
+        if (other.marks.Count != marks.Count) {
+            return false;
+        }
+        for (int i = 0; i < marks.Count; i++) {
+            if (!marks[i].Equals(other.marks[i])) {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Clamps to 0..1, so 1.4 is stored as 1 and -0.2 as 0.
+    /// </summary>
+    public void SetVolume(float volume) {
+        if (volume < 0f) {
+            volume = 0f;
+        }
+        if (volume > 1f) {
+            volume = 1f;
+        }
+        Volume = volume;
+    }
+
+    public void SetOpacity(float opacity) {
+        if (opacity < 0f) {
+            opacity = 0f;
+        }
+        if (opacity > 1f) {
+            opacity = 1f;
+        }
+        Opacity = opacity;
+    }
+
+    public override int GetHashCode() {
+        return base.GetHashCode();
+    }
+
+    public override string ToString() {
+        string text = "marks ";
+        // Prints "NULL" when marks is null instead of throwing.
+        if (marks == null) {
+            text += "NULL\n";
+        }
+        else {
+            text = text + "[" + marks.Count.ToString() + "]\n";
+            foreach (Mark mark in marks) {
+                text = text + mark.ToString() + "\n";
+            }
+        }
+        text += string.Format("FilePath: {0}\nName: {1}", FilePath, Name);
+        return text;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SceneLoader : MonoBehaviour
+{
+    void OnEnable() {
+        SceneManager.LoadScene("Windows Scene", LoadSceneMode.Single);
+    }
+}
