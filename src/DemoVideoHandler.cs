@@ -28,9 +28,10 @@ public class DemoVideoHandler : MonoBehaviour
 
         //Sets video to be the demo video
         vpc.SetVideo(Application.streamingAssetsPath + demoVideoName);
-        // When the playlist holds more than one entry, the current playlist entry is pointed at
-        // the demo path. CloseDemoVideo relies on this to find its button later.
-        if (vpc.GetPlaylistSize() > 1) vpc.UpdateCurrentPlaylist(Application.streamingAssetsPath + demoVideoName, vpc.currentPUI);
+        // When the playlist holds more than one entry, the demo entry (the id SetVideo just handed
+        // out) is loaded, so currentPUI points at it. CloseDemoVideo relies on this to find its
+        // button later.
+        if (vpc.GetPlaylistItemCount() > 1) vpc.ChangePlaylistVideo(Application.streamingAssetsPath + demoVideoName, vpc.playlistUniqueId - 1);
         
         //Needed to hide offscreen video
         mediaPlayer.Events.RemoveAllListeners();
@@ -40,7 +41,7 @@ public class DemoVideoHandler : MonoBehaviour
         exitTutorialButton.gameObject.SetActive(true);
     }
 
-    private void OnCloseEvent(MediaPlayer mp, MediaPlayerEvent.EventType eventType, PlayerEventData code)
+    private void OnCloseEvent(MediaPlayer mp, MediaPlayerEvent.EventType eventType, ErrorCode code)
     {
         switch (eventType)
         {
@@ -52,7 +53,7 @@ public class DemoVideoHandler : MonoBehaviour
                 break;
             case MediaPlayerEvent.EventType.FirstFrameReady:
                 vpc.SetSeekBarSize();
-                vpc.UpdateCurrentPlaylistButtonInfoSingleMM();
+                videoInfoButtonController.SetCurrentlyPlayingButton(mp.m_VideoPath, vpc.currentPUI, vpc.videoPanels[0]);
                 vpc.VideoReady = true;
                 playPauseToggle.isOn = true;
                 break;
@@ -68,10 +69,10 @@ public class DemoVideoHandler : MonoBehaviour
         fullscreenHandler.ToggleFullscreen();
         // The playlist case must match the branch taken in LoadDemoVideo, which also checks for
         // more than one entry.
-        if (vpc.GetPlaylistSize() > 1)//playlist
+        if (vpc.GetPlaylistItemCount() > 1)//playlist
         {
             mediaPlayer.Events.RemoveAllListeners();
-            vpc.DeleteVideoPlayer();
+            vpc.DefineMediaPlayerEvents();
             playPauseToggle.isOn = false;
             exitTutorialButton.gameObject.SetActive(false);
 
@@ -80,8 +81,8 @@ public class DemoVideoHandler : MonoBehaviour
             VideoInfoButton vButtonOfDemoVid;
             // The button is looked up by the demo path within the current playlist id, which
             // LoadDemoVideo set.
-            vButtonOfDemoVid = videoInfoButtonController.FindVideoInfoListButtonByPath(demoVideoPath, vpc.currentPUI);
-            videoInfoButtonController.SwitchButtonDisplayToText(vButtonOfDemoVid);
+            vButtonOfDemoVid = videoInfoButtonController.GetVideoInfoButtonFromPath(demoVideoPath, vpc.currentPUI);
+            videoInfoButtonController.RemoveVideoInfoButton(vButtonOfDemoVid);
         }
         else//single video
         {

@@ -129,7 +129,7 @@ public class DragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHandler
             // The index is shifted by one, so the first child under the parent is not an entry.
             // The drop target must hold a DisplayUGUI for the new path to load.
             string newPath = VideoInfoButtonController.videoInfoButtons[previousSiblingIndex - 1].FilePath;
-            videoPanelController.bqc(newPath, dropObject.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>());
+            videoPanelController.SetWebcamVideo(newPath, dropObject.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>());
             // The entry always returns to its list place; only the path is handed to the target
             // screen.
             clickedObject.transform.SetParent(previousParent);

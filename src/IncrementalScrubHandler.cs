@@ -39,11 +39,11 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
     {
         // The current time comes from the longest video, which is used as the reference for all
         // seeks.
-        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetVideoTime() + 1000f);
+        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f);
     }
     public void IncrementBackwardOneSecond()
     {
-        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetVideoTime() - 1000f);
+        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f);
     }
     public void StartContinuousIncrementForward()
     {
@@ -64,7 +64,7 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
     {
         // Each scroll notch moves one second, signed: a scrollDelta.y of -2 seeks back two
         // seconds.
-        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetVideoTime() + 1000f * eventData.scrollDelta.y);
+        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f * eventData.scrollDelta.y);
     }
 
     IEnumerator IncrementContinuous(string direction)
@@ -76,11 +76,11 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
             yield return new WaitForSeconds(.75f);
             if(direction == "forward" && pointerIsDown)
             {
-                videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetVideoTime() + 1000f);
+                videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f);
             }
             if (direction == "backward" && pointerIsDown)
             {
-                videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetVideoTime() - 1000f);
+                videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f);
             }
         }
     }

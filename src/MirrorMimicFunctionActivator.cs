@@ -28,6 +28,7 @@ public class MirrorMimicFunctionActivator : MonoBehaviour
     
     void Start()
     {
+        StartCoroutine(ListWebcamDevices());
     }
 
     void UI_PopUp_UpdateUI()
@@ -39,8 +40,8 @@ public class MirrorMimicFunctionActivator : MonoBehaviour
     }
 
     /// <summary>
-    /// Checks for new devices every 2.5 s, skipping a pass while a setup is running; nothing shown
-    /// here starts this loop.
+    /// Checks for new devices every 2.5 s, skipping a pass while a setup is running; Start starts
+    /// this loop.
     /// </summary>
     IEnumerator ListWebcamDevices()
     {

@@ -85,9 +85,9 @@ public class PlaylistController : MonoBehaviour {
 				}
 				// A speed change in the video can leave the music out of step, so the position is
 				// recomputed after the rate is copied.
-				if (playlistHandler.mediaPlayer.Control.GetPlaybackRate() != videoPanelController.GetCurrentPanel().mediaPlayer.Control.GetPlaybackRate()) {
-					playlistHandler.mediaPlayer.Control.SetPlaybackRate(videoPanelController.GetCurrentPanel().mediaPlayer.Control.GetPlaybackRate());
-					CheckTime(videoPanelController.GetCurrentVideoPanel().UniqueID, videoPanelController.GetCurrentPanel().GetTimeMs());
+				if (playlistHandler.mediaPlayer.Control.GetPlaybackRate() != videoPanelController.GetMaxLengthVideoPaneHandler().mediaPlayer.Control.GetPlaybackRate()) {
+					playlistHandler.mediaPlayer.Control.SetPlaybackRate(videoPanelController.GetMaxLengthVideoPaneHandler().mediaPlayer.Control.GetPlaybackRate());
+					CheckTime(videoPanelController.GetMarkCollection().UniqueID, videoPanelController.GetMaxLengthVideoPaneHandler().GetCurrentTime());
 				}
 			}
 		}
@@ -136,7 +136,7 @@ public class PlaylistController : MonoBehaviour {
 				currentPlaylistPosition = item.playlistPosition;
 			}
 		}
-		CheckTime(videoPanelController.GetCurrentVideoPanel().UniqueID, videoPanelController.GetCurrentPanel().GetTimeMs());
+		CheckTime(videoPanelController.GetMarkCollection().UniqueID, videoPanelController.GetMaxLengthVideoPaneHandler().GetCurrentTime());
 	}
 
 	private void PlaylistEventHandler(MediaPlayer mediaPlayerEventSender, MediaPlayerEvent.EventType eventType, ErrorCode errorCode) {
@@ -217,7 +217,7 @@ public class PlaylistController : MonoBehaviour {
 			tempItem1.playlistPosition--;
 			videoPlaylist[position] = tempItem1;
 		}
-		CheckTime(videoPanelController.GetCurrentVideoPanel().UniqueID, videoPanelController.GetCurrentPanel().GetTimeMs());
+		CheckTime(videoPanelController.GetMarkCollection().UniqueID, videoPanelController.GetMaxLengthVideoPaneHandler().GetCurrentTime());
 	}
 
 	public void MoveInMusicPlaylist(string direction, int position) {
@@ -251,7 +251,7 @@ public class PlaylistController : MonoBehaviour {
 				currentPlaylistPosition--;
 			}
 		}
-		CheckTime(videoPanelController.GetCurrentVideoPanel().UniqueID, videoPanelController.GetCurrentPanel().GetTimeMs());
+		CheckTime(videoPanelController.GetMarkCollection().UniqueID, videoPanelController.GetMaxLengthVideoPaneHandler().GetCurrentTime());
 	}
 
 	public void RemoveVideoPlaylistEntry(string fileName) {
@@ -274,8 +274,8 @@ public class PlaylistController : MonoBehaviour {
 		foreach (PlayListItem item in musicPlaylist) {
 			if (item.id == id) {				
 				if (playlistHandler.filePath == item.fileName) {
-					playlistHandler.StopVideoOnHandler();
-					playlistHandler.CloseMedia();
+					playlistHandler.Stop();
+					playlistHandler.Unload();
 				}
 				//update the current position in the playlist if the current audio is going to be removed
 				if (currentPlaylistPosition == item.playlistPosition) {
@@ -303,11 +303,11 @@ public class PlaylistController : MonoBehaviour {
 		fileDurationChecker.SetVideo(thisItem.fileName);
 		float duration = 0;
 		while (duration == 0) {
-			duration = fileDurationChecker.CheckVideoDuration();
+			duration = fileDurationChecker.GetDuration();
 			yield return new WaitForSeconds(0.1f);
 		}
-		fileDurationChecker.StopVideoOnHandler();
-		fileDurationChecker.CloseMedia();
+		fileDurationChecker.Stop();
+		fileDurationChecker.Unload();
 		// The struct is a copy, so it is written back at its stored position; that index is the
 		// one taken when the item was added.
 		thisItem.duration = duration;
@@ -339,7 +339,7 @@ public class PlaylistController : MonoBehaviour {
 			musicPlaylistDurationMs -= s;
 		}
 		audioSlider.maxValue = musicPlaylistDurationMs;
-		CheckTime(videoPanelController.GetCurrentVideoPanel().UniqueID, videoPanelController.GetCurrentPanel().GetTimeMs());
+		CheckTime(videoPanelController.GetMarkCollection().UniqueID, videoPanelController.GetMaxLengthVideoPaneHandler().GetCurrentTime());
 	}
 
 	void VideoFileBeingRemoved(bool add, float s) {
@@ -414,7 +414,7 @@ public class PlaylistController : MonoBehaviour {
 		for (int i = 0; i < currentPlaylistPosition; i++) {
 			dur += musicPlaylist[i].duration;
 		}
-		dur += playlistHandler.GetTimeMs();
+		dur += playlistHandler.GetCurrentTime();
 		audioSlider.Set(dur, false);
 	}
 

@@ -11,7 +11,7 @@ public class PlaylistOrderHandler : MonoBehaviour {
 	/// </summary>
 	public void MoveUpInPlaylist() {
 		if (gameObject.transform.GetSiblingIndex() > 1) {
-			videoPanelController.MoveInVideoPlaylist("up", gameObject.transform.GetSiblingIndex() - 1);
+			videoPanelController.UpdateVideoPlaylist("up", gameObject.transform.GetSiblingIndex() - 1);
 			playlistController.MoveInVideoPlaylist("up", gameObject.transform.GetSiblingIndex() - 1);
 			gameObject.transform.SetSiblingIndex(gameObject.transform.GetSiblingIndex() - 1);
 		}
@@ -20,7 +20,7 @@ public class PlaylistOrderHandler : MonoBehaviour {
 	public void MoveDownInPlaylist() {
 		// The bottom bound is checked only inside the playlist methods, while the sibling index
 		// still moves.
-		videoPanelController.MoveInVideoPlaylist("down", gameObject.transform.GetSiblingIndex() - 1);
+		videoPanelController.UpdateVideoPlaylist("down", gameObject.transform.GetSiblingIndex() - 1);
 		playlistController.MoveInVideoPlaylist("down", gameObject.transform.GetSiblingIndex() - 1);
 		gameObject.transform.SetSiblingIndex(gameObject.transform.GetSiblingIndex() + 1);
 	}

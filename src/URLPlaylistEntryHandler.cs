@@ -68,13 +68,13 @@ public class URLPlaylistEntryHandler : MonoBehaviour
             addedURL = URL;
             // The duration is converted from milliseconds to seconds. For example, 90500 ms gives
             // 90.5.
-            addedDurationSec = (testVideoPanel.videoPanelHandler.GetDurationMS() / 1000f);
+            addedDurationSec = (testVideoPanel.videoPanelHandler.GetDuration() / 1000f);
             isReplacingURL = false;
 
             // The test panel is emptied and stopped before the real panel plays the same URL, so
             // two players never run it at once.
-            testVideoPanel.videoPanelHandler.ClearURL();
-            testVideoPanel.videoPanelHandler.StopVideo();
+            testVideoPanel.videoPanelHandler.ClearFilePath();
+            testVideoPanel.videoPanelHandler.Stop();
             videoPanelController.SetVideo(URL);
 
             //reset menu states
@@ -84,8 +84,8 @@ public class URLPlaylistEntryHandler : MonoBehaviour
         {
             if (!er)
             {
-                testVideoPanel.videoPanelHandler.ClearURL();
-                testVideoPanel.videoPanelHandler.StopVideo();
+                testVideoPanel.videoPanelHandler.ClearFilePath();
+                testVideoPanel.videoPanelHandler.Stop();
                 ModalPanel.Instance.ShowOk("This URL is not valid, please try another.", delegate
                 {
                     urlInputField.text = null;
@@ -96,8 +96,8 @@ public class URLPlaylistEntryHandler : MonoBehaviour
             }
             else
             {
-                testVideoPanel.videoPanelHandler.ClearURL();
-                testVideoPanel.videoPanelHandler.StopVideo();
+                testVideoPanel.videoPanelHandler.ClearFilePath();
+                testVideoPanel.videoPanelHandler.Stop();
                 // At most the first 25 characters of the URL are shown. The OK handler reopens the
                 // web video and select-video panels so a replacement link can be entered.
                 ModalPanel.Instance.ShowOk("The video from the URL: " + URL.Substring(0, Mathf.Min(25, URL.Length)) + "...  does not have a valid link. The URL may have expired or the video has been moved. Please provide a new URL link to the video.", delegate

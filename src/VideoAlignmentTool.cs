@@ -71,7 +71,7 @@ public class VideoAlignmentTool : MonoBehaviour
             {
                 webcamAlphaSlider.value = 0.0f;
             }
-            intellimarkConfirmDialogue.DisplayMarkerMessage(markerMessages[a]); // Prompt user to place the marker.
+            intellimarkConfirmDialogue.ConfigureForNoMarkWarning(markerMessages[a]); // Prompt user to place the marker.
 
             alignmentMarker.gameObject.SetActive(true);
 

@@ -45,7 +45,7 @@ public class VideoInfoButton
         defaultColors = newVideoInfoListItem.button.colors;
         RectTransform = newVideoInfoListItem.GetComponent<RectTransform>();
 
-        labelText = newVideoInfoListItem.labelText;
+        labelText = newVideoInfoListItem.fileNameText;
         if (labelText)
         {
             labelText.text = newLabel;
@@ -59,10 +59,10 @@ public class VideoInfoButton
         HalfVolumeIcon= newVideoInfoListItem.HalfVolumeIcon;
         MuteIcon = newVideoInfoListItem.MuteIcon;
 
-        selectedColor = newVideoInfoListItem.selectedColor;
+        selectedColor = newVideoInfoListItem.activeColour;
         selectedHighlighColor = newVideoInfoListItem.selectedHighlighColor;
 
-        volumeSlider = newVideoInfoListItem.volumeSlider;
+        volumeSlider = newVideoInfoListItem.slider;
         if (volumeSlider)
         {
             // Listeners run in the order they are added, so the icon is updated before the volume

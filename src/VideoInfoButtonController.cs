@@ -82,16 +82,16 @@ public class VideoInfoButtonController : MonoBehaviour
         VideoInfoButton newClickableButton = new VideoInfoButton(newInfoButton, videoPanelController, playlistController
             ,vp.videoScreenTransparency ,fileName, videoPathCopy, idCopy);
         newInfoButton.waveformImage = waveformImage;
-        newClickableButton.AddRemoveButtonOnClick(() => RemoveVideoInfoButton(newClickableButton));
-        newClickableButton.AddItemButtonOnClick(callback);
+        newClickableButton.SetRemoveListener(() => RemoveVideoInfoButton(newClickableButton));
+        newClickableButton.AddEndEditListener(callback);
 
-        newClickableButton.AddOnClick(() =>
+        newClickableButton.AddClickListener(() =>
         {
             // Clicking the item that is already loaded does not reload it. Clearing the selection
             // drops the button's highlight.
             if (videoPanelController.currentPUI != idCopy)
             {
-                videoPanelController.SetVideoPath(videoPathCopy, idCopy);
+                videoPanelController.LoadSessionVideo(videoPathCopy, idCopy);
                 EventSystem.current.SetSelectedGameObject(null);
             }
         });
@@ -149,7 +149,7 @@ public class VideoInfoButtonController : MonoBehaviour
     {
         if (playlistPresent) //Check to see if there are videos remaining to populate background video
         {
-            mirrorMimicFunctionActivator.ReplaceBackgroundVideo();
+            SetButtonToMirrorMimic(videoInfoButtons[0].FilePath);
         } 
         else //Reset to default 
         {

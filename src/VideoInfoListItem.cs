@@ -19,6 +19,10 @@ public class VideoInfoListItem : MonoBehaviour
 
     public Color activeColour;
     public Color inactiveColour;
+    public Color selectedHighlighColor;
+    public GameObject FullVolumeIcon;
+    public GameObject HalfVolumeIcon;
+    public GameObject MuteIcon;
     public GameObject waveformGenerationIcon;
     [HideInInspector] public Texture2D waveformImage;
 

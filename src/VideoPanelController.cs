@@ -172,9 +172,9 @@ public class VideoPanelController : MonoBehaviour
         public string fileName { get; private set; }
         public int uid { get; private set; }
 
-        public DBMarkcollection markCollection { get; set; }
+        public MediaClip markCollection { get; set; }
 
-        public PlayListItem(string fileName, int uid, DBMarkcollection markCollection) {
+        public PlayListItem(string fileName, int uid, MediaClip markCollection) {
             this.fileName = fileName;
             this.uid = uid;
             this.markCollection = markCollection;
@@ -204,13 +204,13 @@ public class VideoPanelController : MonoBehaviour
     {
         if (addressContainers[0].gameObject.activeSelf)
         { //place video on main screen
-            filePath = addressContainers[0].inputField.text;
+            filePath = addressContainers[0].to.text;
             SetVideo(filePath);
             editorUIControl.ResetAllMenuStates();
         }
         else
         {
-            urlPlaylistEntryHandler.PlaceUrlInPlaylist();
+            urlPlaylistEntryHandler.AddURLVideo();
             editorUIControl.ResetAllMenuStates();
         }
 
@@ -241,19 +241,30 @@ public class VideoPanelController : MonoBehaviour
         return null;
     }
 
-    public DBMarkcollection GetMarkCollection()
+    public MediaClip GetMarkCollection()
     {
         return currentlyPlayingPlaylistItem.markCollection;
+    }
+
+    public VideoPanelHandler GetCurrent()
+    {
+        return GetMaxLengthVideoPaneHandler();
+    }
+
+    // The current playlist item's mark collection, null until a video is set.
+    public MediaClip GetMediaPlayer()
+    {
+        return GetMarkCollection();
     }
 
     /// <summary>
     /// The first item added starts playing at once. Reaching two items fires onSecondVideoSelected,
     /// which is separate from the first-item event.
     /// </summary>
-    public void AddVideoToPlaylist(string clipPath, int playlistUniqueId, DBMarkcollection markCollection)
+    public void AddVideoToPlaylist(string clipPath, int playlistUniqueId, MediaClip markCollection)
     {
         playlist.Add(new PlayListItem(clipPath, playlistUniqueId, markCollection));
-        playlistController.AddVideoToPlaylist(clipPath, playlistUniqueId, playlist.Count - 1);
+        playlistController.SetVideo(clipPath, playlistUniqueId, playlist.Count - 1);
         if (playlist.Count == 1)
         {
             onFirstVideoSelected.Invoke();
@@ -329,7 +340,7 @@ public class VideoPanelController : MonoBehaviour
     /// ToString form, so that SetVideo(string, int) finds the panel free.
     /// </summary>
     private void PlayVideoFromPlaylist(string fileName, int uid) {
-        videoPanels[0].videoPanelHandler.UnloadMedia();
+        videoPanels[0].videoPanelHandler.Unload();
 
         for (int i = 0; i < webcamTextures.Count; i++)
         {
@@ -479,7 +490,7 @@ public class VideoPanelController : MonoBehaviour
 
         // The playback position reported to the playlist controller starts at 0 for the newly set
         // item.
-        playlistController.SetVideoToPlayback(GetMarkCollection().UniqueID, 0f);
+        playlistController.CheckTime(GetMarkCollection().UniqueID, 0f);
 
         return currentPanel;
     }
@@ -536,8 +547,8 @@ public class VideoPanelController : MonoBehaviour
 					playlist.Remove(playlist[i]);
                     for (int j = 0; j < videoPanels.Length; j++) {
                         if (videoPanels[j].videoPanelHandler.filePath == s) {
-                            videoPanels[j].videoPanelHandler.UnloadMedia();
-                            videoPanels[j].videoPanelHandler.LoadDefaultTexture();
+                            videoPanels[j].videoPanelHandler.Unload();
+                            videoPanels[j].displayUGui._defaultTexture = videoPanelDefaultTexture;
                         }
                     }
 				}
@@ -548,7 +559,7 @@ public class VideoPanelController : MonoBehaviour
 		else {
 			foreach (PlayListItem item in playlist) {
 				if (item.uid == uid) {
-					playlistController.RemoveVideoFromPlaylist(item.fileName);
+					playlistController.RemoveVideoPlaylistEntry(item.fileName);
 				}
 			}
 			for (int i = playlist.Count - 1; i >= 0; i--) {
@@ -574,8 +585,8 @@ public class VideoPanelController : MonoBehaviour
 						} else {
 							Debug.Log("all videos removed");
 							videoPanels[0].videoScreenTransparency.gameObject.SetActive(false);
-							videoPanels[0].videoPanelHandler.UnloadMedia();
-                            videoPanels[0].videoPanelHandler.LoadDefaultTexture();
+							videoPanels[0].videoPanelHandler.Unload();
+                            videoPanels[0].displayUGui._defaultTexture = videoPanelDefaultTexture;
 						}
 						break;
 					} else if (i < playlistPosition) {
@@ -601,7 +612,7 @@ public class VideoPanelController : MonoBehaviour
     {
         // Max comes from the first panel while the current value comes from
         // maxLengthVideoPanelHandler. Both are in ms.
-        seekSlider.maxValue = videoPanels[0].videoPanelHandler.GetVideoLengthInFramesInMS();
+        seekSlider.maxValue = videoPanels[0].videoPanelHandler.GetDuration();
         seekSlider.value = maxLengthVideoPanelHandler.mediaPlayer.Control.GetCurrentTimeMs();
     }
 
@@ -635,7 +646,7 @@ public class VideoPanelController : MonoBehaviour
         {
             // Goes through GetMaxLengthVideoPaneHandler; 3600000 ms is one hour, and the
             // hour-style placeholder is used at or above that length.
-            if (GetMaxLengthVideoPaneHandler().GetVideoLengthInFramesInMS() < 3600000f)
+            if (GetMaxLengthVideoPaneHandler().GetDuration() < 3600000f)
             {
                 videoTimeCounter.text = "00:00.00 / 00:00.00";
             }
@@ -794,7 +805,7 @@ public class VideoPanelController : MonoBehaviour
         isPlaying = false;
         for (int i = 0; i < videoPanels.Length; i++)
         {
-            videoPanels[i].videoPanelHandler.Reload();
+            videoPanels[i].videoPanelHandler.Stop();
         }
 
         seekSlider.value = 0f;
@@ -807,7 +818,7 @@ public class VideoPanelController : MonoBehaviour
         // webcam textures, then forgets all webcams. The playlist list itself is not cleared here.
         for (int i = 0; i < videoPanels.Length; i++) {
 			if (!string.IsNullOrEmpty(videoPanels[i].videoPanelHandler.filePath)) {
-                videoPanels[i].videoPanelHandler.UnloadMedia();
+                videoPanels[i].videoPanelHandler.Unload();
                 videoPanels[i].videoPanelHandler.mediaPlayer.Control.SetPlaybackRate(1.0f);
             }
             for (int j = 0; j < webcamTextures.Count; j++) {
@@ -834,7 +845,7 @@ public class VideoPanelController : MonoBehaviour
         for (int i = 0; i < videoPanels.Length; i++)
         {
             // Panels whose media is shorter than the current seek position are left paused.
-            if (seekSlider.value < videoPanels[i].videoPanelHandler.GetVideoLengthInFramesInMS())
+            if (seekSlider.value < videoPanels[i].videoPanelHandler.GetDuration())
             {
                 videoPanels[i].videoPanelHandler.Play();
             }
@@ -907,18 +918,18 @@ public class VideoPanelController : MonoBehaviour
             incrementAmount /= 10;
         }
 
-        float videoTimeAfterIncrement = GetMaxLengthVideoPaneHandler().GetCurrentTimeMs() + incrementAmount;
+        float videoTimeAfterIncrement = GetMaxLengthVideoPaneHandler().GetCurrentTime() + incrementAmount;
 
         if (videoTimeAfterIncrement < 0)
         {
             videoTimeAfterIncrement = 0;
         }
 
-        if (videoTimeAfterIncrement < GetMaxLengthVideoPaneHandler().GetVideoLengthInFramesInMS())
+        if (videoTimeAfterIncrement < GetMaxLengthVideoPaneHandler().GetDuration())
         {
             // The clamp to 0 above only affects the bounds check; the seek uses the unclamped sum,
             // so a negative time can reach SeekAll.
-            SeekAll(GetMaxLengthVideoPaneHandler().GetCurrentTimeMs() + incrementAmount);
+            SeekAll(GetMaxLengthVideoPaneHandler().GetCurrentTime() + incrementAmount);
         }
     }
 
@@ -953,8 +964,8 @@ public class VideoPanelController : MonoBehaviour
         // triggered every frame.
         if (isPlaying && seekSlider != null && maxLengthVideoPanelHandler != null && videoTimeCounter != null)
         {
-            seekSlider.SetValueWithoutNotify(maxLengthVideoPanelHandler.GetCurrentTimeMs());
-            SetVideoCounterBySlider(maxCounterTime, maxLengthVideoPanelHandler.GetCurrentTimeMs());
+            seekSlider.SetValueWithoutNotify(maxLengthVideoPanelHandler.GetCurrentTime());
+            SetVideoCounterBySlider(maxCounterTime, maxLengthVideoPanelHandler.GetCurrentTime());
         }
 
         for(int i = 0; i < videoPanels.Length; i++)
@@ -973,7 +984,7 @@ public class VideoPanelController : MonoBehaviour
             previousVideoButton.interactable = false;
         }
 
-        if(addressContainers[0].inputField.text.Length == 0 && addressContainers[1].inputField.text.Length == 0)
+        if(addressContainers[0].to.text.Length == 0 && addressContainers[1].to.text.Length == 0)
         {
             addVideoApplyButton.interactable = false;
         }
@@ -989,10 +1000,10 @@ public class VideoPanelController : MonoBehaviour
         {
             // An active panel asked to seek past its own end is parked at its last position and
             // reloaded. Inactive panels are always seeked to time.
-            if (time > videoPanels[i].videoPanelHandler.GetVideoLengthInFramesInMS() && videoPanels[i].displayUGui.IsActive())
+            if (time > videoPanels[i].videoPanelHandler.GetDuration() && videoPanels[i].displayUGui.IsActive())
             {
-                videoPanels[i].videoPanelHandler.mediaPlayer.Control.Seek(videoPanels[i].videoPanelHandler.GetVideoLengthInFramesInMS());
-                videoPanels[i].videoPanelHandler.Reload();
+                videoPanels[i].videoPanelHandler.mediaPlayer.Control.Seek(videoPanels[i].videoPanelHandler.GetDuration());
+                videoPanels[i].videoPanelHandler.Stop();
             }
             else
             {
@@ -1013,7 +1024,7 @@ public class VideoPanelController : MonoBehaviour
         SetVideoCounterBySlider(maxCounterTime, time);
         seekSlider.SetValueWithoutNotify(time);
 
-        playlistController.SetVideoToPlayback(GetMarkCollection().UniqueID, time);
+        playlistController.CheckTime(GetMarkCollection().UniqueID, time);
     }
 
     void DefineVideoHandlerEvents() {
@@ -1094,15 +1105,15 @@ public class VideoPanelController : MonoBehaviour
                 DefineMaxLengthVideoHandler();
                 VideoReady = true;
 
-                // If the current item has marks, playback is not resumed here; a SESSION mark
+                // If the current item has marks, playback is not resumed here; a JumpForward mark
                 // whose Time is at most 0.5 seeks to its Value, read as seconds and turned into ms
                 // (Value 12.5 gives SeekAll(12500)). SeekAll then plays or pauses according to the
                 // play/pause toggle.
-                DBMarkcollection markCollection = GetMarkCollection();
-                DatabaseMark[] marks = markCollection.GetMarks();
+                MediaClip markCollection = GetMarkCollection();
+                TimelineTrigger[] marks = markCollection.GetMarks();
                 if (marks.Length > 0) {
                     for (int i = 0; i < marks.Length; i++) {
-                        if (marks[i].Type == MarkTypes.SESSION) {
+                        if (marks[i].Type == MarkType.JumpForward) {
                             if (marks[i].Time <= 0.5f) {
                                 SeekAll(marks[i].Value * 1000f);
                             }

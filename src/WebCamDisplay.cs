@@ -38,14 +38,14 @@ public class WebCamDisplay : MonoBehaviour {
     //set displayUGUI defaultTexture to black, and call Clear function
     public void Remove(VideoPanel videoPanel, WebCamTexture webCamTexture) {
         // The first character of the texture name is dropped to get the key passed to
-        // setUpWizardHandler.btt.
+        // setUpWizardHandler.AddNewWebcamPanel.
         string funkyName = webCamTexture.name.Substring(1);
         // The black texture is set before Clear, so Clear's equality check fails and the black
         // texture stays in place.
         videoPanel.displayUGui._defaultTexture = blackTexture;
         Clear(videoPanel, webCamTexture);
         //reset webcam button state
-        setUpWizardHandler.btt(funkyName);
+        setUpWizardHandler.AddNewWebcamPanel(funkyName);
     }
 
     //clear texture, and pause webcam

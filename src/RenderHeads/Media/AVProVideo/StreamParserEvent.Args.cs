@@ -1,0 +1,7 @@
+namespace RenderHeads.Media.AVProVideo
+{
+    public partial class StreamParserEvent
+    {
+        public enum Args { }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for AVPro Video's IMediaControl and IMediaInfo (a renderer's plug-in: not rebuilt; the members the code calls).
+namespace RenderHeads.Media.AVProVideo
+{
+    public interface IMediaControl
+    {
+        void Play();
+        void Pause();
+        void Stop();
+        bool IsPlaying();
+        bool IsPaused();
+        bool IsFinished();
+        bool IsSeeking();
+        void Seek(float timeMs);
+        void SeekFast(float timeMs);
+        float GetCurrentTimeMs();
+        float GetCurrentTime();
+        void SetPlaybackRate(float rate);
+        float GetPlaybackRate();
+        void SetVolume(float volume);
+        float GetVolume();
+        void MuteAudio(bool mute);
+        bool IsMuted();
+        void CloseVideo();
+        // Playing, volume, mute and rate as the audio output reads them.
+        bool cec();
+        float ceu();
+        bool ces();
+        float cep();
+    }
+
+    public interface IMediaInfo
+    {
+        float GetDurationMs();
+        float GetDuration();
+        int GetVideoWidth();
+        int GetVideoHeight();
+    }
+}
