@@ -12,7 +12,7 @@ public class AnalyticsAgreement : MonoBehaviour {
 
         if (analyticsChoice == 0)
         {
-            ModalPanel.Instance.ConditionalPrompt("This application collects anonymous usage data to help improve your experience. Is this OK?",
+            ModalPanel.Instance.ShowYesNoCancelWithCancelLabel("This application collects anonymous usage data to help improve your experience. Is this OK?",
                  delegate
                  {
                      PlayerPrefs.SetInt("analytics", 1);

@@ -6,6 +6,10 @@ public partial class DebugLogMessager : MonoBehaviour {
     private LogType messageType = LogType.Warning;
     [SerializeField]
     private string message = "The message to print.";
+
+    private enum Mode { Awake, Start }
+    [SerializeField]
+    private Mode mode;
     
     /// <summary>
     /// mode decides whether the message is logged in Awake or in Start.

@@ -28,6 +28,10 @@ public partial class FileBrowserHandler : MonoBehaviour
     [SerializeField]
     bool debugOn;
 
+    enum BrowserType { File, Folder }
+    [SerializeField]
+    BrowserType browserType;
+
     static string lastDirectory = "";
 
     /// <summary>
@@ -78,9 +82,9 @@ public partial class FileBrowserHandler : MonoBehaviour
             PlayerPrefs.SetString("lastDirectory" + gameObject.name, lastDirectory);
         }
 
-        IFileBrowserHandler browser = null;
+        dc browser = null;
 
-        browser = new FileBrowserHandlerVisualData();
+        browser = new FileBrowserSave();
 
         if (browser == null)
         {
@@ -92,15 +96,14 @@ public partial class FileBrowserHandler : MonoBehaviour
             onEnabled.Invoke();
         }
 
-        // browserType is not set in this part of the class; with neither case matched, no browser
-        // is opened and the component stays enabled.
+        // File opens an existing file; Folder asks for a path to save to.
         switch (browserType)
         {
             case BrowserType.File:
 
                 // The callback only stores the path; Update delivers it on the main loop. An empty
                 // or null result disables the component and nothing is reported.
-                browser.OpenFileBrowser(windowLabel, lastDirectory, filterLabel, validExtensions, false, (string[] paths) =>
+                browser.ShowLoad(windowLabel, lastDirectory, filterLabel, validExtensions, false, (string[] paths) =>
                 {
                     if (paths != null && paths.Length > 0)
                     {
@@ -115,7 +118,7 @@ public partial class FileBrowserHandler : MonoBehaviour
                 break;
             case BrowserType.Folder:
 
-                browser.OpenFolderBrowser(windowLabel, lastDirectory, filterLabel, validExtensions, (string path) =>
+                browser.ShowSave(windowLabel, lastDirectory, filterLabel, validExtensions, (string path) =>
                 {
                     // The lambda parameter shadows the field, hence the explicit this.path.
                     this.path = path;

@@ -119,7 +119,7 @@ public class FullScreenHandler_Holo : MonoBehaviour
         bottomPanelFS.SetRectTransform(bottomPanel);
         markerAndTimestampPanelFS.SetRectTransform(markerAndTimestampPanel);
         annotationDisplayFS.SetRectTransform(annotationDisplay);
-        uiToggleSpriteSwitcher.ReLoad(videoPanelController.IsPlaying);
+        uiToggleSpriteSwitcher.OnToggleValueChanged(videoPanelController.IsPlaying);
     }
 
 
@@ -133,7 +133,7 @@ public class FullScreenHandler_Holo : MonoBehaviour
         bottomPanelDefault.SetRectTransform(bottomPanel);
         markerAndTimestampPanelDefault.SetRectTransform(markerAndTimestampPanel);
         annotationDisplayDefault.SetRectTransform(annotationDisplay);
-        uiToggleSpriteSwitcher.ReLoad(videoPanelController.IsPlaying);
+        uiToggleSpriteSwitcher.OnToggleValueChanged(videoPanelController.IsPlaying);
     }
 
     #endregion

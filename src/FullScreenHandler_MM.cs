@@ -137,7 +137,7 @@ public class FullScreenHandler_MM : MonoBehaviour
         this.fullscreenControlsFadeController.MakePlaybackControlsVisible();
 
         // Prepare mobile UI for fade
-        uiFadeController.ApplyMobileFadebehavior();
+        uiFadeController.PlatformFadeHandler();
 
         // Increase the video panel's size
         videoPanelMax.ApplyContainerPosScaleSettings(videoPanelContainer);

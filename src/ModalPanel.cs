@@ -334,6 +334,14 @@ public class ModalPanel : MonoBehaviour {
         CancelButton.gameObject.SetActive(true);
 	}
 
+    // The names other scripts call the dialogs above by.
+    public Button cc { get { return CancelButton; } }
+    public void ShowOk(string message, UnityAction okEvent, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
+    public void IMModal(string message, UnityAction okEvent = null, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
+    public void blq(string message, UnityAction okEvent, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
+    public void InputDialoguePanel(string message, UnityAction okEvent, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
+    public void IMConfirm(string message, UnityAction yesEvent, UnityAction noEvent, string yesStr, string noStr) { ShowYesNoWithLabels(message, yesEvent, noEvent, yesStr, noStr); }
+
     //ok button to close popup
     public void CloseAndShowNext() {
         ContainerObject.SetActive(false);
@@ -355,7 +363,7 @@ public class ModalPanel : MonoBehaviour {
     /// </summary>
     IEnumerator HideDelayRoutine() {
         yield return new WaitForSeconds(2);
-        ContainerObject.GetComponent<UiFadeController>().UI_fadeIn();
+        ContainerObject.GetComponent<UiFadeController>().FadeIn();
         yield return new WaitForSeconds(2);
         CloseAndShowNext();
         // Restores the CanvasGroup after the next queued dialog may already be showing, so that

@@ -15,6 +15,10 @@ public partial class PlatformDependentActivator : MonoBehaviour {
     [SerializeField]
     private UnityEvent onRun;
 
+    private enum State { activate, deactivate }
+    [SerializeField]
+    private State state;
+
     private void Awake()
     {
         // Acts on the first matching platform only; onRun never fires when none match.
@@ -24,8 +28,7 @@ public partial class PlatformDependentActivator : MonoBehaviour {
             {
                 for (int j = 0; j < actOn.Length; j++)
                 {
-                    // state is not set in this part of the class; the same value both activates
-                    // the objects and enables the behaviours.
+                    // The same state both activates the objects and enables the behaviours.
                     actOn[j].SetActive(state == State.activate);
                 }
                 for(int j = 0; j < behaviours.Length; j++)

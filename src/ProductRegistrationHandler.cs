@@ -41,7 +41,7 @@ public class ProductRegistrationHandler : MonoBehaviour {
       AlreadyRegisteredConfiguration();
     } else {
       if (runCount % 4 == 0 && UnityUsed.Equals(UnityUsed.URPOnwards)) {
-        ModalPanel.Instance.RegisterPromptPanel(
+        ModalPanel.Instance.ShowYesNoWithLabels(
           "Would you like to register your device to remove the watermark?",
           () => { this.editorUIControl.ShowInAppPurchasePanel(); },
           () => { PlayerPrefs.SetInt("runCount", PlayerPrefs.GetInt("runCount") + 1); },
@@ -54,7 +54,7 @@ public class ProductRegistrationHandler : MonoBehaviour {
     if (runCount == 1) {
       if (UnityUsed.Equals(UnityUsed.URPOnwards)) {
         editorUIControl.ResetAllMenuStates();
-        ModalPanel.Instance.TOSPrompt(
+        ModalPanel.Instance.ShowYesNoWithLabelsAndFlag(
           "By using this app you are agreeing to our terms of service and privacy policy.",
           () => { Application.OpenURL("https://www.welnovikinc.com/videohop/privacy.html"); },
           // give user the option to leave the app or accept the TOS
@@ -87,7 +87,7 @@ public class ProductRegistrationHandler : MonoBehaviour {
 
   public void OnClickPurchaseButton() {
     if (UnityUsed.Equals(UnityUsed.URPOnwards)) {
-      ModalPanel.Instance.RegisterPromptPanel(
+      ModalPanel.Instance.ShowYesNoWithLabels(
         "Would you like to register your device to remove the watermark?",
         () => {
         },
@@ -111,6 +111,14 @@ public class ProductRegistrationHandler : MonoBehaviour {
       invalidAddressText.gameObject.SetActive(false);
       validAddressIndicator.gameObject.SetActive(true);
     }
+  }
+
+  public bool HasCustomerInformation() {
+    return ShareIntellimarkController.IsValidEmail(emailAddressField.text) && licenseField.text.Length >= 29;
+  }
+
+  public void HideRegisteredInformation() {
+    registrationDialogueWindow.SetActive(false);
   }
 
   public void SerialNumberFormat() {
@@ -138,7 +146,7 @@ public class ProductRegistrationHandler : MonoBehaviour {
   public void CheckLicense() {
     string email = emailAddressField.text;
     string licenseKey = licenseField.text.ToUpper();
-    var j = new Jam(email, licenseKey, RegisterResponse);
+    var j = new LicenseRegistrar(email, licenseKey, RegisterResponse);
   }
 
   private void RegisterResponse(UploadResponse ur) {
@@ -156,7 +164,7 @@ public class ProductRegistrationHandler : MonoBehaviour {
         registrationDialogueWindow.SetActive(false);
         StoreRegisteredDevice();
         AlreadyRegisteredConfiguration();
-        ModalPanel.Instance.RegisterResultsPanel("Registration successful. Thank you!");
+        ModalPanel.Instance.ShowMessage("Registration successful. Thank you!");
         // menu reset to avoid null sprite errors when viewing IAP after registering;
         editorUIControl.ResetAllMenuStates();
         break;

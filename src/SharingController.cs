@@ -1,8 +1,17 @@
 using System.Collections;
 using System.IO;
+using System.Net;
+using System.Net.Mail;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
+
+/// <summary>
+/// A way of sending an Intellimark to an address; Share reports the outcome through its callback.
+/// </summary>
+public abstract class SharingController
+{
+}
 
 public class WWWSharingController : SharingController
 {
@@ -21,9 +30,9 @@ public class WWWSharingController : SharingController
 
     public void Cancel() { }
 
-    public void Share(AbstractMediaRecord record, string to, UnityAction<bool> OnShare)
+    public void Share(Intellimark record, string to, UnityAction<bool> OnShare)
     {
-        var fileName = record.fileName;
+        var fileName = record.Name;
         // copy to readable location
         if(!Directory.Exists(TempPath))
         {
@@ -31,7 +40,7 @@ public class WWWSharingController : SharingController
         }
         var name = Path.GetFileName(fileName);
         var filePath = Path.Combine(TempPath, name);
-        record.Write(filePath, false);
+        record.SaveAs(filePath, false);
 
         OnShare += b =>
         {
@@ -147,9 +156,38 @@ public class SmtpSharingController : SharingController
         get { return Path.Combine(Application.persistentDataPath, "temp"); }
     }
 
-    public void Share (AbstractMediaRecord record, string to, UnityAction<bool> OnShare)
+    public void Share (Intellimark record, string to, UnityAction<bool> OnShare)
     {
-        
+        if (!Directory.Exists(TempPath))
+        {
+            Directory.CreateDirectory(TempPath);
+        }
+        var filePath = Path.Combine(TempPath, Path.GetFileName(record.Name));
+        record.SaveAs(filePath, false);
+
+        // UNITY_SMTP_HOST and UNITY_SMTP_PORT point the mail at another server, spoken to without TLS.
+        var host = System.Environment.GetEnvironmentVariable("UNITY_SMTP_HOST");
+        var portSetting = System.Environment.GetEnvironmentVariable("UNITY_SMTP_PORT");
+        var body = string.IsNullOrEmpty(tipText) ? message : tipText + "\r\n\r\n" + message;
+        var shared = false;
+        try
+        {
+            using (var client = new SmtpClient(string.IsNullOrEmpty(host) ? smtpServer : host, string.IsNullOrEmpty(portSetting) ? port : int.Parse(portSetting)))
+            using (var mail = new MailMessage(fromUser, to, subject, body))
+            {
+                client.EnableSsl = string.IsNullOrEmpty(host);
+                client.Credentials = new NetworkCredential(fromUser, fromPassword);
+                mail.Attachments.Add(new Attachment(filePath));
+                client.Send(mail);
+                shared = true;
+            }
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError(e.Message);
+        }
+        File.Delete(filePath);
+        OnShare?.Invoke(shared);
     }
 
     public void Cancel() { }

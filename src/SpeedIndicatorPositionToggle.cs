@@ -9,11 +9,12 @@ public class SpeedIndicatorPositionToggle : MonoBehaviour {
 	private bool pushed;
 
 	public void PositionSpeedIndicator() {
+		StartCoroutine(SpeedIndicatorPositionPushPull());
 	}
 
 	/// <summary>
-	/// Slides x between -5 and -235 in world position, swapping direction on each run; nothing here
-	/// starts it.
+	/// Slides x between -5 and -235 in world position, swapping direction on each run;
+	/// PositionSpeedIndicator starts it.
 	/// </summary>
 	IEnumerator SpeedIndicatorPositionPushPull() {
 		float timer = 0;

@@ -28,7 +28,7 @@ public class VideoHOPStoreHandler : MonoBehaviour, IStoreListener
     /// </summary>
     public void DirectToStore()
     {
-        if (AccountHandler.IsRegistered(AccountHandler.Instance.accountInfo))
+        if (productRegistrationHandler.IsPreviouslyRegisteredDevice())
         {
             editorUIControl.ShowInAppPurchasePanel();
         }
@@ -90,7 +90,7 @@ public class VideoHOPStoreHandler : MonoBehaviour, IStoreListener
             if (String.Equals(e.purchasedProduct.definition.id, productIDs[i], StringComparison.Ordinal))
             {
                 Debug.Log("Purchased " + e.purchasedProduct.metadata.localizedTitle);
-                ModalPanel.Instance.Choice("Successfully purchased " + e.purchasedProduct.metadata.localizedTitle, () => closeButton.onClick.Invoke(), "OK");
+                ModalPanel.Instance.ShowOkMessage("Successfully purchased " + e.purchasedProduct.metadata.localizedTitle, () => closeButton.onClick.Invoke(), "OK");
                 editorUIControl.ResetAllMenuStates();
                 UpdateStoreContent(e.purchasedProduct.definition.id);
                 return PurchaseProcessingResult.Complete;
@@ -107,7 +107,7 @@ public class VideoHOPStoreHandler : MonoBehaviour, IStoreListener
     {
         if (purchased_item == "annual_subscription")
         {
-            productRegistrationHandler.SubmitCustomerInformation(); /// Submit support log.
+            productRegistrationHandler.CheckLicense(); /// Submit support log.
             EnableAccountAccess("annual_subscription");             /// Hide the purchased item from the store.
         }
     }
@@ -142,7 +142,7 @@ public class VideoHOPStoreHandler : MonoBehaviour, IStoreListener
     /// <param name="failureReason">Reason of failure.</param>
     public void OnPurchaseFailed(Product item, PurchaseFailureReason failureReason)
     {
-        ModalPanel.Instance.Choice("The purchase of " + item.metadata.localizedTitle + "has failed. (" + failureReason + ")", null, "OK");
+        ModalPanel.Instance.ShowOkMessage("The purchase of " + item.metadata.localizedTitle + "has failed. (" + failureReason + ")", null, "OK");
     }
 
     /// <summary>
@@ -186,11 +186,11 @@ public class VideoHOPStoreHandler : MonoBehaviour, IStoreListener
             if (CheckForReceipt("annual_subscription")) // If the account has purchase receipt for the product, hide the item.
             {
                 itemInfo.SetActive(false);
-                productRegistrationHandler.SubmitCustomerInformation(); // Submit the customer's information
+                productRegistrationHandler.CheckLicense(); // Submit the customer's information
             }
             else
             {
-                productRegistrationHandler.OpenLoginWindow(); // Store login results in support log. Process the results once the user purchases the product.
+                productRegistrationHandler.OnClickPurchaseButton(); // Store login results in support log. Process the results once the user purchases the product.
             }
         }
 

@@ -28,9 +28,10 @@ public class WatermarkController : MonoBehaviour {
     }
 
     private void Update() {
-        // The timer only restarts after duration seconds of real time; nothing else reads it here.
+        // Every duration seconds of real time the image moves to a new random spot.
         if (Time.realtimeSinceStartup - timer > duration) {
             timer = Time.realtimeSinceStartup;
+            RandomizePosition();
         }
         // The image is shown or hidden every frame from disabled, so setting the flag takes effect
         // without re-enabling the component.
