@@ -8,7 +8,7 @@ public class HelpPanelHandler : MonoBehaviour
 
 	public void PlayDemoVideo()
 	{
-		demoVideoHandler.PlayDemoVideo();
+		demoVideoHandler.LoadDemoVideo();
 	}
 	public void SendFeedback()
 	{
