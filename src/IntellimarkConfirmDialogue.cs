@@ -139,7 +139,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         this.videoPanelMask.enabled = false;
 
         // Set zoom level to 1
-        this.videoPanelController.SetZoomFactor(1f);
+        this.videoPanelController.SetVideoScreenScale(1f);
 
     }
 
@@ -204,7 +204,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         this.cropAreaBorder.GetComponent<RectTransform>().offsetMin      = new Vector2(this.intellimarkController.markBeingEdited.Offsets[3], this.intellimarkController.markBeingEdited.Offsets[2]);
 
         // Do one more zoom call so textures align properly
-        FindObjectOfType<CropAndZoomHandler>().SetRenderTextureSizeAndOffsets();
+        FindObjectOfType<CropAndZoomHandler>().UpdateCropArea();
 
         // -1 marks a cancel event
         onConfirmMarkEdit(-1f);

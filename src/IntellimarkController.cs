@@ -85,10 +85,10 @@ public partial class IntellimarkController : MonoBehaviour
 		videoPanelController.onVideoSet.AddListener(delegate (string url, int uniqueID, VideoPanel videoPanel)
 		{
 			var id = uniqueID;
-			var infoButton = videoInfoButtonController.GetInfoButtonForVideo(url, id);
+			var infoButton = videoInfoButtonController.GetVideoInfoButtonFromPath(url, id);
 			var metaData = intellimark.GetMarkCollection(id);
 
-			videoPanelController.SetSyncOffset(url, id, metaData);
+			videoPanelController.AddVideoToPlaylist(url, id, metaData);
 
 			if (infoButton != null && metaData != null)
 			{
@@ -116,7 +116,7 @@ public partial class IntellimarkController : MonoBehaviour
 		{
 			player.SetVolume(url, metaData.Volume);
 
-			var infoButton = videoInfoButtonController.GetInfoButtonForVideo(url, uniqueId);
+			var infoButton = videoInfoButtonController.GetVideoInfoButtonFromPath(url, uniqueId);
 			if(infoButton != null)
 			{
 				infoButton.volumeSlider.value = metaData.Volume;
@@ -232,7 +232,7 @@ public partial class IntellimarkController : MonoBehaviour
 		// reset everything
 		editorUIControl.ResetAllMenuStates();
 		videoInfoButtonController.RemoveAll();
-		videoPanelController.ResetAll();
+		videoPanelController.ClearAllVideoPanels();
 		markPlacer.ClearIcons();
 		intellimarkInfoButtonController.RemoveAll();
 		registeredListeners.Clear();
@@ -252,7 +252,7 @@ public partial class IntellimarkController : MonoBehaviour
 	/// This recreates the players for a loaded file, one mark collection after another. Each
 	/// missing local file or URL blocks the loop until the user picks a replacement or cancels.
 	/// </summary>
-	private IEnumerator LoadIntellimarkVideos(MarkCollection[] markCollections, List<Intellimark.MusicEntry> audioPlaylist)
+	private IEnumerator LoadIntellimarkVideos(MediaClip[] markCollections, List<Intellimark.MusicEntry> audioPlaylist)
 	{
 		isLoading = true;
 		bool changedPlaylistPositions = false;
@@ -267,7 +267,7 @@ public partial class IntellimarkController : MonoBehaviour
 				intellimark.SetMarkCollections(markCollections);
 				videoPanelController.SetVideo(markCollections[i].FilePath);
 				string exportedName = Path.GetFileNameWithoutExtension(markCollections[i].Name);
-				videoInfoButtonController.SetVideoInfoButton(markCollections[i].FilePath, exportedName);
+				videoInfoButtonController.ChangeCurrentButtonLabel(markCollections[i].FilePath, exportedName);
 			}
 			else
 			{
@@ -278,7 +278,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 				if (isWebAddress)
 				{
-					urlPlaylistEntryHandler.ReadURLFromPlaylist(markCollections[i].FilePath);
+					urlPlaylistEntryHandler.AddURLVideo(markCollections[i].FilePath);
 					Debug.Log( markCollections.Length);
 
 					// The URL handler sets these flags while it adds or replaces a URL. It is read
@@ -326,7 +326,7 @@ public partial class IntellimarkController : MonoBehaviour
 					if(markCollections[i].FilePath == urlPlaylistEntryHandler.addedURL)
 					{
 						string exportedName = Path.GetFileNameWithoutExtension(markCollections[i].Name);
-						videoInfoButtonController.SetVideoInfoButton(markCollections[i].FilePath, exportedName);
+						videoInfoButtonController.ChangeCurrentButtonLabel(markCollections[i].FilePath, exportedName);
 					}
 					else
 					{	
@@ -348,7 +348,7 @@ public partial class IntellimarkController : MonoBehaviour
 							}
 						}
 						ReplaceVideoPath(markCollections[i].UniqueID, urlPlaylistEntryHandler.addedURL);
-						videoInfoButtonController.SetVideoInfoButton(urlPlaylistEntryHandler.addedURL, markCollections[i].Name);
+						videoInfoButtonController.ChangeCurrentButtonLabel(urlPlaylistEntryHandler.addedURL, markCollections[i].Name);
 					}
 				}
 				else{
@@ -374,7 +374,7 @@ public partial class IntellimarkController : MonoBehaviour
 							ReplaceVideoPath(markCollections[i].UniqueID, selectedPath);
 							Unsaved = true;
 							videoPanelController.SetVideo(selectedPath);
-							videoInfoButtonController.SetVideoInfoButton(Path.GetFileNameWithoutExtension(selectedPath), markCollections[i].Name);
+							videoInfoButtonController.ChangeCurrentButtonLabel(Path.GetFileNameWithoutExtension(selectedPath), markCollections[i].Name);
 						}
 						fileSelected = true;
 						videoNotFoundFileBrowser.OnFileSelected.RemoveAllListeners();
@@ -568,8 +568,8 @@ public partial class IntellimarkController : MonoBehaviour
 			// lastTime 12.0 and time 11.4 resets them, while 11.6 does not.
 			if (time < lastTime - 0.5f)
 			{
-				try { videoPanelController.ResetSpeed(); } catch { }
-				videoPanelController.SetZoom(1);
+				try { videoPanelController.FastForward(); } catch { }
+				videoPanelController.SetVideoScreenScale(1);
 			}
 
 
@@ -616,7 +616,7 @@ public partial class IntellimarkController : MonoBehaviour
 		videoUniqueID = videoPanelController.GetMediaPlayer().UniqueID;
 
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
-		uiConfirmDialogue.ConfirmJumpForward(ConfirmJumpForwardClicked);
+		uiConfirmDialogue.ConfigureForJump(ConfirmJumpForwardClicked);
 		playPauseToggle.isOn = false;
 
 		startIcon = markPlacer.PlaceMarkerIcon(MarkType.JumpForward, currentPlayerTime / totalTimeMs, null, MarkIcon.SideType.Start);
@@ -669,7 +669,7 @@ public partial class IntellimarkController : MonoBehaviour
 		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
 		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
-		uiConfirmDialogue.ConfirmSimpleZoom(SimpleZoomSaveTime);
+		uiConfirmDialogue.ConfigureForSpeedSelection(SimpleZoomSaveTime);
 		playPauseToggle.isOn = false;
 
 		startIcon = markPlacer.PlaceMarkerIcon(MarkType.SimpleZoom, currentPlayerTime / totalDuration, null, MarkIcon.SideType.Center);
@@ -690,7 +690,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 		editorUIControl.ResetAllMenuStates();
 
-		markPlacer.MoveMarkerIcon(startIcon.gameObject, time);
+		markPlacer.SetMarkLabel(startIcon.gameObject, time);
 
 		AddMark(MarkType.SimpleZoom, intellimarkStartTime, time);
 
@@ -706,7 +706,7 @@ public partial class IntellimarkController : MonoBehaviour
 		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
 		playPauseToggle.isOn = false;
-		uiConfirmDialogue.ConfirmVariableZoom(FinishZoom);
+		uiConfirmDialogue.ConfigureForCropAndZoom(FinishZoom);
 		startIcon = markPlacer.PlaceMarkerIcon(MarkType.VariableZoom, currentPlayerTime / totalDuration, null, MarkIcon.SideType.Center);
 
 		markCount++;
@@ -732,14 +732,14 @@ public partial class IntellimarkController : MonoBehaviour
 		{
 			Destroy(startIcon.gameObject);
 			startIcon = markPlacer.PlaceMarkerIcon(MarkType.ZoomToDefault, currentPlayerTime/ totalDuration, null, MarkIcon.SideType.Center);
-			markPlacer.MoveMarkerIcon(startIcon.gameObject, "Custom");
+			markPlacer.SetMarkLabel(startIcon.gameObject, "Custom");
 			AddMark(MarkType.ZoomToDefault, intellimarkStartTime, time);
 			uiConfirmDialogue.transform.GetChild(5).gameObject.SetActive(true);
 			uiConfirmDialogue.transform.GetChild(6).gameObject.SetActive(false);
 		}
 		else
 		{
-			markPlacer.MoveMarkerIcon(startIcon.gameObject, time);
+			markPlacer.SetMarkLabel(startIcon.gameObject, time);
 			AddMark(MarkType.VariableZoom, intellimarkStartTime, time);
 		}
 	}
@@ -751,7 +751,7 @@ public partial class IntellimarkController : MonoBehaviour
 		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
 		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
-		uiConfirmDialogue.ConfirmLoop(ConfirmLoopClicked);
+		uiConfirmDialogue.ConfigureForLooping(ConfirmLoopClicked);
 		playPauseToggle.isOn = false;
 
 		startIcon = markPlacer.PlaceMarkerIcon(MarkType.Loop, currentPlayerTime / totalDuration, null, MarkIcon.SideType.Start);
@@ -770,7 +770,7 @@ public partial class IntellimarkController : MonoBehaviour
 			isEditing = false;
 		}
 
-		markPlacer.MoveMarkerIcon(startIcon.gameObject, repeatCount);
+		markPlacer.SetMarkLabel(startIcon.gameObject, repeatCount);
 
 		editorUIControl.ResetAllMenuStates();
 
@@ -821,7 +821,7 @@ public partial class IntellimarkController : MonoBehaviour
 		if (Convert.ToInt32(intellimarkStartTime) >= Convert.ToInt32(currentPlayerTime))
 		{
 			ModalPanel.Instance.IMModal("The video slider must be used to select an end point that is after the start point.", null,  "OK");
-			uiConfirmDialogue.ConfirmJumpForward(ConfirmJumpForwardClicked);
+			uiConfirmDialogue.ConfigureForJump(ConfirmJumpForwardClicked);
 			return;
 		}
 
@@ -834,7 +834,7 @@ public partial class IntellimarkController : MonoBehaviour
 		if (Convert.ToInt32(intellimarkStartTime) >= Convert.ToInt32(currentPlayerTime))
 		{
 			ModalPanel.Instance.IMModal("The video slider must be used to select an end point that is after the start point.", null, "OK");
-			uiConfirmDialogue.ConfirmLoop(ConfirmLoopClicked);
+			uiConfirmDialogue.ConfigureForLooping(ConfirmLoopClicked);
 			return;
 		}
 
@@ -879,7 +879,7 @@ public partial class IntellimarkController : MonoBehaviour
 			uniqueID = videoPanelController.GetMediaPlayer().UniqueID;
 		}
 
-		Mark mark = null;
+		TimelineTrigger mark = null;
 		if (type == MarkType.Loop)
 		{
 			Debug.Log("AddMark repeatCount: " + repeatCount);
@@ -899,7 +899,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 			zoomCropAreaBorder.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 			zoomCropAreaBorder.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
-			cropAndZoomHandler.ResetStates();
+			cropAndZoomHandler.UpdateCropArea();
 			// After the crop is reset, the player seeks forward 250 ms, so the current frame is
 			// redrawn.
 			videoPanelController.SeekAll(videoPanelController.GetCurrent().GetPlayerPositionMS() + 250);
@@ -992,14 +992,14 @@ public partial class IntellimarkController : MonoBehaviour
 				case MarkType.VariableZoom:
 					intellimark.RegisterCallback(type, uniqueID, delegate (float currentTime, float[] param, string desc)
 					{
-						videoPanelController.SetZoom(currentTime);
+						videoPanelController.SetVideoScreenScale(currentTime);
 					});
 					break;
 				case MarkType.ZoomToDefault:
 					intellimark.RegisterCallback(type, uniqueID, delegate (float currentTime, float[] param, string desc) { 
 						if (!isEditing || userAddMarkState != MarkingProcessState.VariableZoom)
 						{
-							videoPanelController.ChangeDragImage(param);
+							videoPanelController.SetVideoScreenCropValues(param);
 						}
 					});
 					break;
@@ -1012,7 +1012,7 @@ public partial class IntellimarkController : MonoBehaviour
 						foreach (var videoPanel in videoPanelController.GetComponent<VideoPanelController>().videoPanels)
 						{
 							videoPanel.videoPanelHandler.mediaPlayer.Control.Seek(timeToJumpTo);
-							playlistController.SetIconCurrentTime(videoPanelController.GetMediaPlayer().UniqueID, timeToJumpTo);
+							playlistController.CheckTime(videoPanelController.GetMediaPlayer().UniqueID, timeToJumpTo);
 						}
 						// The target gets 10 ms added, so FinishSeek waits until playback is just
 						// past the landing point and does not stop at the exact target.
@@ -1028,7 +1028,7 @@ public partial class IntellimarkController : MonoBehaviour
 							foreach (var videoPanel in videoPanelController.GetComponent<VideoPanelController>().videoPanels)
 							{
 								videoPanel.videoPanelHandler.mediaPlayer.Control.Seek(timeToJumpTo);
-								playlistController.SetIconCurrentTime(videoPanelController.GetMediaPlayer().UniqueID, timeToJumpTo);
+								playlistController.CheckTime(videoPanelController.GetMediaPlayer().UniqueID, timeToJumpTo);
 							}
 							StartCoroutine(FinishSeek(videoPanelController.GetCurrent().mediaPlayer, timeToJumpTo));
 
@@ -1216,7 +1216,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 		zoomCropAreaBorder.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 		zoomCropAreaBorder.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
-		cropAndZoomHandler.ResetStates();
+		cropAndZoomHandler.UpdateCropArea();
 
 		// Every Start* method adds one to markCount before the mark is confirmed, so a cancel must
 		// take that one back.
@@ -1240,10 +1240,10 @@ public partial class IntellimarkController : MonoBehaviour
 
 	public bool isEditing = false;
 	public bool sceneReloaded = false;
-	public Mark markBeingEdited;
+	public TimelineTrigger markBeingEdited;
 	public float[] oldCropAreaOffsets = new float[4];
 
-	void HandleMarkInfoButtonEdit(Mark mark, GameObject startIcon, GameObject stopIcon)
+	void HandleMarkInfoButtonEdit(TimelineTrigger mark, GameObject startIcon, GameObject stopIcon)
 	{
 		isEditing = true;
 
@@ -1269,41 +1269,41 @@ public partial class IntellimarkController : MonoBehaviour
 
 		if (mark.Type == MarkType.ZoomToDefault)
 		{
-			videoPanelController.SetZoom(1);
+			videoPanelController.SetVideoScreenScale(1);
 
 			// This restores the saved crop from the offsets array, using the order written in
 			// AddMark.
 			zoomCropAreaBorder.GetComponent<RectTransform>().offsetMax = new Vector2(mark.Offsets[1], mark.Offsets[0]);
 			zoomCropAreaBorder.GetComponent<RectTransform>().offsetMin = new Vector2(mark.Offsets[3], mark.Offsets[2]);
-			cropAndZoomHandler.ResetStates();
+			cropAndZoomHandler.UpdateCropArea();
 		}
 
 		HandleEditButtonsAction(mark);
 	}
 
-	void HandleEditButtonsAction(Mark mark)
+	void HandleEditButtonsAction(TimelineTrigger mark)
 	{
 		var temp = mark;
 		var markIconTimeMS = temp.Time * 1000f;
 
 		
-		uiConfirmDialogue.ResetActions();
+		uiConfirmDialogue.HideDropdowns();
 		if (temp.Type == MarkType.ZoomToDefault)
 		{
-			uiConfirmDialogue.ConfirmOrEditMarkTime("Set new mark time", null, delegate
+			uiConfirmDialogue.SetMessage("Set new mark time", null, delegate
 			{//going to edit again
 				StartZoom();
 			}, delegate
 			{//just want to set time
 				videoPanelController.SeekAll(markIconTimeMS);
-				videoPanelController.SetZoom(1);
+				videoPanelController.SetVideoScreenScale(1);
 				StartZoom();
 			});
 			editorUIControl.ShowMarkConfirmDialogue(true);
 		}
 		else if (temp.Type == MarkType.SimpleZoom)
 		{
-			uiConfirmDialogue.ConfirmOrEditMarkTime("Set new mark time", null, delegate
+			uiConfirmDialogue.SetMessage("Set new mark time", null, delegate
 			{
 				StartSpeedMark();
 			}, delegate
@@ -1315,7 +1315,7 @@ public partial class IntellimarkController : MonoBehaviour
 		}
 		else if (temp.Type == MarkType.JumpForward)
 		{
-			uiConfirmDialogue.ConfirmOrEditMarkTime("Set new jump start time", null, delegate
+			uiConfirmDialogue.SetMessage("Set new jump start time", null, delegate
 			{
 				StartJumpForward();
 			}, delegate
@@ -1327,7 +1327,7 @@ public partial class IntellimarkController : MonoBehaviour
 		}
 		else if (temp.Type == MarkType.Loop)
 		{
-			uiConfirmDialogue.ConfirmOrEditMarkTime("Set new loop start time", null, delegate
+			uiConfirmDialogue.SetMessage("Set new loop start time", null, delegate
 			{//going to edit again, no need to seek
 				StartLoopMark();
 			}, delegate
@@ -1360,7 +1360,7 @@ public partial class IntellimarkController : MonoBehaviour
 		yield break;
 	}
 
-	void HandleMarkInfoButtonClicked(Mark mark, GameObject startIcon, GameObject stopIcon)
+	void HandleMarkInfoButtonClicked(TimelineTrigger mark, GameObject startIcon, GameObject stopIcon)
 	{
 		intellimark.DeleteMark(mark);
 		if (startIcon != null)
@@ -1379,11 +1379,11 @@ public partial class IntellimarkController : MonoBehaviour
 
 		if (mark.Type == MarkType.ZoomToDefault)
 		{
-			videoPanelController.SetZoom(1);
+			videoPanelController.SetVideoScreenScale(1);
 		}
 		else if (mark.Type == MarkType.SimpleZoom)
 		{
-			videoPanelController.ResetSpeed();
+			videoPanelController.FastForward();
 		}
 
 		// This re-checks at the current time, so the effect of the deleted mark is undone and the
@@ -1528,7 +1528,7 @@ public partial class IntellimarkController : MonoBehaviour
 		}
 		else
 		{
-			videoPanelController.ResetAll();
+			videoPanelController.ClearAllVideoPanels();
 
 			productRegistrationHandler.HideRegisteredInformation();
 			PlayerPrefs.SetInt("isNewPresentation", 1);

@@ -47,17 +47,17 @@ public class IntellimarkControllerDebug : MonoBehaviour
         }
         else
         {
-            var vph = videoPanelController.GetCurrentVideoPanelHandler();
+            var vph = videoPanelController.GetCurrent();
             if (vph != null)
             {
                 debugText += $"checks: {intellimarkController.checks}\n";
                 debugText += $"VideoReady: {videoPanelController.VideoReady}  IsPlaying: {videoPanelController.IsPlaying}\n";
                 // The video time is divided by 1000, turning milliseconds into seconds; because
-                // the divisor is an integer, the fraction is kept only if GetVideoTime returns a
+                // the divisor is an integer, the fraction is kept only if GetCurrentTime returns a
                 // floating-point value.
-                debugText += $"Current time: {vph.GetVideoTime() / 1000}\nLastTime: {intellimarkController.LastTime}\n";
+                debugText += $"Current time: {vph.GetCurrentTime() / 1000}\nLastTime: {intellimarkController.LastTime}\n";
                 debugText += $"vphTime: {intellimarkController.VphTime}\n";
-                IMark[] marks = intellimarkController.intellimark.GetMarksForVideo(videoPanelController.GetVideoJsonData().UniqueID);
+                TimelineTrigger[] marks = intellimarkController.intellimark.GetMarks(videoPanelController.GetMarkCollection().UniqueID);
                 if (marks == null)
                 {
                     debugText += "Marks is null\n";
@@ -68,7 +68,7 @@ public class IntellimarkControllerDebug : MonoBehaviour
                     for (int i = 0; i < marks.Length; i++)
                     {
                         debugText += marks[i].ToString() + "\n";
-                        if (marks[i].Type == IntellimarkType.Loop)
+                        if (marks[i].Type == MarkType.Loop)
                         {
                             // Only loop marks get a firedCount line.
                             debugText += $"firedCount: {marks[i].firedCount}\n";

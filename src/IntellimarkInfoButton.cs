@@ -34,16 +34,16 @@ public class IntellimarkInfoButton : MonoBehaviour
 
         switch (markType)
         {
-            case MarkType.SPEED:
+            case MarkType.SimpleZoom:
                 info = val.ToString() + "x speed\n" + "At: " + DateFromTime(mTime);
                 break;
-            case MarkType.ZOOM:
+            case MarkType.VariableZoom:
                 info = val.ToString() + "x zoom";
                 break;
-            case MarkType.CROP_AND_ZOOM:
+            case MarkType.ZoomToDefault:
                 info = "Crop & Zoom " + "\n" + "At: " + DateFromTime(mTime);
                 break;
-            case MarkType.JUMP:
+            case MarkType.JumpForward:
                 info = "Start: " + DateFromTime(mTime) + "\nEnd: " + DateFromTime(val);
                 break;
             // Both branches produce the same text and the same 0.75 line spacing for any repeat
@@ -60,7 +60,7 @@ public class IntellimarkInfoButton : MonoBehaviour
                     info = "Start: " + DateFromTime(mTime) + "\nEnd: " + DateFromTime(val) + "\nLooping: " + repeatCount + "x";
                 }
                 break;
-            case MarkType.FLAG:
+            case MarkType.Annotation:
                 info = "At: " + DateFromTime(mTime);
                 break;
             default:

@@ -4,9 +4,19 @@ using UnityEngine;
 [Serializable]
 public class MarkIcon
 {
-    public enum Position
+    public enum SideType
     {
-        Flat
+        Flat,
+        Start,
+        Center,
+        Right
+    }
+
+    public enum OffsetType
+    {
+        left,
+        center,
+        right
     }
 
     public string name;
@@ -14,7 +24,8 @@ public class MarkIcon
     public string labelFormat;
 
     public MarkType markType;
-    public Position position;
+    public SideType position;
+    public OffsetType offset;
 
     // Generated at runtime
     [HideInInspector]

@@ -8,7 +8,7 @@ public class MarkIconContainer : MonoBehaviour
     /// <summary>
     /// Gets the icon for a mark type and position
     /// </summary>
-    public MarkIcon getMarkIcon(MarkType markType, MarkIcon.Position position = MarkIcon.Position.Flat)
+    public MarkIcon GetIcon(MarkType markType, MarkIcon.SideType position = MarkIcon.SideType.Flat)
     {
         for (int i = 0; i < this.markIcons.Length; i++)
         {

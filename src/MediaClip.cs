@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 [DataContract]
 public partial class MediaClip {
-    [DataMember, DoNotRename] [JsonProperty("marks")] List<Mark> marks;
+    [DataMember, DoNotRename] [JsonProperty("marks")] List<TimelineTrigger> marks;
     [DataMember, DoNotRename] [JsonProperty("DurationSec")] public float DurationSec;
     [DataMember] public string Name { get; private set; }
     [DataMember] public string FilePath { get; private set; }
@@ -14,7 +14,7 @@ public partial class MediaClip {
     /// <summary>
     /// Write-only, so JSON under this key fills marks on read but is never written out.
     /// </summary>
-    [JsonProperty("AAAAAAAAAAAAAAAcl")] List<Mark> LegacyMarks { set { marks = value; } }
+    [JsonProperty("AAAAAAAAAAAAAAAcl")] List<TimelineTrigger> LegacyMarks { set { marks = value; } }
     /// <summary>
     /// Not serialized and starts at 0, so the first seek counts as backward only for negative
     /// times.
@@ -27,34 +27,34 @@ public partial class MediaClip {
     [DataMember] public float Volume { get; private set; }
     [DataMember] public float Opacity { get; private set; }
 
-    public MediaClip(string name, string filePath, int uniqueId, Mark[] initialMarks = null) {
-        marks = new List<Mark>();
-        gi = new Dictionary<MarkData, MarkStyle>();
+    public MediaClip(string name, string filePath, int uniqueId, TimelineTrigger[] initialMarks = null) {
+        marks = new List<TimelineTrigger>();
+        gi = new Dictionary<MarkType, @do>();
         Name = name;
         FilePath = filePath;
         UniqueID = uniqueId;
         if (initialMarks != null) {
             // Copies the array, so later changes to the caller's array do not reach this clip.
-            marks = new List<Mark>(initialMarks);
+            marks = new List<TimelineTrigger>(initialMarks);
         }
         Volume = 1f;
         Opacity = 1f;
     }
 
-    public Mark AddMark(MarkData type, float time, float length, bool applyTarget = true, int id = 0, float[] values = null, string text = null) {
-        Mark mark = new Mark(type, time, length, id, false, 0, values, text);
+    public TimelineTrigger AddMark(MarkType type, float time, float length, bool applyTarget = true, int id = 0, float[] values = null, string text = null) {
+        TimelineTrigger mark = new TimelineTrigger(type, time, length, id, false, 0, values, text);
         marks.Add(mark);
         if (applyTarget && gi.ContainsKey(type)) {
-            mark.bzj(gi[type]);
+            mark.AddListener(gi[type]);
         }
         return mark;
     }
 
-    public void RemoveMark(Mark mark) {
+    public void RemoveMark(TimelineTrigger mark) {
         marks.Remove(mark);
     }
 
-    public Mark[] GetMarks() {
+    public TimelineTrigger[] GetMarks() {
         return marks.ToArray();
     }
 
@@ -74,10 +74,10 @@ public partial class MediaClip {
     /// A style is recorded only when a mark of this type already exists, and only the first style
     /// per type is kept for later AddMark calls.
     /// </summary>
-    public void SetTargetForType(MarkData type, MarkStyle style) {
+    public void SetTargetForType(MarkType type, @do style) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
-                marks[i].bzj(style);
+                marks[i].AddListener(style);
                 if (!gi.ContainsKey(type)) {
                     gi.Add(type, style);
                 }
@@ -88,43 +88,43 @@ public partial class MediaClip {
     /// <summary>
     /// Leaves any recorded style in place, so marks added later still receive it.
     /// </summary>
-    public void RemoveTargetForType(MarkData type, MarkStyle style) {
+    public void RemoveTargetForType(MarkType type, @do style) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
-                marks[i].bzk(style);
+                marks[i].RemoveListener(style);
             }
         }
     }
 
-    public void ResetMarksOfType(MarkData type) {
+    public void ResetMarksOfType(MarkType type) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
-                marks[i].bzl();
+                marks[i].ClearListeners();
             }
         }
     }
 
     public void ResetAllMarks() {
         for (int i = 0; i < marks.Count; i++) {
-            marks[i].bzl();
+            marks[i].ClearListeners();
         }
     }
 
     /// <summary>
-    /// A backward seek first sends negative infinity to marks of type fy or the default type, and
-    /// to the latest mark at or before the new time unless it is fz. Only then does every mark
-    /// receive the new time.
+    /// A backward seek first sends negative infinity to marks of type ZoomToDefault or the default
+    /// type, and to the latest mark at or before the new time unless it is an Annotation. Only then
+    /// does every mark of the given types (all when none are given) receive the new time.
     /// </summary>
-    public void SeekToTime(float time, MarkData[] types = null) {
+    public void SeekToTime(float time, MarkType[] types = null) {
         if (types == null) {
-            types = (MarkData[])Enum.GetValues(typeof(MarkData));
+            types = (MarkType[])Enum.GetValues(typeof(MarkType));
         }
         if (time < lastSeekTime) {
             float num = float.NegativeInfinity;
-            Mark latest = null;
+            TimelineTrigger latest = null;
             for (int i = 0; i < marks.Count; i++) {
-                if (marks[i].Type == MarkData.fy || marks[i].Type == default(MarkData)) {
-                    marks[i].bzm(float.NegativeInfinity);
+                if (marks[i].Type == MarkType.ZoomToDefault || marks[i].Type == default(MarkType)) {
+                    marks[i].Evaluate(float.NegativeInfinity);
                 }
                 // Picks the largest Time not after the target, with the first one in list order
                 // winning ties. Marks at 2, 5 and 8 with a seek from 9 to 6 pick the mark at 5.
@@ -133,12 +133,14 @@ public partial class MediaClip {
                     latest = marks[i];
                 }
             }
-            if (latest != null && latest.Type != MarkData.fz) {
-                latest.bzm(float.NegativeInfinity);
+            if (latest != null && latest.Type != MarkType.Annotation) {
+                latest.Evaluate(float.NegativeInfinity);
             }
         }
         for (int j = 0; j < marks.Count; j++) {
-            marks[j].bzm(time);
+            if (Array.IndexOf(types, marks[j].Type) >= 0) {
+                marks[j].Evaluate(time);
+            }
         }
         // Stored after the pass, so seeking to the same time again does not count as backward.
         lastSeekTime = time;
@@ -224,7 +226,7 @@ public partial class MediaClip {
         }
         else {
             text = text + "[" + marks.Count.ToString() + "]\n";
-            foreach (Mark mark in marks) {
+            foreach (TimelineTrigger mark in marks) {
                 text = text + mark.ToString() + "\n";
             }
         }

@@ -25,9 +25,9 @@ public class OnScreenSizeChangeMarkIconPlacer : MonoBehaviour
     private void Update()
     {
 
-        if (videoPanelController.GetLoadedVideo() != null)
+        if (videoPanelController.GetMarkCollection() != null)
         {
-            if (videoPanelController.GetLoadedVideo().UniqueID != -1)
+            if (videoPanelController.GetMarkCollection().UniqueID != -1)
             {
                 if (Screen.width != screenWidth || Screen.height != screenHeight)
                 {
@@ -37,7 +37,7 @@ public class OnScreenSizeChangeMarkIconPlacer : MonoBehaviour
                     this.uiMarkButtonController.RemoveAll();
                     this.uiMarkSeekBarPlacer.ClearIcons();
 
-                    intellimarkController.AddMarkToEditorAndChart(videoPanelController.GetLoadedVideo().UniqueID);
+                    intellimarkController.AddMarkIconsToVideoPanel(videoPanelController.GetMarkCollection().UniqueID);
 
                     screenWidth = Screen.width;
                     screenHeight = Screen.height;

@@ -34,7 +34,7 @@ public partial class TimelineTrigger
     [DataMember]
     public string ExtraData { get; private set; }
 
-    public TimelineTrigger(dp type, float time, float value, int repeatCount = 0, bool changeDone = false, int firedCount = 0, float[] offsets = null, string extraData = null)
+    public TimelineTrigger(MarkType type, float time, float value, int repeatCount = 0, bool changeDone = false, int firedCount = 0, float[] offsets = null, string extraData = null)
     {
         Time = time;
         Value = value;
@@ -63,14 +63,14 @@ public partial class TimelineTrigger
 
     public void Evaluate(float time)
     {
-        // For dp.s, Value acts as a time limit: once reached, the trigger is marked done and stops
-        // firing.
-        if (Type == dp.s && time >= Value) {
+        // For JumpForward, Value acts as a time limit: once reached, the trigger is marked done and
+        // stops firing.
+        if (Type == MarkType.JumpForward && time >= Value) {
             changeDone = true;
         }
         // Loop rearms the trigger when playback jumps back below Value; going half a second past
         // Time without firing marks it done.
-        if (Type == dp.Loop) {
+        if (Type == MarkType.Loop) {
             if (time > Time + 0.5f && !changeDone) {
                 changeDone = true;
                 firedCount = 0;
@@ -82,7 +82,7 @@ public partial class TimelineTrigger
         }
         // Range mode: Time..Value is the window. Listeners get 1 on forward entry, 2 when moving
         // backward inside, and -1 once on leaving.
-        if (Type == dp.fz) {
+        if (Type == MarkType.Annotation) {
             if (time >= Time && time < Value) {
                 if (OnChangeOccurs != null) {
                     if (time < lastTime) {

@@ -56,7 +56,7 @@ public class UiIntellimarkInfoButtonController : MonoBehaviour
     {
         for (int i = 0; i < infoButtons.Count; i++)
         {
-            infoButtons[i].OnOpenButtonClicked(url);
+            infoButtons[i].UpdateVideoNameText(url);
         }
     }
 }

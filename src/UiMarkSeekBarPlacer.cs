@@ -22,7 +22,7 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
     }
 
     //Returns the instantiated icon transform
-    public RectTransform PlaceIcon(MarkType type, float screenMarkTime, object refObj = null, MarkIcon.SizeType size = MarkIcon.SizeType.cs)
+    public RectTransform PlaceMarkerIcon(MarkType type, float screenMarkTime, object refObj = null, MarkIcon.SideType size = MarkIcon.SideType.Flat)
     {
         MarkIcon intellimark = icons.GetIcon(type, size);
         if (intellimark == null)
@@ -95,10 +95,10 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
         newMarkIcon.gameObject.SetActive(true);
         newMarkIcon.GetComponent<Image>().sprite = intellimark.icon;
 
-        var tempWrapper = intellimark.ToWrapper();
+        var tempWrapper = intellimark.Clone();
         tempWrapper.gameObject = newMarkIcon.gameObject;
         // Each icon stores a wrapper with its GameObject, which lets GetIcon and
-        // RemoveMarkFromSeekbar find it.
+        // RemoveMarkerIcon find it.
         markIcons.Add(tempWrapper);
 
         if (!string.IsNullOrEmpty(intellimark.labelFormat) && refObj != null)
@@ -121,8 +121,12 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
         return null;
     }
 
+    /// <summary>
+    /// The icon's label (its second child) shows obj through the icon's labelFormat, e.g. "{0}x".
+    /// </summary>
     public void SetMarkLabel(GameObject go, object obj)
     {
+        go.transform.GetChild(1).GetComponent<Text>().text = string.Format(GetIcon(go).labelFormat, obj);
     }
 
     public void ClearIcons()
@@ -134,7 +138,7 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
         markIcons.Clear();
     }
 
-    public void RemoveMarkFromSeekbar(GameObject thisGo)
+    public void RemoveMarkerIcon(GameObject thisGo)
     {
         MarkIcon mark = GetIcon(thisGo);
         // If thisGo is not a placed icon, GetIcon returns null and this line throws.
