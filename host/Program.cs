@@ -1,8 +1,41 @@
 // The start: does Unity's part (builds the main scene, runs the player loop, reads typed commands).
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 public static class Program
 {
+    // The first scene holds only the loader, which loads the main scene.
+    const string LoaderScene = "Loader";
+
     public static int Main(string[] args)
     {
+        // CommandLineUtility reads the program's arguments through Environment.GetCommandLineArgs.
+        StandIns.StandInServer servers = null;
+        if (Environment.GetEnvironmentVariable("STANDIN_SERVERS") != "off")
+            servers = StandIns.StandInServers.Start(Path.Combine(Application.persistentDataPath, "standin-servers"));
+
+        SceneManager.RegisterSceneBuilder(LoaderScene, () => new GameObject("Scene Loader", typeof(SceneLoader)));
+        MainScene.Register();
+        SceneManager.LoadScene(LoaderScene);
+        EngineLoop.RunFrames(3);
+
+        string line;
+        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            string output = Commands.Run(line);
+            if (!string.IsNullOrEmpty(output)) Console.WriteLine(output);
+        }
+        if (!EngineLoop.QuitRequested)
+        {
+            Application.Quit();
+            EngineLoop.RunFrames(1);
+        }
+        if (servers != null) servers.Stop();
         return 0;
     }
 }
