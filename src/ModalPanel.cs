@@ -92,7 +92,7 @@ public class ModalPanel : MonoBehaviour {
         }
 
         // CloseAndShowNext resets this label to "Cancel".
-        CancelButton.GetComponentInChildren<Text>().text = okStr;
+        CancelButton.GetComponentInChildren<Text>(true).text = okStr;
         ContainerObject.SetActive(true);
         
         // Drops the previous dialog's handlers so they don't fire again. Listeners run in the
@@ -120,7 +120,7 @@ public class ModalPanel : MonoBehaviour {
             return;
         }
         
-        CancelButton.GetComponentInChildren<Text>().text = okStr;
+        CancelButton.GetComponentInChildren<Text>(true).text = okStr;
         ContainerObject.SetActive(true);
         
         CancelButton.onClick.RemoveAllListeners();
@@ -190,8 +190,8 @@ public class ModalPanel : MonoBehaviour {
         NoButton.gameObject.SetActive(true);
         CancelButton.gameObject.SetActive(false);
 
-        YesButton.GetComponentInChildren<Text>().text = yesStr;
-        NoButton.GetComponentInChildren<Text>().text = noStr;
+        YesButton.GetComponentInChildren<Text>(true).text = yesStr;
+        NoButton.GetComponentInChildren<Text>(true).text = noStr;
     }
 
     // A message with 2 buttons with events and changed button txt, the yes button does not close the popup
@@ -219,8 +219,8 @@ public class ModalPanel : MonoBehaviour {
         NoButton.gameObject.SetActive(true);
         CancelButton.gameObject.SetActive(false);
 
-        YesButton.GetComponentInChildren<Text>().text = yesStr;
-        NoButton.GetComponentInChildren<Text>().text = noStr;
+        YesButton.GetComponentInChildren<Text>(true).text = yesStr;
+        NoButton.GetComponentInChildren<Text>(true).text = noStr;
     }
 
     // displays an image and a message with 2 buttons with events
@@ -303,7 +303,7 @@ public class ModalPanel : MonoBehaviour {
         CancelButton.gameObject.SetActive(true);
 
         // Applied after the buttons are activated; CloseAndShowNext restores "Cancel".
-        CancelButton.GetComponentInChildren<Text>().text = cancelStr;
+        CancelButton.GetComponentInChildren<Text>(true).text = cancelStr;
 	}
 
     // image and cancel event
@@ -345,9 +345,9 @@ public class ModalPanel : MonoBehaviour {
     //ok button to close popup
     public void CloseAndShowNext() {
         ContainerObject.SetActive(false);
-        YesButton.GetComponentInChildren<Text>().text = "Yes";
-        NoButton.GetComponentInChildren<Text>().text = "No";
-        CancelButton.GetComponentInChildren<Text>().text = "Cancel";
+        YesButton.GetComponentInChildren<Text>(true).text = "Yes";
+        NoButton.GetComponentInChildren<Text>(true).text = "No";
+        CancelButton.GetComponentInChildren<Text>(true).text = "Cancel";
         WindowObject.GetComponent<RectTransform>().sizeDelta = new Vector2(WindowObject.GetComponent<RectTransform>().sizeDelta.x, 200);
         MessageText.GetComponent<RectTransform>().sizeDelta = new Vector2(MessageText.GetComponent<RectTransform>().sizeDelta.x, 200);
         if(actionList.Count > 0) {

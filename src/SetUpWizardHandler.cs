@@ -228,7 +228,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 		}
 		setUpButton1.GetComponentInChildren<Text>().text = "Playlist Video";
 		setUpButton2.GetComponentInChildren<Text>().text = "Webcam";
-		setUpButton3.GetComponentInChildren<Text>().text = "URL Link to Video";
+		setUpButton3.GetComponentInChildren<Text>(true).text = "URL Link to Video";
 		setUpButton3.gameObject.SetActive(true);
 	}
 
