@@ -16,10 +16,7 @@ public static class Program
         if (Environment.GetEnvironmentVariable("STANDIN_SERVERS") != "off")
             servers = StandIns.StandInServers.Start(Path.Combine(Application.persistentDataPath, "standin-servers"));
 
-        SceneManager.RegisterSceneBuilder(LoaderScene, () => new GameObject("Scene Loader", typeof(SceneLoader)));
-        MainScene.Register();
-        SceneManager.LoadScene(LoaderScene);
-        EngineLoop.RunFrames(3);
+        Start();
 
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
@@ -37,5 +34,14 @@ public static class Program
         }
         if (servers != null) servers.Stop();
         return 0;
+    }
+
+    // What the engine does when the program starts: the first scene holds the loader, which loads the main scene.
+    public static void Start()
+    {
+        SceneManager.RegisterSceneBuilder(LoaderScene, () => new GameObject("Scene Loader", typeof(SceneLoader)));
+        MainScene.Register();
+        SceneManager.LoadScene(LoaderScene);
+        EngineLoop.RunFrames(3);
     }
 }
