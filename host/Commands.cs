@@ -260,7 +260,8 @@ public static class Commands
         if (!field.IsInteractable()) return go.name + ": not interactable";
         if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(go);
         field.text = "";
-        foreach (char c in text) field.text = field.text + c;
+        // Keys stop reaching the field once it is made not interactable while typed into (as the engine deselects it).
+        foreach (char c in text) if (field.IsInteractable()) field.text = field.text + c;
         field.onEndEdit.Invoke(field.text);
         return go.name + " = \"" + field.text + "\"";
     }
@@ -392,10 +393,13 @@ public static class Commands
             parts.Add(F("colour=({0}, {1}, {2}, {3})", c.r, c.g, c.b, c.a) + (graphic.enabled ? "" : " (not drawn)"));
         }
         if (go.GetComponent<Image>() is Image image && !image.fillCenter) parts.Add("fillCenter=False");
-        if (go.GetComponent<RawImage>() is RawImage raw) parts.Add("texture=" + (raw.texture == null ? "none" : raw.texture.name));
+        if (go.GetComponent<RawImage>() is RawImage raw) parts.Add("texture=" + (raw.texture == null ? "none" : raw.texture is WebCamTexture rawCam ? "webcam " + Quote(rawCam.deviceName) + " playing=" + rawCam.isPlaying : raw.texture.name));
+        if (go.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>() is RenderHeads.Media.AVProVideo.DisplayUGUI display && display._defaultTexture is Texture shown)
+            parts.Add("texture=" + Quote(shown.name) + (shown is WebCamTexture cam ? " webcam=" + Quote(cam.deviceName) + " playing=" + cam.isPlaying : ""));
         if (go.GetComponent<CanvasGroup>() is CanvasGroup group) parts.Add(F("alpha={0}", group.alpha));
         if (go.transform is RectTransform rt) parts.Add(F("rect=({0}, {1}) size=({2}, {3})", rt.anchoredPosition.x, rt.anchoredPosition.y, rt.sizeDelta.x, rt.sizeDelta.y)
-            + (rt.anchorMin == rt.anchorMax ? "" : F(" offsetMin=({0}, {1}) offsetMax=({2}, {3})", rt.offsetMin.x, rt.offsetMin.y, rt.offsetMax.x, rt.offsetMax.y)));
+            + (rt.anchorMin == rt.anchorMax ? "" : F(" offsetMin=({0}, {1}) offsetMax=({2}, {3})", rt.offsetMin.x, rt.offsetMin.y, rt.offsetMax.x, rt.offsetMax.y))
+            + (rt.pivot == new Vector2(0.5f, 0.5f) ? "" : F(" pivot=({0}, {1})", rt.pivot.x, rt.pivot.y)));
         if (go.transform.localScale != Vector3.one) parts.Add(F("scale=({0}, {1}, {2})", go.transform.localScale.x, go.transform.localScale.y, go.transform.localScale.z));
         Vector3 euler = go.transform.localRotation.eulerAngles;
         if (euler != Vector3.zero) parts.Add(F("rotation=({0}, {1}, {2})", euler.x, euler.y, euler.z));

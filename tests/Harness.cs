@@ -17,6 +17,8 @@ public static class Harness
     {
         EngineLoop.Reset();
         VideoInfoButtonController.videoInfoButtons.Clear();
+        // Flags that a run ended mid-coroutine leaves set (a new process starts with them false); they hide logged errors' dialogs.
+        MirrorMimicFunctionActivator.addingNewWebcam = URLPlaylistEntryHandler.addingURLVideo = ModalPanelLog.errorIsDetected = false;
         Data = Path.Combine(Path.GetTempPath(), "vpp-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_DATA_DIR", Data);
         if (servers == null) servers = StandIns.StandInServers.Start(Path.Combine(Path.GetTempPath(), "vpp-tests", "servers"));

@@ -18,10 +18,15 @@ namespace UnityEngine
 
 		protected static void Record(string kind, string member, object[] args) => Calls.Add(kind + " " + member + (args != null && args.Length > 0 ? "(" + string.Join(", ", args) + ")" : ""));
 
+		// An answer of object type is a bridge object named by the member that gave it, so calls on it are recorded too.
+		AndroidJavaObject(string member, bool answer) { className = member; }
+		static T Answer<T>(string member) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(member, true) : default;
+		public override string ToString() => className;
+
 		public void Call(string methodName, params object[] args) => Record("call", className + "." + methodName, args);
-		public T Call<T>(string methodName, params object[] args) { Record("call", className + "." + methodName, args); return default; }
-		public T CallStatic<T>(string methodName, params object[] args) { Record("callStatic", className + "." + methodName, args); return default; }
-		public T GetStatic<T>(string fieldName) { Record("getStatic", className + "." + fieldName, null); return default; }
+		public T Call<T>(string methodName, params object[] args) { Record("call", className + "." + methodName, args); return Answer<T>(className + "." + methodName); }
+		public T CallStatic<T>(string methodName, params object[] args) { Record("callStatic", className + "." + methodName, args); return Answer<T>(className + "." + methodName); }
+		public T GetStatic<T>(string fieldName) { Record("getStatic", className + "." + fieldName, null); return Answer<T>(className + "." + fieldName); }
 		public void Dispose() { }
 	}
 
