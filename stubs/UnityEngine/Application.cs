@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Debug, LogType, RuntimePlatform and SystemInfo (engine: not rebuilt; paths and version from settings, log to stdout).
+// Stand-in for Unity's Application, Debug, LogType, RuntimePlatform and SystemInfo (engine: not rebuilt; paths and version from settings, log to stdout and dataPath/output_log.txt).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -78,10 +78,15 @@ namespace UnityEngine
 		// Cancels a quit while it is under way (called from OnApplicationQuit).
 		public static void CancelQuit() { if (quittingNow) cancelled = true; }
 
+		// The player's log file, as the desktop player of the older engine line writes it: dataPath/output_log.txt, started fresh each run.
+		static string logFile;
+
 		internal static void Log(string condition, string stackTrace, LogType type)
 		{
 			string prefix = type == LogType.Log ? "" : "[" + type + "] ";
 			Console.WriteLine(prefix + condition);
+			if (logFile == null) File.WriteAllText(logFile = Path.Combine(dataPath, "output_log.txt"), "");
+			File.AppendAllText(logFile, prefix + condition + Environment.NewLine);
 			logMessageReceived?.Invoke(condition, stackTrace, type);
 		}
 
@@ -90,6 +95,7 @@ namespace UnityEngine
 			OpenedURLs.Clear();
 			wantsToQuit = null;
 			logMessageReceived = null;
+			logFile = null;
 		}
 	}
 
