@@ -429,6 +429,12 @@ public static partial class MainScene
             Set(debug, "text", Label("Marks Debug Text", debug.transform, ""));
             Off(debug.gameObject);
             Tog("Marks Debug Toggle", C, false, debug.gameObject.SetActive);
+            // The same overlay without a text draws itself through OnGUI.
+            var guiDebug = Ctl<IntellimarkControllerDebug>("Marks Debug GUI Overlay");
+            Set(guiDebug, "intellimarkController", imc);
+            Set(guiDebug, "videoPanelController", vpc);
+            Off(guiDebug.gameObject);
+            Tog("Marks Debug GUI Toggle", C, false, guiDebug.gameObject.SetActive);
             var twitch = Ctl<TwitchAPI.TwitchTesting>("Twitch Testing");
             Off(twitch.gameObject);
             Tog("Twitch Testing Toggle", C, false, twitch.gameObject.SetActive);

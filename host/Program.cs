@@ -39,6 +39,12 @@ public static class Program
     // What the engine does when the program starts: the first scene holds the loader, which loads the main scene.
     public static void Start()
     {
+        // The engine's runtime (Mono) answers the home folder for the Personal folder, which the file browsers start from; .NET answers "" where ~/Documents is missing.
+        if (Environment.GetFolderPath(Environment.SpecialFolder.Personal) == "")
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+        // A build carries the project's StreamingAssets (src/StreamingAssets, copied to the output) in its data folder.
+        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "StreamingAssets")))
+            File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)), true);
         SceneManager.RegisterSceneBuilder(LoaderScene, () => new GameObject("Scene Loader", typeof(SceneLoader)));
         MainScene.Register();
         SceneManager.LoadScene(LoaderScene);

@@ -363,7 +363,7 @@ public class ModalPanel : MonoBehaviour {
     /// </summary>
     IEnumerator HideDelayRoutine() {
         yield return new WaitForSeconds(2);
-        ContainerObject.GetComponent<UiFadeController>().FadeIn();
+        ContainerObject.GetComponent<UiFadeController>().FadeOut();
         yield return new WaitForSeconds(2);
         CloseAndShowNext();
         // Restores the CanvasGroup after the next queued dialog may already be showing, so that

@@ -222,6 +222,8 @@ public class VideoPanelController : MonoBehaviour
     /// </summary>
     public void SetVideo(string filePath = null)
     {
+        // A webcam entry's texture is named as its file name follows "Webcam Stream:".
+        if (filePath != null && filePath.StartsWith("Webcam Stream:")) webcamTextures.Add(new WebCamTexture { name = filePath.Substring("Webcam Stream:".Length), deviceName = filePath.Substring("Webcam Stream: ".Length) });
         if (onVideoSet != null) onVideoSet.Invoke(filePath, playlistUniqueId, videoPanels[0]);
 
         panelIndex = 0;
@@ -246,9 +248,10 @@ public class VideoPanelController : MonoBehaviour
         return currentlyPlayingPlaylistItem.markCollection;
     }
 
+    // The current video's panel handler, null until a video is set.
     public VideoPanelHandler GetCurrent()
     {
-        return GetMaxLengthVideoPaneHandler();
+        return GetMarkCollection() == null ? null : GetMaxLengthVideoPaneHandler();
     }
 
     // The current playlist item's mark collection, null until a video is set.

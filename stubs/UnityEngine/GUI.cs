@@ -4,7 +4,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		// What the last GUI.Label call showed, for diagnostics.
-		public static string LastLabel;
+		public static string LastLabel { get; private set; }
 
 		public static void Label(Rect position, string text, GUIStyle style) => LastLabel = text;
 	}
