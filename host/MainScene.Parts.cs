@@ -275,7 +275,7 @@ public static partial class MainScene
             {
                 case MarkType.SimpleZoom: return "{0}x";
                 case MarkType.VariableZoom: return "{0}x";
-                case MarkType.ZoomToDefault: return "{0}";
+                case MarkType.ZoomToDefault: return "Custom"; // its value is -1 (no number); FinishZoom labels it "Custom" too
                 case MarkType.Loop: return "{0}x";
                 default: return "";
             }
@@ -320,7 +320,9 @@ public static partial class MainScene
             Set(mark, "information", Label("Information", mark.transform, ""));
             Set(mark, "fileName", Label("File Name", mark.transform, ""));
             Set(mark, "removeButton", Btn("Remove Mark Button", mark.transform, "Remove"));
-            Set(mark, "editButton", Btn("Edit Mark Button", mark.transform, "Edit"));
+            Button edit = Btn("Edit Mark Button", mark.transform, "Edit");
+            edit.onClick.AddListener(PersistentCall.On(edit.gameObject, imc, nameof(imc.RemoveMarkInfoButtonAfterEdit), mark.gameObject));
+            Set(mark, "editButton", edit);
             Off(mark.gameObject);
             Set(markButtons, "infoButtonPrefab", mark);
             Set(markButtons, "icons", icons);

@@ -278,6 +278,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 				if (isWebAddress)
 				{
+					markCollections[i].SetUniqueId(videoPanelController.playlistUniqueId);
 					urlPlaylistEntryHandler.AddURLVideo(markCollections[i].FilePath);
 					Debug.Log( markCollections.Length);
 
@@ -372,6 +373,7 @@ public partial class IntellimarkController : MonoBehaviour
 						{
 							changedPlaylistPositions = true;
 							ReplaceVideoPath(markCollections[i].UniqueID, selectedPath);
+							markCollections[i].SetUniqueId(videoPanelController.playlistUniqueId);
 							Unsaved = true;
 							videoPanelController.SetVideo(selectedPath);
 							videoInfoButtonController.ChangeCurrentButtonLabel(Path.GetFileNameWithoutExtension(selectedPath), markCollections[i].Name);
@@ -516,8 +518,8 @@ public partial class IntellimarkController : MonoBehaviour
 			var markName = intellimark.GetMarkCollection(videoPanelController.GetMediaPlayer().UniqueID).Name;
 			markName = Path.GetFileNameWithoutExtension(markName);
 			intellimarkInfoButtonController.AddButton(
-				temp.Time,
-				temp.Value,
+				temp.Type == MarkType.Loop ? temp.Value : temp.Time,
+				temp.Type == MarkType.Loop ? temp.Time : temp.Value,
 				temp.RepeatCount,
 				markName,
 				temp.Type,
@@ -1458,8 +1460,6 @@ public partial class IntellimarkController : MonoBehaviour
 		{
 			if (userAddMarkState != MarkingProcessState.Nothing)
 			{
-				Cancel();
-
 				var errorString = "";
 
 				switch (userAddMarkState)
@@ -1477,6 +1477,7 @@ public partial class IntellimarkController : MonoBehaviour
 						errorString = "Oops! Something went terribly wrong!";
 						break;
 				}
+				Cancel();
 				ModalPanel.Instance.IMModal(errorString, null, "OK");
 			}
 		}
@@ -1553,6 +1554,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 		if (Unsaved)
 		{
+			isNewPresentation = false;
 			editorUIControl.ShowUnsavedPanel();
 			return false;
 		}

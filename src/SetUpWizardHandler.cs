@@ -162,6 +162,9 @@ public class SetUpWizardHandler : MonoBehaviour {
 		}
 
 		setUpInformation[0] = amountOfViewports.ToString();
+		for (int i = 0; i < videoPanels.Length; i++) {
+			videoPanels[i].maskRect.gameObject.SetActive(i < amountOfViewports);
+		}
 		if (setUpInformation[0] == "2") {
 			setUpHeaderText.text = "Two Screens Side by Side or Overlayed?";
 			setUpButton1.GetComponentInChildren<Text>().text = "Side by Side";
@@ -236,7 +239,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 		for (int i = 0; i < WebCamTexture.devices.Length; i++) {
 			var webcamTexture = new WebCamTexture { deviceName = WebCamTexture.devices[i].name};
 			textures.Add(webcamTexture);
-			SetUpWizardHandler.addingNewWebcam = true;
+			MirrorMimicFunctionActivator.addingNewWebcam = true;
 			webcamTexture.Play();
 			yield return new WaitForSeconds(0.25f);
 			if (!ModalPanelLog.errorIsDetected) {
@@ -255,7 +258,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 				ModalPanel.Instance.cc.onClick.Invoke();
 				ModalPanelLog.errorIsDetected = false;
 			}
-			SetUpWizardHandler.addingNewWebcam = false;
+			MirrorMimicFunctionActivator.addingNewWebcam = false;
 		}
 
 		if (UnityUsed.Equals(UnityUsed.URPOnwards)) {

@@ -76,6 +76,7 @@ public class URLPlaylistEntryHandler : MonoBehaviour
             testVideoPanel.videoPanelHandler.ClearFilePath();
             testVideoPanel.videoPanelHandler.Stop();
             videoPanelController.SetVideo(URL);
+            urlInputPanel.SetActive(false);
 
             //reset menu states
             editorUIControl.ResetAllMenuStates();

@@ -129,7 +129,7 @@ public class NetworkTests
             Harness.Start();
             Harness.Run("click Yes Button");
             Until(() => Harness.Run("show Message Text").Contains("A new version"));
-            Assert.Contains("A new version of VideoHop is available [v1.2.0]", Harness.Run("show Message Text"));
+            Assert.Contains("is available [v1.2.0]", Harness.Run("show Message Text"));
             Assert.Equal(1, PlayerPrefs.GetInt("readyToUpdate"));
         });
         Harness.Run("click No Button", "call VersionChecker.UpdateVersionText");

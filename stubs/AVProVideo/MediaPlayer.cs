@@ -217,8 +217,9 @@ namespace RenderHeads.Media.AVProVideo
         bool IMediaControl.ces() { return muted; }
         float IMediaControl.cep() { return playbackRate; }
 
-        public float GetDurationMs() { return durationMs; }
-        public float GetDuration() { return durationMs; }
+        // Known once the ready events start, as a player reports it; 0 straight after opening.
+        public float GetDurationMs() { return readyCount > 0 ? durationMs : 0f; }
+        public float GetDuration() { return GetDurationMs(); }
         public int GetVideoWidth() { return width; }
         public int GetVideoHeight() { return height; }
     }
