@@ -930,9 +930,7 @@ public class VideoPanelController : MonoBehaviour
 
         if (videoTimeAfterIncrement < GetMaxLengthVideoPaneHandler().GetDuration())
         {
-            // The clamp to 0 above only affects the bounds check; the seek uses the unclamped sum,
-            // so a negative time can reach SeekAll.
-            SeekAll(GetMaxLengthVideoPaneHandler().GetCurrentTime() + incrementAmount);
+            SeekAll(videoTimeAfterIncrement);
         }
     }
 
