@@ -48,7 +48,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         UnityAction localOnConfirmMarkEdit = onConfirmMarkEdit;
         this.HideDropdowns();
         // Configure texts
-        Configure("Select end of jump.", null, localOnConfirmMarkEdit, 
+        SetMessage("Select end of jump.", null, localOnConfirmMarkEdit, 
             () => 
             {
                 // Bring mark into focus
@@ -82,7 +82,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         this.seekSlider.interactable = false;
 
         // Configure texts
-        Configure("Select speed", null, () => HandleJumpOnConfirmOverride(localOnConfirmMarkEdit), () => HandleJumpOnCancelOverride(localOnConfirmMarkEdit));
+        SetMessage("Select speed", null, () => HandleJumpOnConfirmOverride(localOnConfirmMarkEdit), () => HandleJumpOnCancelOverride(localOnConfirmMarkEdit));
 
         // Configure buttons
         this.editorUIControl.ShowMarkConfirmDialogue(false);
@@ -129,7 +129,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         this.seekSlider.interactable = false;
 
         // Configure texts
-        this.Configure("Select Area to Zoom", null, () => HandleCropOnConfirmOverride(localOnConfirmMarkEdit), () => HandleCropOnCancelOverride(localOnConfirmMarkEdit));
+        this.SetMessage("Select Area to Zoom", null, () => HandleCropOnConfirmOverride(localOnConfirmMarkEdit), () => HandleCropOnCancelOverride(localOnConfirmMarkEdit));
 
         // Configure buttons
         this.editorUIControl.ShowMarkConfirmDialogue(true);
@@ -154,7 +154,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         this.loopCountSelectionDropdown.gameObject.SetActive(true);
 
         // Configure texts
-        this.Configure("How many times?", null, 
+        this.SetMessage("How many times?", null, 
             () => HandleLoopOnConfirmOverride(localOnConfirmMarkEdit),
             () =>
             {
@@ -310,7 +310,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
     {
         this.HideDropdowns();
 
-        Configure(message, null,
+        SetMessage(message, null,
             () => HandleNoMarkOverride(),
             null);
 

@@ -175,7 +175,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 			intellimark.SaveAs(path, true);
 			editorUIControl.ResetAllMenuStates();				
-			ModalPanel.Instance.IMModal("File saved to: " + path);
+			ModalPanel.Instance.ShowOkMessage("File saved to: " + path, null);
 		}
 		catch (Exception ex)
 		{
@@ -306,7 +306,7 @@ public partial class IntellimarkController : MonoBehaviour
 						if (urlPlaylistEntryHandler.addedURL == "none added")
 						{
 							answered = false;
-							ModalPanel.Instance.IMConfirm("A valid URL must be selected to load this file. To stop loading this file, press Cancel.", delegate {
+							ModalPanel.Instance.ShowYesNoWithLabels("A valid URL must be selected to load this file. To stop loading this file, press Cancel.", delegate {
 								editorUIControl.ShowSelectVideoPanel();
 								switched = true;
 								answered = true;
@@ -354,7 +354,7 @@ public partial class IntellimarkController : MonoBehaviour
 				}
 				else{
 					var answered = false;
-					ModalPanel.Instance.IMModal(string.Format("'{0}' file could not be found. Please select a valid path.", markCollections[i].FilePath), delegate {
+					ModalPanel.Instance.ShowOkMessage(string.Format("'{0}' file could not be found. Please select a valid path.", markCollections[i].FilePath), delegate {
 						answered = true;
 					}, "OK");
 
@@ -385,7 +385,7 @@ public partial class IntellimarkController : MonoBehaviour
 					{
 						if (!fileSelected)
 						{
-							ModalPanel.Instance.IMConfirm("A video must be selected to load this file. To stop loading this file, press Cancel.", delegate {
+							ModalPanel.Instance.ShowYesNoWithLabels("A video must be selected to load this file. To stop loading this file, press Cancel.", delegate {
 								videoNotFoundFileBrowser.enabled = true;
 							}, delegate {
 								HandleNewPresentation();
@@ -822,7 +822,7 @@ public partial class IntellimarkController : MonoBehaviour
 		// are rejected.
 		if (Convert.ToInt32(intellimarkStartTime) >= Convert.ToInt32(currentPlayerTime))
 		{
-			ModalPanel.Instance.IMModal("The video slider must be used to select an end point that is after the start point.", null,  "OK");
+			ModalPanel.Instance.ShowOkMessage("The video slider must be used to select an end point that is after the start point.", null,  "OK");
 			uiConfirmDialogue.ConfigureForJump(ConfirmJumpForwardClicked);
 			return;
 		}
@@ -835,7 +835,7 @@ public partial class IntellimarkController : MonoBehaviour
 		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS() / 1000.0f;
 		if (Convert.ToInt32(intellimarkStartTime) >= Convert.ToInt32(currentPlayerTime))
 		{
-			ModalPanel.Instance.IMModal("The video slider must be used to select an end point that is after the start point.", null, "OK");
+			ModalPanel.Instance.ShowOkMessage("The video slider must be used to select an end point that is after the start point.", null, "OK");
 			uiConfirmDialogue.ConfigureForLooping(ConfirmLoopClicked);
 			return;
 		}
@@ -1478,7 +1478,7 @@ public partial class IntellimarkController : MonoBehaviour
 						break;
 				}
 				Cancel();
-				ModalPanel.Instance.IMModal(errorString, null, "OK");
+				ModalPanel.Instance.ShowOkMessage(errorString, null, "OK");
 			}
 		}
 	}

@@ -102,7 +102,7 @@ public class MirrorMimicFunctionActivator : MonoBehaviour
                 {
                     // On error the modal is dismissed, the flag reset, and the texture discarded
                     // so the device will be tried again on the next pass.
-                    ModalPanel.Instance.cc.onClick.Invoke();
+                    ModalPanel.Instance.CancelButton.onClick.Invoke();
                     ModalPanelLog.errorIsDetected = false;
                     webcamTexture.Stop();
                     textures.Remove(webcamTexture);

@@ -334,14 +334,6 @@ public class ModalPanel : MonoBehaviour {
         CancelButton.gameObject.SetActive(true);
 	}
 
-    // The names other scripts call the dialogs above by.
-    public Button cc { get { return CancelButton; } }
-    public void ShowOk(string message, UnityAction okEvent, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
-    public void IMModal(string message, UnityAction okEvent = null, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
-    public void blq(string message, UnityAction okEvent, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
-    public void InputDialoguePanel(string message, UnityAction okEvent, string okStr = "OK") { ShowOkMessage(message, okEvent, okStr); }
-    public void IMConfirm(string message, UnityAction yesEvent, UnityAction noEvent, string yesStr, string noStr) { ShowYesNoWithLabels(message, yesEvent, noEvent, yesStr, noStr); }
-
     //ok button to close popup
     public void CloseAndShowNext() {
         ContainerObject.SetActive(false);

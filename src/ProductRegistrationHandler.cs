@@ -170,7 +170,7 @@ public class ProductRegistrationHandler : MonoBehaviour {
         break;
       default:
         licenseField.interactable = true;
-        ModalPanel.Instance.InputDialoguePanel("Invalid email or serial number, please try again.", null, "OK");
+        ModalPanel.Instance.ShowOkMessage("Invalid email or serial number, please try again.", null, "OK");
         break;
     }
   }

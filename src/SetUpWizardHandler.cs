@@ -191,7 +191,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 				setUpInformation[iteration] = "Webcam";
 				if (webCamSelectionPanel.transform.childCount == 2) {
 					webCamSelectionPanel.SetActive(false);
-					ModalPanel.Instance.InputDialoguePanel(
+					ModalPanel.Instance.ShowOkMessage(
 						"There are no more webcam streams that have not already been added to the presentation.", null, "OK");
 				}
 				iteration--;
@@ -255,7 +255,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 				option.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = webcamTexture.deviceName;
 			}
 			else {
-				ModalPanel.Instance.cc.onClick.Invoke();
+				ModalPanel.Instance.CancelButton.onClick.Invoke();
 				ModalPanelLog.errorIsDetected = false;
 			}
 			MirrorMimicFunctionActivator.addingNewWebcam = false;

@@ -87,7 +87,7 @@ public class URLPlaylistEntryHandler : MonoBehaviour
             {
                 testVideoPanel.videoPanelHandler.ClearFilePath();
                 testVideoPanel.videoPanelHandler.Stop();
-                ModalPanel.Instance.ShowOk("This URL is not valid, please try another.", delegate
+                ModalPanel.Instance.ShowOkMessage("This URL is not valid, please try another.", delegate
                 {
                     urlInputField.text = null;
                     // The shared error flag is cleared only when the modal closes, so the next
@@ -101,7 +101,7 @@ public class URLPlaylistEntryHandler : MonoBehaviour
                 testVideoPanel.videoPanelHandler.Stop();
                 // At most the first 25 characters of the URL are shown. The OK handler reopens the
                 // web video and select-video panels so a replacement link can be entered.
-                ModalPanel.Instance.ShowOk("The video from the URL: " + URL.Substring(0, Mathf.Min(25, URL.Length)) + "...  does not have a valid link. The URL may have expired or the video has been moved. Please provide a new URL link to the video.", delegate
+                ModalPanel.Instance.ShowOkMessage("The video from the URL: " + URL.Substring(0, Mathf.Min(25, URL.Length)) + "...  does not have a valid link. The URL may have expired or the video has been moved. Please provide a new URL link to the video.", delegate
                 {
                     urlInputField.text = null;
                     webVideoButton.onClick.Invoke();

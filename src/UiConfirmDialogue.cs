@@ -54,10 +54,6 @@ public class UiConfirmDialogue : MonoBehaviour {
 		gameObject.SetActive(true);
 	}
 
-	public void Configure(string text = null, string buttonText = null, UnityAction Confirm = null, UnityAction Continue = null) {
-		SetMessage(text, buttonText, Confirm, Continue);
-	}
-
 	private void CloseDialogue() {
 		gameObject.SetActive(false);
 	}

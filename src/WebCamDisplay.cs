@@ -15,7 +15,7 @@ public class WebCamDisplay : MonoBehaviour {
         // A child count of 2 is treated as no webcam entries left to pick, so a message is shown
         // instead of the empty panel.
         if (webCamSelectionPanel.transform.childCount == 2) {
-            ModalPanel.Instance.blq("There are no more webcam streams that have not already been added to the presentation.",
+            ModalPanel.Instance.ShowOkMessage("There are no more webcam streams that have not already been added to the presentation.",
                 null, "OK");
             return;
         }
