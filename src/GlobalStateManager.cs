@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// States that hold for the whole program, set and read from anywhere.
+/// States that hold for the whole program, read from anywhere.
 /// </summary>
 public static class GlobalStateManager
 {
@@ -11,18 +11,6 @@ public static class GlobalStateManager
     }
 
     static readonly HashSet<StateType> states = new HashSet<StateType>();
-
-    public static void SetGlobalState(StateType state, bool on)
-    {
-        if (on)
-        {
-            states.Add(state);
-        }
-        else
-        {
-            states.Remove(state);
-        }
-    }
 
     public static bool IsGlobalState(StateType state)
     {

@@ -408,12 +408,12 @@ public partial class IntellimarkController : MonoBehaviour
 		var i1 = 0;
 		// wait until any audio tracks are properly setup before trying to add them
 		// Add a timeout so we don't wait forever if something fails
-		while (videoPanelController.GetMediaPlayer() == null && i1 < (int)(4.0f / 0.1f))
+		while (videoPanelController.GetMarkCollection() == null && i1 < (int)(4.0f / 0.1f))
 		{
 			yield return new WaitForSeconds(0.1f);
 			i1++;
 		}
-		if (videoPanelController.GetMediaPlayer() == null)
+		if (videoPanelController.GetMarkCollection() == null)
 		{
 			Debug.LogWarning("Attempt to add any audio tracks timed out!");
 		}
@@ -515,7 +515,7 @@ public partial class IntellimarkController : MonoBehaviour
 			{
 				markStopIconObj = markStopIcon.gameObject;
 			}
-			var markName = intellimark.GetMarkCollection(videoPanelController.GetMediaPlayer().UniqueID).Name;
+			var markName = intellimark.GetMarkCollection(videoPanelController.GetMarkCollection().UniqueID).Name;
 			markName = Path.GetFileNameWithoutExtension(markName);
 			intellimarkInfoButtonController.AddButton(
 				temp.Type == MarkType.Loop ? temp.Value : temp.Time,
@@ -536,7 +536,7 @@ public partial class IntellimarkController : MonoBehaviour
 			return;
 		}
 
-		var currentTime = videoPanelController.GetCurrent().GetPlayerPositionMS() / 1000.0f;
+		var currentTime = videoPanelController.GetCurrent().GetCurrentTime() / 1000.0f;
 		CheckMarkTriggers(currentTime);
 	}
 	private float lastTime = 0;
@@ -581,17 +581,17 @@ public partial class IntellimarkController : MonoBehaviour
 			// are passed, so the crop view still follows when the user scrubs a paused video.
 			if (videoPanelController.IsPlaying && videoPanelController.VideoReady)
 			{
-				intellimark.CheckForMarks(time, new int[] { videoPanelController.GetMediaPlayer().UniqueID }, null);
+				intellimark.CheckForMarks(time, new int[] { videoPanelController.GetMarkCollection().UniqueID }, null);
 			}
 			else if (videoPanelController.VideoReady)
 			{
-				intellimark.CheckForMarks(time, new int[] { videoPanelController.GetMediaPlayer().UniqueID }, new MarkType[] { MarkType.ZoomToDefault });
+				intellimark.CheckForMarks(time, new int[] { videoPanelController.GetMarkCollection().UniqueID }, new MarkType[] { MarkType.ZoomToDefault });
 			}
 
 
 
 			currentFilePath = videoPanelController.GetCurrent().filePath;
-			currentMarksCount = intellimark.GetMarks(videoPanelController.GetMediaPlayer().UniqueID).Length;
+			currentMarksCount = intellimark.GetMarks(videoPanelController.GetMarkCollection().UniqueID).Length;
 
 		}
 	}
@@ -611,11 +611,11 @@ public partial class IntellimarkController : MonoBehaviour
 			onMarkAddStart.Invoke();
 		}
 
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime();
 
-		totalTimeMs = videoPanelController.GetCurrent().GetPlayerDurationMS();
+		totalTimeMs = videoPanelController.GetCurrent().GetDuration();
 		videoFilePath = videoPanelController.GetCurrent().filePath;
-		videoUniqueID = videoPanelController.GetMediaPlayer().UniqueID;
+		videoUniqueID = videoPanelController.GetMarkCollection().UniqueID;
 
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
 		uiConfirmDialogue.ConfigureForJump(ConfirmJumpForwardClicked);
@@ -668,8 +668,8 @@ public partial class IntellimarkController : MonoBehaviour
 		userAddMarkState = MarkingProcessState.SimpleZoom;
 		onMarkAddStart.Invoke();
 
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
-		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime();
+		var totalDuration = videoPanelController.GetCurrent().GetDuration();
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
 		uiConfirmDialogue.ConfigureForSpeedSelection(SimpleZoomSaveTime);
 		playPauseToggle.isOn = false;
@@ -704,8 +704,8 @@ public partial class IntellimarkController : MonoBehaviour
 	{
 		userAddMarkState = MarkingProcessState.VariableZoom;
 		onMarkAddStart.Invoke();
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
-		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime();
+		var totalDuration = videoPanelController.GetCurrent().GetDuration();
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
 		playPauseToggle.isOn = false;
 		uiConfirmDialogue.ConfigureForCropAndZoom(FinishZoom);
@@ -724,8 +724,8 @@ public partial class IntellimarkController : MonoBehaviour
 			isEditing = false;
 		}
 
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
-		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime();
+		var totalDuration = videoPanelController.GetCurrent().GetDuration();
 		editorUIControl.ResetAllMenuStates();
 		// A time of -1 from the zoom dialogue means the zoom-to-default mark is used. That mark
 		// keeps a crop rectangle instead of a zoom level, so the variable zoom icon is swapped for
@@ -750,8 +750,8 @@ public partial class IntellimarkController : MonoBehaviour
 	{
 		userAddMarkState = MarkingProcessState.Loop;
 		onMarkAddStart.Invoke();
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
-		var totalDuration = videoPanelController.GetCurrent().GetPlayerDurationMS();
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime();
+		var totalDuration = videoPanelController.GetCurrent().GetDuration();
 		intellimarkStartTime = currentPlayerTime / 1000.0f;
 		uiConfirmDialogue.ConfigureForLooping(ConfirmLoopClicked);
 		playPauseToggle.isOn = false;
@@ -816,7 +816,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 	public void ConfirmJumpForwardClicked()
 	{
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS() / 1000.0f;
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime() / 1000.0f;
 		// Both times are rounded to whole seconds before they are compared, so the end must land
 		// in a later second. For example, a start of 4.6 s and an end of 5.4 s both round to 5 and
 		// are rejected.
@@ -832,7 +832,7 @@ public partial class IntellimarkController : MonoBehaviour
 
 	public void ConfirmLoopClicked(int repeatCount)
 	{
-		var currentPlayerTime = videoPanelController.GetCurrent().GetPlayerPositionMS() / 1000.0f;
+		var currentPlayerTime = videoPanelController.GetCurrent().GetCurrentTime() / 1000.0f;
 		if (Convert.ToInt32(intellimarkStartTime) >= Convert.ToInt32(currentPlayerTime))
 		{
 			ModalPanel.Instance.ShowOkMessage("The video slider must be used to select an end point that is after the start point.", null, "OK");
@@ -858,12 +858,12 @@ public partial class IntellimarkController : MonoBehaviour
 			// When no value is given, playerTotalTime is the current playhead in ms, not the
 			// duration. It becomes the default end time and the stop icon position, while
 			// player1TotalTime holds the duration.
-			playerTotalTime = videoPanelController.GetCurrent().GetPlayerPositionMS();
+			playerTotalTime = videoPanelController.GetCurrent().GetCurrentTime();
 		}
 
 		if(float.IsNaN(player1TotalTime))
 		{
-			player1TotalTime = videoPanelController.GetCurrent().GetPlayerDurationMS();
+			player1TotalTime = videoPanelController.GetCurrent().GetDuration();
 		}
 
 		if(float.IsNaN(endTime))
@@ -878,7 +878,7 @@ public partial class IntellimarkController : MonoBehaviour
 		}
 		if(uniqueID == -1)
 		{
-			uniqueID = videoPanelController.GetMediaPlayer().UniqueID;
+			uniqueID = videoPanelController.GetMarkCollection().UniqueID;
 		}
 
 		TimelineTrigger mark = null;
@@ -904,7 +904,7 @@ public partial class IntellimarkController : MonoBehaviour
 			cropAndZoomHandler.UpdateCropArea();
 			// After the crop is reset, the player seeks forward 250 ms, so the current frame is
 			// redrawn.
-			videoPanelController.SeekAll(videoPanelController.GetCurrent().GetPlayerPositionMS() + 250);
+			videoPanelController.SeekAll(videoPanelController.GetCurrent().GetCurrentTime() + 250);
 		}
 		else if (type == MarkType.Annotation)
 		{
@@ -1014,7 +1014,7 @@ public partial class IntellimarkController : MonoBehaviour
 						foreach (var videoPanel in videoPanelController.GetComponent<VideoPanelController>().videoPanels)
 						{
 							videoPanel.videoPanelHandler.mediaPlayer.Control.Seek(timeToJumpTo);
-							playlistController.CheckTime(videoPanelController.GetMediaPlayer().UniqueID, timeToJumpTo);
+							playlistController.CheckTime(videoPanelController.GetMarkCollection().UniqueID, timeToJumpTo);
 						}
 						// The target gets 10 ms added, so FinishSeek waits until playback is just
 						// past the landing point and does not stop at the exact target.
@@ -1030,7 +1030,7 @@ public partial class IntellimarkController : MonoBehaviour
 							foreach (var videoPanel in videoPanelController.GetComponent<VideoPanelController>().videoPanels)
 							{
 								videoPanel.videoPanelHandler.mediaPlayer.Control.Seek(timeToJumpTo);
-								playlistController.CheckTime(videoPanelController.GetMediaPlayer().UniqueID, timeToJumpTo);
+								playlistController.CheckTime(videoPanelController.GetMarkCollection().UniqueID, timeToJumpTo);
 							}
 							StartCoroutine(FinishSeek(videoPanelController.GetCurrent().mediaPlayer, timeToJumpTo));
 

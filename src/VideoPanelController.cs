@@ -254,12 +254,6 @@ public class VideoPanelController : MonoBehaviour
         return GetMarkCollection() == null ? null : GetMaxLengthVideoPaneHandler();
     }
 
-    // The current playlist item's mark collection, null until a video is set.
-    public MediaClip GetMediaPlayer()
-    {
-        return GetMarkCollection();
-    }
-
     /// <summary>
     /// The first item added starts playing at once. Reaching two items fires onSecondVideoSelected,
     /// which is separate from the first-item event.

@@ -111,14 +111,4 @@ public class VideoPanelHandler : MonoBehaviour
 
         return 0f;
     }
-
-    public float GetPlayerPositionMS()
-    {
-        return GetCurrentTime();
-    }
-
-    public float GetPlayerDurationMS()
-    {
-        return GetDuration();
-    }
 }
