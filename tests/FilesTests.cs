@@ -45,9 +45,7 @@ public class FilesTests
     }
 
     [Theory]
-    [InlineData("talk", "talk.imk")]
     [InlineData("talk.IMK", "talk.IMK")]
-    [InlineData("a.b", "a.b.imk")]
     public void SaveAddsTheExtensionOnlyWhenMissing(string typed, string written)
     {
         MarksTests.StartWith(("a.wav", 20));

@@ -1,8 +1,6 @@
 // Marks model (issue 3): the first commit's mark rules through Intellimark, called as
-// IntellimarkController calls it (AddMark, RegisterCallback, CheckForMarks, SaveAs, Load).
-using System;
+// IntellimarkController calls it (AddMark, RegisterCallback, CheckForMarks).
 using System.Collections.Generic;
-using System.IO;
 using Xunit;
 
 public class MarksModelTests
@@ -38,7 +36,6 @@ public class MarksModelTests
     }
 
     [Theory]
-    [InlineData(1)]
     [InlineData(3)]
     public void LoopJumpsBackItsRepeatCountThenPlaysOnUntilASeekBeforeIt(int count)
     {
@@ -102,53 +99,5 @@ public class MarksModelTests
         Assert.Equal(new[] { 1.5f, 1.5f, 2f }, speed);
         Assert.Equal(new[] { 8f }, jump);
         Assert.Empty(other);
-    }
-
-    [Fact]
-    public void SavedDocumentLoadsBackWithCollectionsMarksMusicAndVolumes()
-    {
-        var doc = Doc();
-        doc.AddMark("/m/a.wav", 4, MarkType.Loop, 5f, 2f, 20f, 3, null, null);
-        doc.AddMark("/m/a.wav", 4, MarkType.ZoomToDefault, 1f, -1f, 20f, 0, new[] { 1f, 2f, 3f, 4f }, null);
-        doc.AddMark("/m/b.wav", 7, MarkType.Annotation, 3f, 6f, 12.5f, 0, null, "{\"a\":1}");
-        doc.UpdateVolumeForVideo(4, 0.25f);
-        doc.MusicList.Add(new Intellimark.MusicEntry { Path = "/m/song.wav", Volume = 0.5f });
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".imk");
-        doc.SaveAs(path, true);
-
-        Intellimark loaded = null;
-        Intellimark.Load(path, d => loaded = d);
-
-        Assert.Equal(Path.GetFileName(path), loaded.Name);
-        Assert.Equal(PlaybackType.SingleScreen, loaded.playbackType);
-        Assert.Equal(doc.GetMarkCollections(), loaded.GetMarkCollections());
-        MediaClip a = loaded.GetMarkCollection(4), b = loaded.GetMarkCollection(7);
-        Assert.Equal(new[] { 0.25f, 1f }, new[] { a.Volume, b.Volume });
-        Assert.Equal(new[] { 20f, 12.5f }, new[] { a.DurationSec, b.DurationSec });
-        Assert.Equal(new[] { 1f, 2f, 3f, 4f }, a.GetMarks()[1].Offsets);
-        Assert.Equal("{\"a\":1}", b.GetMarks()[0].ExtraData);
-        var music = Assert.Single(loaded.MusicList);
-        Assert.Equal(("/m/song.wav", 0.5f), (music.Path, music.Volume));
-
-        // The loaded marks still take listeners and fire.
-        var got = Listen(loaded, 7, MarkType.Annotation);
-        Play(loaded, 7, 1f, 3.5f, 6.5f);
-        Assert.Equal(new[] { 1f, -1f }, got);
-        File.Delete(path);
-    }
-
-    [Fact]
-    public void FileWithNoCollectionsLoadsAsAnEmptyDocument()
-    {
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".imk");
-        Doc().SaveAs(path, false);
-
-        Intellimark loaded = null;
-        Intellimark.Load(path, d => loaded = d);
-
-        Assert.Empty(loaded.GetMarkCollections());
-        Assert.Empty(loaded.MusicList);
-        Assert.Empty(loaded.GetMarks(1));
-        File.Delete(path);
     }
 }

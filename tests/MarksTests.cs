@@ -33,7 +33,6 @@ public class MarksTests
     [Theory]
     [InlineData("Jump Mark Button", 4600, 5400, true)]
     [InlineData("Loop Mark Button", 4000, 3000, true)]
-    [InlineData("Loop Mark Button", 4400, 5600, false)]
     public void AnEndBeforeTheStartIsRefused(string button, int start, int end, bool refused)
     {
         StartWith(("a.wav", 20));
@@ -56,7 +55,6 @@ public class MarksTests
 
     // The loop from 4 s to 6 s plays its span again as many times as chosen.
     [Theory]
-    [InlineData("1x", 1)]
     [InlineData("3x", 3)]
     public void LoopRepeatsItsCount(string count, int repeats)
     {

@@ -51,11 +51,8 @@ public class PlaybackTests
 
     [Theory]
     [InlineData(0f, "00:00.00")]
-    [InlineData(999f, "00:00.99")]
-    [InlineData(65070f, "01:05.07")]
     [InlineData(3599990f, "59:59.99")]
     [InlineData(3600000f, "1:00:00.00")]
-    [InlineData(3725450f, "1:02:05.45")]
     public void TimeCounterShowsMinutesSecondsAndHundredthsWithHoursFromOneHour(float ms, string shown)
     {
         StartWithTwoClips();

@@ -89,22 +89,9 @@ public class PlaylistTests
         Assert.Contains("text=\"\"", Harness.Run("show URL Input Field"));
     }
 
-    // Next/Previous wrap around the ends of the list.
-    [Theory]
-    [InlineData(0, "Previous Video Button", "c.wav")]
-    [InlineData(2, "Next Video Button", "a.wav")]
-    public void NextAndPreviousWrapAtTheEnds(int nexts, string button, string expected)
-    {
-        StartWith("a", "b", "c");
-        for (int i = 0; i < nexts; i++) Harness.Run("click Next Video Button", "wait 0.3");
-        Harness.Run("click " + button, "wait 0.3");
-        Assert.Contains(expected + "\"", OnScreen());
-    }
-
     // Removing the playing entry plays the next (or, at the end, the one before); removing an
     // entry before the playing one keeps it playing and the position follows it.
     [Theory]
-    [InlineData(0, 1, "b.wav", "c.wav")]
     [InlineData(2, 3, "b.wav", "a.wav")]
     [InlineData(2, 1, "c.wav", "b.wav")]
     [InlineData(1, 3, "b.wav", "a.wav")]

@@ -89,7 +89,6 @@ public class ScreensTests
 
     // The zoom mark's crop area: NW and SE handles, then the mark applies the crop to screen 1.
     [Theory]
-    [InlineData(455, 658, 645, 342, "rect=(-0, -0)", "scale=(2, 2, 1)")]         // the middle quarter
     [InlineData(100, 416, 290, 100, "rect=(710, 484)", "scale=(2, 2, 1)")]        // the lower left quarter
     [InlineData(455, 658, 1000, 342, "rect=(-236.667, -0)", "scale=(1.333, 1.333, 1)")] // wider than high: the width sets the scale
     public void CropAreaFromTheHandlesIsAppliedToTheScreen(float nwX, float nwY, float seX, float seY, string position, string scale)

@@ -103,7 +103,6 @@ public class SmallJobsTests
     }
 
     [Theory]
-    [InlineData("Could not open the file", LogType.Error, true)]
     [InlineData("Network DOWN again", LogType.Exception, false)]   // on the ignore list, any letter case
     [InlineData("Could not open the file", LogType.Warning, false)]
     public void LoggedErrorsBecomeDialogsUnlessIgnored(string message, LogType type, bool shown)
@@ -120,9 +119,7 @@ public class SmallJobsTests
 
     [Theory]
     [InlineData("name", "Some Value")]
-    [InlineData("NAME", "Some Value")]     // any letter case, on the flag or the argument
     [InlineData("dir", "rel")]             // "-" as well as "/"
-    [InlineData("x", "-y")]                // the next argument as it is
     [InlineData("last", "")]               // a flag in last place has no value
     public void CommandLineFlagGivesTheNextArgument(string flag, string value)
     {

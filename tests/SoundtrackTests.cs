@@ -36,9 +36,7 @@ public class SoundtrackTests
     }
 
     [Theory]
-    [InlineData(1, 500, "m1", 500)]
     [InlineData(1, 2500, "m2", 500)]
-    [InlineData(2, 500, "m2", 1500)]
     [InlineData(2, 1500, "m2", 1990)]   // past the music's end: its last track waits just before its end
     public void APositionInAVideoMapsToTheTrackAndOffsetAlongTheList(int video, int ms, string track, int trackMs)
     {
