@@ -1,24 +1,14 @@
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xunit;
 
 public class PlaylistTests
 {
-    static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
     // Serves one file from this machine; returns its URL.
     static string Serve(string file)
     {
-        string root = "http://127.0.0.1:" + FreePort() + "/";
+        string root = "http://127.0.0.1:" + StandIns.StandInServers.FreePort() + "/";
         var listener = new HttpListener();
         listener.Prefixes.Add(root);
         listener.Start();
@@ -82,7 +72,7 @@ public class PlaylistTests
     public void AnUnreachableUrlIsRefusedAndAddsNoEntry()
     {
         StartWith();
-        Harness.Run("click Web Video Button", "type URL Input Field http://127.0.0.1:" + FreePort() + "/gone.wav", "click Apply Button", "wait 1");
+        Harness.Run("click Web Video Button", "type URL Input Field http://127.0.0.1:" + StandIns.StandInServers.FreePort() + "/gone.wav", "click Apply Button", "wait 1");
         Assert.Contains("This URL is not valid", Harness.Run("show Message Text"));
         Harness.Run("click Cancel Button");
         Assert.Contains("error: no object", Harness.Run("show " + Item(1)));

@@ -26,7 +26,7 @@ namespace StandIns
 			return server;
 		}
 
-		static int FreePort()
+		public static int FreePort()
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
