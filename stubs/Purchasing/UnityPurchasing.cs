@@ -67,12 +67,12 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    // Test-only switch: a product marked here is paid on its next purchase; nothing else sets it.
+    // Test-only switch (internal, seen only by the tests): a product marked here is paid on its next purchase.
     public static class StoreStandIn
     {
         internal static readonly HashSet<string> paid = new HashSet<string>();
 
-        public static void MarkPaidForTest(string productId)
+        internal static void MarkPaidForTest(string productId)
         {
             paid.Add(productId);
         }
