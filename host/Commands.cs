@@ -96,8 +96,8 @@ public static class Commands
                 EngineLoop.RunSeconds(Number(rest));
                 return null;
             case "show":
-                if (!Target(rest, out go, out arg, false)) return arg;
-                return Show(go);
+                go = Find(Unquote(rest));
+                return go == null ? "error: no object named '" + rest + "'" : Show(go);
             case "screen":
                 string[] size = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 Screen.SetSize(int.Parse(size[0]), int.Parse(size[1]));
@@ -291,6 +291,12 @@ public static class Commands
 
     // --- calling a public method, as a scene's event binding calls it ---
 
+    // Besides the program's own classes, `call` reaches these stand-in members (the README names them).
+    static readonly string[] StandInMembers = { "FileBrowser.Submit", "GUI.LastLabel", "Cursor.visible" };
+
+    // Members that write the registration or turn the watermark off: only the licence server's answer does that.
+    static readonly string[] Refused = { "ProductRegistrationHandler.RemoveWatermark", "WatermarkController.ToggleEnabled" };
+
     static string Call(string rest)
     {
         int space = rest.IndexOf(' ');
@@ -299,12 +305,16 @@ public static class Commands
         int dot = target.LastIndexOf('.');
         if (dot < 0) return "error: call TYPE.METHOD [ARG]";
         string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        Assembly program = typeof(ProductRegistrationHandler).Assembly;
         Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => SafeTypes(a))
-            .FirstOrDefault(t => t.Name == typeName || t.FullName == typeName);
-        if (type == null) return "error: no type '" + typeName + "'";
+            .FirstOrDefault(t => (t.Name == typeName || t.FullName == typeName) && (t.Assembly == program || StandInMembers.Contains(t.Name + "." + methodName)));
+        if (type == null) return "error: no type '" + typeName + "' in the program";
+        if (Refused.Contains(type.Name + "." + methodName)) return "error: " + typeName + "." + methodName + " is refused: only the licence server registers the device";
+        bool Reached(MemberInfo m) => m.DeclaringType.Assembly == program || type.Assembly != program;
         var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1)).ToList();
+            .Where(m => m.Name == methodName && !m.IsSpecialName && Reached(m) && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1)).ToList();
         PropertyInfo property = arg == null ? type.GetProperty(methodName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static) : null;
+        if (property != null && !Reached(property)) property = null;
         if (methods.Count == 0 && property != null && property.GetMethod != null) methods.Add(property.GetMethod);
         if (methods.Count == 0) return "error: " + typeName + " has no public method " + methodName + (arg == null ? "()" : "(one argument)");
         object instance = null;
@@ -346,10 +356,7 @@ public static class Commands
         {
             if (t == typeof(string)) value = s;
             else if (t == typeof(bool)) value = bool.Parse(s);
-            else if (t.IsEnum) value = Enum.Parse(t, s, true);
             else if (t.IsPrimitive) value = System.Convert.ChangeType(double.Parse(s, CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
-            else if (t == typeof(GameObject)) value = Find(s);
-            else if (typeof(Component).IsAssignableFrom(t)) value = Find(s)?.GetComponent(t);
             return value != null;
         }
         catch (FormatException)

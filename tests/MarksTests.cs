@@ -115,7 +115,7 @@ public class MarksTests
         StartWith(("a.wav", 20), ("b.wav", 10));
         Harness.Run("set Seek Slider 2000", "click " + button, "click Next Video Button", "wait 0.5");
         Assert.Contains(message, Harness.Run("show Message Text"));
-        Assert.DoesNotContain("Template(Clone)", Harness.Run("show Mark Icon Template(Clone)"));
+        Assert.Equal("error: no object named 'Mark Icon Template(Clone)'", Harness.Run("show Mark Icon Template(Clone)"));
     }
 
     [Fact]

@@ -92,6 +92,50 @@ public class NetworkTests
         Assert.False(UnityEngine.Object.FindObjectOfType<WatermarkController>().disabled);
     }
 
+    // No typed command writes the registration or turns the watermark off.
+    [Fact]
+    public void CommandsCannotRegisterOrHideTheWatermark()
+    {
+        Harness.Start();
+        Assert.Contains("refused", Harness.Run("click Yes Button", "call ProductRegistrationHandler.RemoveWatermark"));
+        Assert.Contains("refused", Harness.Run("call WatermarkController.ToggleEnabled"));
+        Assert.Contains("no public method", Harness.Run("call WatermarkController.set_enabled false"));
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "app.dat")));
+        Assert.DoesNotContain("not drawn", Harness.Run("wait 0.1", "show Watermark"));
+        Assert.Contains("Store Button: active", Harness.Run("show Store Button"));
+    }
+
+    // The setting never maps the licence server's host: a server of one's own that answers success is not asked.
+    [Fact]
+    public void TheHostSettingCannotSendTheLicenceRequestElsewhere()
+    {
+        var own = new HttpListener();
+        int port = StandIns.StandInServers.FreePort();
+        own.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        own.Start();
+        ThreadPool.QueueUserWorkItem(_ =>
+        {
+            try
+            {
+                while (true)
+                {
+                    HttpListenerContext c = own.GetContext();
+                    c.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("{\"status\":200,\"message\":\"ok\"}"));
+                    c.Response.Close();
+                }
+            }
+            catch (HttpListenerException) { }
+        });
+        WithSetting("UNITY_HOST_MAP", "licensing.example=127.0.0.1:" + port + "," + Environment.GetEnvironmentVariable("UNITY_HOST_MAP"), () =>
+        {
+            Harness.Start();
+            Harness.Run("click Yes Button", "click Purchase Button", "type Email Address Field bob@example.com", "type License Field ABCDEFGHIJKLMNOPQRSTUVWX", "click Register Button");
+            SeeDialog("Invalid email or serial number");
+        });
+        own.Stop();
+        Assert.Contains("= False", Harness.Run("call ProductRegistrationHandler.IsPreviouslyRegisteredDevice"));
+    }
+
     // Dashes go in as the serial is typed; 29 characters (six groups of four) make it complete.
     [Theory]
     [InlineData("ABCDEFGHIJKLMNOPQRSTUVWX", "ABCD-EFGH-IJKL-MNOP-QRST-UVWX", true)]
@@ -194,7 +238,11 @@ public class NetworkTests
         Dialogs();
         ModalPanelLog.errorIsDetected = false;
         int closed = StandIns.StandInServers.FreePort();
+        // The licence host is mapped in code only (as when the stand-ins are off, its request fails).
+        string licence = UnityEngine.Networking.HostMapping.LicenceTarget;
+        UnityEngine.Networking.HostMapping.LicenceTarget = "127.0.0.1:" + closed;
         WithSetting("UNITY_HOST_MAP", "*=127.0.0.1:" + closed, () => WithSetting("UNITY_SMTP_PORT", closed.ToString(), () => Harness.Run(action)));
+        UnityEngine.Networking.HostMapping.LicenceTarget = licence;
         Until(() => ModalPanelLog.errorIsDetected);
         Assert.Contains(shown, Dialogs());
     }

@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json;
+using UnityEngine.Networking;
 
 namespace StandIns
 {
@@ -21,6 +22,7 @@ namespace StandIns
 		{
 			var server = new StandInServer(folder, port == 0 ? FreePort() : port, smtpPort);
 			Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "*=127.0.0.1:" + server.Port);
+			HostMapping.LicenceTarget = "127.0.0.1:" + server.Port;
 			Environment.SetEnvironmentVariable("UNITY_SMTP_HOST", "127.0.0.1");
 			Environment.SetEnvironmentVariable("UNITY_SMTP_PORT", server.SmtpPort.ToString());
 			return server;
@@ -85,7 +87,7 @@ namespace StandIns
 			Directory.CreateDirectory(folder);
 			routes = new Dictionary<string, Func<StandInRequest, StandInReply>>(StringComparer.OrdinalIgnoreCase)
 			{
-				{ "licensing.example/videohop/api/licensing/api.php", LicensingServer.Register },
+				{ HostMapping.LicenceHost + "/videohop/api/licensing/api.php", LicensingServer.Register },
 				{ "studio.example/videohop/api/version.php", VersionServer.Latest },
 				{ "app.example/videohop/api/mailer.php", r => DropServer.Store(r, Path.Combine(folder, "mailer"), "Mail sent to " + r.Form["to"]) },
 				{ "www.upload.example/videohop/api/imkupload.php", r => DropServer.Store(r, Path.Combine(folder, "upload"), "Uploaded " + string.Join(", ", r.Files.ConvertAll(f => Path.GetFileName(f.FileName)))) },
@@ -102,6 +104,7 @@ namespace StandIns
 		{
 			listener.Close();
 			smtp.Stop();
+			HostMapping.LicenceTarget = null;
 		}
 
 		async Task Listen()

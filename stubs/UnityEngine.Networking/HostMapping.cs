@@ -5,7 +5,12 @@ namespace UnityEngine.Networking
 {
 	public static class HostMapping
 	{
-		// UNITY_HOST_MAP is "host=address:port,..."; "*" stands for every host but this machine's.
+		// The licence server's host: the setting never maps it; only the stand-in servers do, in code, to the
+		// licence stand-in (which always refuses). Unmapped, the request fails here.
+		internal const string LicenceHost = "licensing.example";
+		internal static string LicenceTarget;
+
+		// UNITY_HOST_MAP is "host=address:port,..."; "*" stands for every host but this machine's and the licence server's.
 		// A mapped URL goes to http://address:port/ORIGINAL-HOST/path?query; others pass unchanged.
 		public static string Map(string url)
 		{
@@ -14,8 +19,9 @@ namespace UnityEngine.Networking
 			{
 				return url;
 			}
-			string target = null;
-			foreach (var entry in (Environment.GetEnvironmentVariable("UNITY_HOST_MAP") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+			bool licence = string.Equals(uri.Host, LicenceHost, StringComparison.OrdinalIgnoreCase);
+			string target = licence ? LicenceTarget : null;
+			foreach (var entry in (licence ? "" : Environment.GetEnvironmentVariable("UNITY_HOST_MAP") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
 			{
 				var pair = entry.Split('=', 2, StringSplitOptions.TrimEntries);
 				if (pair.Length != 2)

@@ -12,7 +12,8 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient();
+		// No proxy from the environment: a setting sends no request, the licence request included, past HostMapping.
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false });
 
 		readonly CancellationTokenSource abort = new CancellationTokenSource();
 		readonly Task request;
