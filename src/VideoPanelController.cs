@@ -332,6 +332,9 @@ public class VideoPanelController : MonoBehaviour
 		LoadSessionVideo(fileName, uid);
 	}
 
+    // The delayed load last started: a newer one or removing the last entry stops it.
+    private Coroutine playlistLoad;
+
     /// <summary>
     /// Unloads the main panel and detaches any webcam texture that is showing on it, matched by its
     /// ToString form, so that SetVideo(string, int) finds the panel free.
@@ -349,7 +352,8 @@ public class VideoPanelController : MonoBehaviour
         }
         videoPanels[0].videoScreenTransparency.gameObject.SetActive(true);
 
-        StartCoroutine(LoadVideoFromPlaylist(fileName, uid));
+        if (playlistLoad != null) StopCoroutine(playlistLoad);
+        playlistLoad = StartCoroutine(LoadVideoFromPlaylist(fileName, uid));
     }
 
     /// <summary>
@@ -581,6 +585,7 @@ public class VideoPanelController : MonoBehaviour
 							LoadSessionVideo(playlist[playlistPosition].fileName, playlist[playlistPosition].uid);
 						} else {
 							Debug.Log("all videos removed");
+							if (playlistLoad != null) StopCoroutine(playlistLoad);
 							videoPanels[0].videoScreenTransparency.gameObject.SetActive(false);
 							videoPanels[0].videoPanelHandler.Unload();
                             videoPanels[0].displayUGui._defaultTexture = videoPanelDefaultTexture;

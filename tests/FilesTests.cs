@@ -44,6 +44,21 @@ public class FilesTests
         Assert.Contains("m.wav", Harness.Run("show Music Info Button(Clone)"));
     }
 
+    // Removing the playing later entry in the reset starts a delayed load of an earlier one, which must not take the screen.
+    [Fact]
+    public void OpeningAFileWhileALaterEntryPlaysBringsBackItsMarks()
+    {
+        MarksTests.StartWith(("a.wav", 20), ("b.wav", 10), ("clip.wav", 10));
+        Harness.Run("set Seek Slider 2000", "click Jump Mark Button", "set Seek Slider 8000", "click Mark Apply Button");
+        Save("talk");
+        Messages();
+        Harness.Run("click Video Playlist item(Clone)#3", "wait 0.5");
+        Open(Path.Combine(Harness.Data, "talk.imk"));
+        Assert.Contains("Start: 00:02.0\\nEnd: 00:08.0", Harness.Run("show Mark Info Button(Clone)"));
+        Harness.Run("set Seek Slider 1000", "click Play Pause Toggle", "wait 1.5");
+        Assert.Matches(@"a\.wav"" time=8\d{3} ", Harness.Run("show Video Screen 1"));
+    }
+
     [Theory]
     [InlineData("talk.IMK", "talk.IMK")]
     public void SaveAddsTheExtensionOnlyWhenMissing(string typed, string written)

@@ -29,7 +29,7 @@ namespace RenderHeads.Media.AVProVideo
 
         MediaPlayerEvent events;
         // Playback state: not copied by Instantiate, so a copy opens its own media.
-        [NonSerialized] bool loaded, playing, started, finished, muted;
+        [NonSerialized] bool loaded, playing, started, finished, muted, seeking;
         [NonSerialized] int readyCount, width, height;
         [NonSerialized] float durationMs, positionMs, volume = 1f, playbackRate = 1f;
         [NonSerialized] ErrorCode pendingError = ErrorCode.None;
@@ -97,6 +97,8 @@ namespace RenderHeads.Media.AVProVideo
 
         void Update()
         {
+            // A seek is taken up on the next frame.
+            seeking = false;
             if (pendingError != ErrorCode.None)
             {
                 ErrorCode code = pendingError;
@@ -195,11 +197,12 @@ namespace RenderHeads.Media.AVProVideo
         public bool IsPlaying() { return playing; }
         public bool IsPaused() { return loaded && !playing && !finished; }
         public bool IsFinished() { return finished; }
-        public bool IsSeeking() { return false; }
+        public bool IsSeeking() { return seeking; }
 
         public void Seek(float timeMs)
         {
             positionMs = Mathf.Clamp(timeMs, 0f, durationMs);
+            seeking = true;
             if (positionMs < durationMs) finished = false;
         }
 
