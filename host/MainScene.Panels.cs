@@ -142,7 +142,8 @@ public static partial class MainScene
 
         void Dialogs()
         {
-            // The mark dialogue; children 5 and 6 are the add and edit variants that IntellimarkController switches.
+            // The mark dialogue; child 4 is what VideoAlignmentTool hides while it runs (not the confirm button, which its steps use),
+            // children 5 and 6 are the add and edit variants that IntellimarkController switches (Use Existing only in the edit one).
             confirm = Ui<IntellimarkConfirmDialogue>("Mark Confirm Dialogue", C, typeof(Image));
             Stretch(confirm);
             Transform D = confirm.transform;
@@ -156,12 +157,18 @@ public static partial class MainScene
             Button apply = Btn("Mark Apply Button", D, null);
             Set(confirm, "confirmButton", apply);
             Set(confirm, "buttonLabel", Label("Button Label", apply.transform, "OK"));
-            Set(confirm, "useExistingButton", Btn("Use Existing Button", D, "Keep"));
-            UnityAction[] cancel = { imc.Cancel, editor.ResetAllMenuStates, Show(confirm.gameObject, false) };
-            Btn("Cancel Mark Button", Ui("Add Buttons", D).transform, "Cancel", cancel);
-            Btn("Cancel Edit Button", Off(Ui("Edit Buttons", D)).transform, "Cancel", cancel);
+            Ui<Image>("Button Divider", D);
+            // Cancel also undoes what ConfigureForSpeedSelection and ConfigureForCropAndZoom set, as their confirm handlers do.
+            Mask mask = panels[0].maskRect.GetComponent<Mask>();
+            UnityAction[] cancel = { imc.Cancel, editor.ResetAllMenuStates, Show(confirm.gameObject, false),
+                () => playPause.interactable = true, () => seek.interactable = true, Show(cropArea, false), () => mask.enabled = true };
+            GameObject add = Ui("Add Buttons", D), edit = Off(Ui("Edit Buttons", D));
+            Btn("Cancel Mark Button", add.transform, "Cancel", cancel);
+            Set(confirm, "useExistingButton", Btn("Use Existing Button", edit.transform, "Keep"));
+            // Cancelling an edit goes back to the add variant, as confirming one does in IntellimarkController.
+            Btn("Cancel Edit Button", edit.transform, "Cancel", cancel.Concat(new[] { Show(add, true), Show(edit, false) }).ToArray());
             Set(confirm, "cropAreaBorder", cropArea);
-            Set(confirm, "videoPanelMask", panels[0].maskRect.GetComponent<Mask>());
+            Set(confirm, "videoPanelMask", mask);
             Set(confirm, "playPauseToggle", playPause);
             Set(confirm, "seekSlider", seek);
             Set(confirm, "videoPanelController", vpc);
@@ -179,6 +186,7 @@ public static partial class MainScene
 
             // Fullscreen: the footer with its fades, the click and hover areas, and both handlers.
             fullscreenContainer = Off(Ui("Fullscreen Container", C, typeof(CanvasGroup), typeof(UiFadeController), typeof(PointerEnterHandler), typeof(PointerExitHandler)));
+            Size(fullscreenContainer.transform, 1725, 100); // the footer: the 1665 slider and the fullscreen button narrowed to 60
             controlsFade = fullscreenContainer.GetComponent<UiFadeController>();
             Set(controlsFade, "autoFadeOut", true);
             Set(controlsFade, "autoFadeOutTime", 3f);
@@ -223,6 +231,7 @@ public static partial class MainScene
             Set(holo, "backgroundColorFullScreen", Color.black);
             Set(holo, "videoContainer", videoContainer);
             GameObject holoContainer = Ui("Holo Fullscreen Container", C, typeof(CanvasGroup));
+            Stretch(holoContainer.transform);
             Set(holo, "fsContainer", Rect(holoContainer));
             Set(holo, "uiToggleSpriteSwitcher", playPause.GetComponent<UiToggleSpriteSwitcher>());
             Set(holo, "videoPanelController", vpc);
@@ -230,10 +239,12 @@ public static partial class MainScene
             Set(holo, "bottomPanel", Rect(bottomPanel));
             Set(holo, "markerAndTimestampPanel", Rect(markerPanel));
             Set(holo, "annotationDisplay", Rect(annotationText.transform.parent));
-            Set(holo, "videoContainerFS", new FullScreenHandler_Holo.RectInfo { sizeDelta = new Vector2(1920, 1080) });
-            Set(holo, "watermarkFS", new FullScreenHandler_Holo.RectInfo { anchoredPosition = new Vector2(-45, 225) });
-            foreach (string part in new[] { "bottomPanelFS", "markerAndTimestampPanelFS", "annotationDisplayFS" })
-                Set(holo, part, new FullScreenHandler_Holo.RectInfo { parent = holoContainer.transform });
+            // Full screen: the stretched video container with no offsets; the other parts keep their sizes, placed in the
+            // full-screen container, the watermark raised as FullScreenHandler_MM raises it.
+            Set(holo, "videoContainerFS", new FullScreenHandler_Holo.RectInfo());
+            Set(holo, "watermarkFS", new FullScreenHandler_Holo.RectInfo(Rect(watermark)) { anchoredPosition = new Vector2(-45, 225) });
+            foreach (var (part, rt) in new[] { ("bottomPanelFS", Rect(bottomPanel)), ("markerAndTimestampPanelFS", Rect(markerPanel)), ("annotationDisplayFS", Rect(annotationText.transform.parent)) })
+                Set(holo, part, new FullScreenHandler_Holo.RectInfo(rt) { parent = holoContainer.transform });
 
             modal = Ui<ModalPanel>("Modal Panel", C, typeof(CanvasGroup), typeof(UiFadeController));
             Set(modal.GetComponent<UiFadeController>(), "startFadedOut", false);
@@ -301,18 +312,21 @@ public static partial class MainScene
             Transform optionList = Ui("Webcam Options Content", options.transform).transform;
             webcamInfo = Ui("Webcam Info Button", mm.transform, typeof(Image), typeof(Button), typeof(CanvasGroup));
             webcamInfo.GetComponent<Button>().onClick.AddListener(Show(options, true));
-            Off(Ui<RawImage>("Webcam Image", webcamInfo.transform).gameObject);
+            Transform webcamImage = Off(Ui<RawImage>("Webcam Image", webcamInfo.transform).gameObject).transform;
             Label("Webcam Placeholder Text", webcamInfo.transform, "Select a webcam");
             Ui<Image>("Webcam Frame", webcamInfo.transform);
             Label("Webcam Name Text", webcamInfo.transform, "Webcam");
             // Child indices as VideoInfoButtonController reads them: 0 preview, 1 placeholder, 3 label, 9 remove.
+            // The button takes the playlist's first entry as the background video (usable while there is one, see Wire); its remove button clears it.
             mirrorVideoInfo = Ui("Mirror Mimic Video Info Button", mm.transform, typeof(Image), typeof(Button), typeof(CanvasGroup));
+            mirrorVideoInfo.GetComponent<Button>().interactable = false;
+            mirrorVideoInfo.GetComponent<Button>().onClick.AddListener(() => videoButtons.HandleMirrorMimicRemoveButton(true));
             Off(Ui<RawImage>("Video Preview", mirrorVideoInfo.transform).gameObject);
             Label("Video Placeholder Text", mirrorVideoInfo.transform, "Select a background video");
             Ui<Image>("Video Frame", mirrorVideoInfo.transform);
             Label("Background Video Label", mirrorVideoInfo.transform, "Background Video");
             for (int i = 4; i < 9; i++) Ui<Image>("Video Info Part " + i, mirrorVideoInfo.transform);
-            Off(Btn("Remove Background Video Button", mirrorVideoInfo.transform, "Remove").gameObject);
+            Off(Btn("Remove Background Video Button", mirrorVideoInfo.transform, "Remove", () => videoButtons.HandleMirrorMimicRemoveButton(false)).gameObject);
             GameObject option = Ui("Mirror Webcam Option", optionList, typeof(Image), typeof(Button));
             Ui<RawImage>("Mirror Webcam Preview", option.transform);
             Label("Mirror Webcam Name", option.transform, "");
@@ -321,8 +335,9 @@ public static partial class MainScene
             Off(option);
             Button exitFullscreen = Btn("Exit Fullscreen Button", mm.transform, "Exit", fullscreen.ToggleFullscreen);
             Set(Add<UiButtonOnClickController>(exitFullscreen.gameObject), "button", exitFullscreen);
-            Btn("Rotate Webcam Button", mm.transform, "Rotate", mirror.RotateWebcamPanel);
-            Btn("Close Webcam Button", mm.transform, "Close", mirror.CloseCurrentWebcamTexture);
+            // In the webcam image that SelectWebcam shows and CloseCurrentWebcamTexture hides: only while a webcam is selected.
+            Btn("Rotate Webcam Button", webcamImage, "Rotate", mirror.RotateWebcamPanel);
+            Btn("Close Webcam Button", webcamImage, "Close", mirror.CloseCurrentWebcamTexture);
             Set(mirror, "webcamInfoButton", webcamInfo);
             Set(mirror, "webcamOptionPrefab", option);
             Set(mirror, "mainCanvas", canvas);
@@ -475,12 +490,16 @@ public static partial class MainScene
             Off(audioImage.gameObject);
             vpc.videoPanels = panels;
             Set(vpc, "intellimarkButtons", markButtonsBar);
+            // With no video these start as DefineMaxLengthVideoHandler leaves them.
+            foreach (Selectable s in markButtonsBar.Concat(new Selectable[] { seek, addMusicButton })) s.interactable = false;
             Set(vpc, "soundtrackAddMusicButton", addMusicButton);
             Set(vpc, "videoInfoButtonController", videoButtons);
             Set(vpc, "playlistController", playlist);
             ((UnityEvent)Get(vpc, "onFirstVideoSelected")).AddListener(() => nextButton.interactable = previousButton.interactable = false);
             ((UnityEvent)Get(vpc, "onSecondVideoSelected")).AddListener(() => nextButton.interactable = previousButton.interactable = true);
             ((UnityEvent)Get(vpc, "onNoVideosLoaded")).AddListener(editor.ShowSelectVideoPanel);
+            ((UnityEvent)Get(vpc, "onFirstVideoSelected")).AddListener(() => mirrorVideoInfo.GetComponent<Button>().interactable = true);
+            ((UnityEvent)Get(vpc, "onNoVideosLoaded")).AddListener(() => mirrorVideoInfo.GetComponent<Button>().interactable = false);
             Set(vpc, "playPauseToggle", playPause);
             Set(vpc, "loadingIcon", loadingIcon);
             Set(vpc, "scrubTimeDisplay", scrub);

@@ -125,8 +125,10 @@ public static partial class MainScene
         void Video()
         {
             Ui<Image>("Background", C);
-            videoContainer = Rect(Ui("Video Container", C));
-            Size(videoContainer, 1420, 968);
+            // Stretched (1420x968 on a 1920x1080 screen), so FullScreenHandler_MM's fullscreen offsets of 2 past each edge fill the screen.
+            videoContainer = Stretch(Ui("Video Container", C).transform);
+            videoContainer.offsetMin = new Vector2(250, 56);
+            videoContainer.offsetMax = new Vector2(-250, -56);
             panelContainer = Ui("Video Panel Container", videoContainer, typeof(VerticalLayoutGroup));
             Stretch(panelContainer.transform);
             var defaultTexture = new Texture2D(16, 9) { name = "Default Video Texture" };
@@ -182,6 +184,7 @@ public static partial class MainScene
         void Playback()
         {
             bottomPanel = Ui("Bottom Panel", C);
+            Size(bottomPanel.transform, 1620, 100);
             sliderContainer = Ui("Video Slider Container", bottomPanel.transform);
             Size(sliderContainer.transform, 1500, 40);
             seek = Sld("Seek Slider", sliderContainer.transform, 0, 0, 0, vpc.SeekAll);
@@ -228,8 +231,13 @@ public static partial class MainScene
             Btn("Fast Forward Button", pc, null, vpc.ToggleFastForward);
 
             // Child 1 of the marker bar holds the icons (FullScreenHandler_MM); the template has its label at child 1.
+            // The bar spans its parent but for the fullscreen button's width at the right, as FullScreenHandler_MM sets it (1500 of 1620).
             markerBar = Ui("Marker Bar", bottomPanel.transform);
-            Size(markerBar.transform, 1500, 40);
+            RectTransform bar = Rect(markerBar);
+            bar.anchorMin = new Vector2(0, 0.5f);
+            bar.anchorMax = new Vector2(1, 0.5f);
+            bar.offsetMin = new Vector2(0, -20);
+            bar.offsetMax = new Vector2(-120, 20);
             Ui<Image>("Marker Bar Background", markerBar.transform);
             GameObject iconContainer = Ui("Mark Icon Container", markerBar.transform);
             Size(iconContainer.transform, 1500, 40);

@@ -13,7 +13,10 @@ public class LayoutTests
     public void FullscreenButtonMovesTheControlsIntoTheFooterAndBackWithFades()
     {
         Start();
-        Harness.Run("type Local Address Input " + Harness.Wav("a.wav", 3), "click Apply Button", "wait 0.3", "click Fullscreen Button");
+        Harness.Run("type Local Address Input " + Harness.Wav("a.wav", 3), "click Apply Button", "wait 0.3");
+        string windowed = Harness.Run("show Video Container", "show Marker Bar");
+        Harness.Run("click Fullscreen Button");
+        Assert.Contains("offsetMin=(-2, -2) offsetMax=(2, 2)", Harness.Run("show Video Container"));
         Assert.StartsWith("Playback Controls: active", Harness.Run("show Fullscreen Container/Playback Controls"));
         Assert.Contains("size=(1665, 40)", Harness.Run("show Video Slider Container"));
         Assert.Contains("rect=(-45, 225)", Harness.Run("show Watermark"));
@@ -28,7 +31,7 @@ public class LayoutTests
         Assert.Contains("Playback Controls: active", Harness.Run("show Bottom Panel/Playback Controls"));
         Assert.Contains("Marker Bar: active", Harness.Run("show Bottom Panel/Marker Bar"));
         Assert.Contains("size=(1500, 40)", Harness.Run("show Video Slider Container"));
-        Assert.Contains("size=(1420, 968)", Harness.Run("show Video Container"));
+        Assert.Equal(windowed, Harness.Run("show Video Container", "show Marker Bar"));
         Assert.Contains("size=(120, 60)", Harness.Run("show Fullscreen Button"));
         Assert.Contains("rect=(-45, 45)", Harness.Run("show Watermark"));
     }
@@ -38,14 +41,18 @@ public class LayoutTests
     public void EscapeLeavesHoloFullscreenAndRestoresTheWindowedLayout()
     {
         Start();
+        string windowed = Harness.Run("show Video Container");
         Harness.Run("click Holo Fullscreen Button");
-        Assert.Contains("size=(1920, 1080)", Harness.Run("show Video Container"));
-        Assert.Contains("Bottom Panel: active", Harness.Run("show Holo Fullscreen Container/Bottom Panel"));
+        Assert.Contains("offsetMin=(0, 0) offsetMax=(0, 0)", Harness.Run("show Video Container"));
+        Assert.Contains("size=(1620, 100)", Harness.Run("show Holo Fullscreen Container/Bottom Panel"));
+        Assert.Contains("size=(100, 100)", Harness.Run("show Holo Fullscreen Container/Marker And Timestamp Panel"));
+        Assert.Contains("size=(100, 100)", Harness.Run("show Holo Fullscreen Container/Annotation Display"));
+        Assert.Contains("rect=(-45, 225) size=(100, 100)", Harness.Run("show Watermark"));
         Harness.Run("drag Seek Slider 10 10 20 20", "key Escape");
-        Assert.Contains("size=(1420, 968)", Harness.Run("show Video Container"));
+        Assert.Equal(windowed, Harness.Run("show Video Container"));
         Assert.Contains("Bottom Panel: active", Harness.Run("show Main Canvas/Bottom Panel"));
         Harness.Run("click Holo Fullscreen Button");
-        Assert.Contains("size=(1920, 1080)", Harness.Run("show Video Container"));
+        Assert.Contains("offsetMin=(0, 0) offsetMax=(0, 0)", Harness.Run("show Video Container"));
     }
 
     [Theory]

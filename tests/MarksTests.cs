@@ -79,6 +79,21 @@ public class MarksTests
         Assert.Contains("offsetMax=(-200, -100)", Harness.Run("show Zoom Mark Crop Area"));
     }
 
+    // Cancel undoes what the speed and crop dialogues lock and show; a new mark's dialogue (after a cancelled edit too) has no Use Existing.
+    [Fact]
+    public void CancelLeavesPlaybackUsableAndTheCropAreaHidden()
+    {
+        StartWith(Video);
+        Harness.Run("click Loop Mark Button", "set Seek Slider 6000", "click Mark Apply Button", "click Mark Info Button(Clone)/Edit Mark Button", "click Cancel Edit Button");
+        Harness.Run("click Speed Mark Button");
+        Assert.Contains("hidden by a parent", Harness.Run("show Use Existing Button"));
+        Harness.Run("click Cancel Mark Button", "click Zoom Mark Button", "click Cancel Mark Button");
+        Assert.Contains("interactable=True", Harness.Run("show Play Pause Toggle"));
+        Assert.Contains("interactable=True", Harness.Run("show Seek Slider"));
+        Assert.StartsWith("Zoom Mark Crop Area: inactive", Harness.Run("show Zoom Mark Crop Area"));
+        Assert.DoesNotContain("disabled: Mask", Harness.Run("show Video Panel 1"));
+    }
+
     [Fact]
     public void EditReplacesTheEntryAndDeleteRemovesIt()
     {

@@ -134,12 +134,26 @@ public class ScreensTests
         Assert.Contains("Cam B", Harness.Run("show Mirror Webcam Option(Clone)#2/Mirror Webcam Name"));
     }
 
+    // The background video button waits for a playlist entry and its remove button clears it; the webcam controls wait for a webcam.
+    [Fact]
+    public void MirrorMimicControlsWaitForWhatTheyActOn()
+    {
+        string video = Start("Cam A");
+        Assert.Contains("not interactable", Harness.Run("click Mirror Mimic Video Info Button"));
+        Assert.Contains("not shown", Harness.Run("click Close Webcam Button"));
+        AddVideo(video);
+        Harness.Run("click Mirror Mimic Video Info Button");
+        Assert.StartsWith("Video Preview: active", Harness.Run("show Video Preview"));
+        Harness.Run("click Remove Background Video Button");
+        Assert.StartsWith("Video Preview: inactive", Harness.Run("show Video Preview"));
+    }
+
     [Fact]
     public void AlignmentToolTakesFourMarkersThenMovesAndScalesTheScreen()
     {
         AddVideo(Start("Cam A"));
         Harness.Run("wait 3.5", "click Webcam Info Button", "click Mirror Webcam Option(Clone)",
-            "call VideoInfoButtonController.HandleMirrorMimicRemoveButton true", "click Video Alignment Button");
+            "click Mirror Mimic Video Info Button", "click Video Alignment Button");
         string[] steps = { "top of the person in the webcam", "bottom of the person in the webcam", "top of the person in the background", "bottom of the person in the background" };
         string[] drags = { "500 500 500 700", "500 500 500 100", "500 500 600 600", "500 500 600 400" };
         for (int i = 0; i < 4; i++)

@@ -15,6 +15,19 @@ public class SoundtrackTests
 
     static string Music() => Harness.Run("show Music Player");
 
+    // Before any video, Add Music, the seek slider and the mark buttons start as the code leaves them with no video.
+    [Fact]
+    public void AddMusicSeekAndMarkButtonsWaitForAVideo()
+    {
+        Harness.Start();
+        Harness.Run("click Yes Button");
+        Assert.Contains("not interactable", Harness.Run("click Add Music Button"));
+        Assert.Contains("interactable=False", Harness.Run("show Seek Slider"));
+        Assert.Contains("interactable=False", Harness.Run("show Jump Mark Button"));
+        Harness.Run("type Local Address Input " + Harness.Wav("a.wav", 3), "click Apply Button", "wait 0.3");
+        Assert.Contains("interactable=True", Harness.Run("show Add Music Button"));
+    }
+
     static string Item(int n) => "Music Info Button(Clone)#" + n;
 
     [Fact]
