@@ -405,7 +405,7 @@ public static class Commands
             parts.Add("texture=" + Quote(shown.name) + (shown is WebCamTexture cam ? " webcam=" + Quote(cam.deviceName) + " playing=" + cam.isPlaying : ""));
         if (go.GetComponent<CanvasGroup>() is CanvasGroup group) parts.Add(F("alpha={0}", group.alpha));
         if (go.transform is RectTransform rt) parts.Add(F("rect=({0}, {1}) size=({2}, {3})", rt.anchoredPosition.x, rt.anchoredPosition.y, rt.sizeDelta.x, rt.sizeDelta.y)
-            + (rt.anchorMin == rt.anchorMax ? "" : F(" offsetMin=({0}, {1}) offsetMax=({2}, {3})", rt.offsetMin.x, rt.offsetMin.y, rt.offsetMax.x, rt.offsetMax.y))
+            + (rt.anchorMin == rt.anchorMax ? "" : F(" offsetMin=({0}, {1}) offsetMax=({2}, {3}) stretched to ({4}, {5})", rt.offsetMin.x, rt.offsetMin.y, rt.offsetMax.x, rt.offsetMax.y, rt.rect.width, rt.rect.height))
             + (rt.pivot == new Vector2(0.5f, 0.5f) ? "" : F(" pivot=({0}, {1})", rt.pivot.x, rt.pivot.y)));
         if (go.transform.localScale != Vector3.one) parts.Add(F("scale=({0}, {1}, {2})", go.transform.localScale.x, go.transform.localScale.y, go.transform.localScale.z));
         Vector3 euler = go.transform.localRotation.eulerAngles;
