@@ -44,13 +44,12 @@ public class FilesTests
         Assert.Contains("m.wav", Harness.Run("show Music Info Button(Clone)"));
     }
 
-    [Theory]
-    [InlineData("talk.IMK", "talk.IMK")]
-    public void SaveAddsTheExtensionOnlyWhenMissing(string typed, string written)
+    [Fact]
+    public void SaveAddsTheExtensionOnlyWhenMissing()
     {
         MarksTests.StartWith(("a.wav", 20));
-        Save(typed);
-        Assert.Equal(new[] { written }, Directory.GetFiles(Harness.Data, typed + "*").Select(Path.GetFileName));
+        Save("talk.IMK");
+        Assert.Equal(new[] { "talk.IMK" }, Directory.GetFiles(Harness.Data, "talk.IMK*").Select(Path.GetFileName));
     }
 
     // The replacement takes the playlist id the player gives it, so its marks stay with it.

@@ -31,14 +31,14 @@ public class MarksTests
 
     // Both times are rounded to whole seconds: an end in the same second as the start is refused too.
     [Theory]
-    [InlineData("Jump Mark Button", 4600, 5400, true)]
-    [InlineData("Loop Mark Button", 4000, 3000, true)]
-    public void AnEndBeforeTheStartIsRefused(string button, int start, int end, bool refused)
+    [InlineData("Jump Mark Button", 4600, 5400)]
+    [InlineData("Loop Mark Button", 4000, 3000)]
+    public void AnEndBeforeTheStartIsRefused(string button, int start, int end)
     {
         StartWith(("a.wav", 20));
         Harness.Run("set Seek Slider " + start, "click " + button, "set Seek Slider " + end, "click Mark Apply Button");
-        Assert.Equal(refused, Harness.Run("show Message Text").Contains("select an end point that is after the start point"));
-        Assert.Equal(!refused, Harness.Run("show Mark Info Button(Clone)").Contains("Start:"));
+        Assert.Contains("select an end point that is after the start point", Harness.Run("show Message Text"));
+        Assert.DoesNotContain("Start:", Harness.Run("show Mark Info Button(Clone)"));
     }
 
     [Fact]
@@ -53,16 +53,15 @@ public class MarksTests
         Assert.Contains("rate=1", Harness.Run("show Video Screen 1"));
     }
 
-    // The loop from 4 s to 6 s plays its span again as many times as chosen.
-    [Theory]
-    [InlineData("3x", 3)]
-    public void LoopRepeatsItsCount(string count, int repeats)
+    // The loop from 4 s to 6 s plays its span again three times, so 12 s from 3 s end at 9 s, not 15 s.
+    [Fact]
+    public void LoopRepeatsItsCount()
     {
         StartWith(("a.wav", 20));
-        Harness.Run("set Seek Slider 4000", "click Loop Mark Button", "set Seek Slider 6000", "set Loop Count Dropdown " + count, "click Mark Apply Button");
-        Assert.Contains("Looping: " + repeats + "x", Harness.Run("show Mark Info Button(Clone)"));
+        Harness.Run("set Seek Slider 4000", "click Loop Mark Button", "set Seek Slider 6000", "set Loop Count Dropdown 3x", "click Mark Apply Button");
+        Assert.Contains("Looping: 3x", Harness.Run("show Mark Info Button(Clone)"));
         Harness.Run("set Seek Slider 3000", "click Play Pause Toggle", "wait 12");
-        Assert.InRange(Time(), 15000 - 2000 * repeats - 300, 15000 - 2000 * repeats + 300);
+        Assert.InRange(Time(), 8700, 9300);
     }
 
     // The edit path restores the crop area from the saved offsets in the order AddMark wrote them.
@@ -77,6 +76,20 @@ public class MarksTests
         Assert.DoesNotContain("scale=(1, 1, 1)", Harness.Run("show Video Screen 1"));
         Harness.Run("click Play Pause Toggle", "click Mark Info Button(Clone)/Edit Mark Button");
         Assert.Contains("offsetMax=(-200, -100)", Harness.Run("show Zoom Mark Crop Area"));
+    }
+
+    // While paused only crop marks are checked: a scrub back resets the crop, a scrub past both marks crops at the normal rate.
+    [Fact]
+    public void APausedScrubActsOnCropMarksOnly()
+    {
+        StartWith(Video);
+        Harness.Run("set Seek Slider 2000", "click Speed Mark Button", "set Speed Dropdown 2x", "click Mark Apply Button");
+        Harness.Run("set Seek Slider 10000", "click Zoom Mark Button", "drag NE Corner 500 500 300 400", "click Mark Apply Button");
+        Harness.Run("set Seek Slider 5000", "wait 0.1");
+        Assert.DoesNotContain("scale=(1.115", Harness.Run("show Video Screen 1"));
+        Harness.Run("set Seek Slider 12000", "wait 0.1");
+        Assert.Contains("scale=(1.115, 1.115, 1)", Harness.Run("show Video Screen 1"));
+        Assert.Contains("rate=1", Harness.Run("show Video Screen 1"));
     }
 
     [Fact]

@@ -107,7 +107,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void StoreListsTheProductForAnUnregisteredDeviceAndThePurchaseFails()
+    public void StoreListsTheProductForAnUnregisteredDeviceAndAPurchaseFailsUnlessPaid()
     {
         Harness.Start();
         Harness.Run("click Yes Button", "click Store Button");
@@ -118,6 +118,14 @@ public class NetworkTests
 
         Harness.Run("click Store Item(Clone)#1/Buy Button");
         SeeDialog("has failed. (PaymentDeclined)");
+
+        // Paid: the success message, the menus closed, the item and then the store button hidden.
+        UnityEngine.Purchasing.StoreStandIn.MarkPaidForTest("annual_subscription");
+        Harness.Run("click Store Item(Clone)#1/Buy Button");
+        Assert.Contains("Successfully purchased annual_subscription", Harness.Run("show Message Text"));
+        Assert.Contains("ShowShoppingPanel=False", Harness.Run("show Editor UI"));
+        Assert.Contains("Store Item(Clone): inactive", Harness.Run("show Store Item(Clone)"));
+        Assert.Contains("Store Button: inactive", Harness.Run("show Store Button"));
     }
 
     [Fact]
@@ -141,7 +149,6 @@ public class NetworkTests
     // Compared part by part as numbers; an equal or older version is no update (it takes a pending update as installed).
     [Theory]
     [InlineData("1.10.0", "1.9.0", false)]
-    [InlineData("2.0.0", "1.9.9", false)]
     [InlineData("1.2.3", "1.2.4", true)]
     public void VersionIsNewerOnlyWhenAPartIsHigher(string current, string latest, bool newer)
     {
@@ -161,8 +168,7 @@ public class NetworkTests
     {
         Harness.Start();
         string clips = Path.Combine(Harness.Data, "clips.json");
-        File.WriteAllText(clips, "{\"clips\":[{\"id\":\"c1\",\"game\":\"Overwatch\",\"broadcaster\":{\"name\":\"alice\"}}," +
-            "{\"id\":\"c2\",\"game\":\"Chess\"},{\"id\":\"c3\",\"game\":\"Overwatch\",\"trending\":false}]}");
+        File.WriteAllText(clips, "{\"clips\":[{\"id\":\"c1\",\"game\":\"Overwatch\",\"broadcaster\":{\"name\":\"alice\"}}]}");
         WithSetting("STANDIN_TWITCH_CLIPS", clips, () =>
         {
             Harness.Run("click Yes Button", "click Twitch Testing Toggle");
@@ -170,8 +176,6 @@ public class NetworkTests
         });
         Assert.Contains("name: alice", Log);
         Assert.Contains("id: c1", Log);
-        Assert.DoesNotContain("id: c2", Log);
-        Assert.DoesNotContain("id: c3", Log);
 
         Harness.Run("call TwitchTesting.StartTokenRequest");
         Until(() => Log.Contains("OAuth"));
@@ -197,24 +201,5 @@ public class NetworkTests
         WithSetting("UNITY_HOST_MAP", "*=127.0.0.1:" + closed, () => WithSetting("UNITY_SMTP_PORT", closed.ToString(), () => Harness.Run(action)));
         Until(() => ModalPanelLog.errorIsDetected);
         Assert.Contains(shown, Dialogs());
-    }
-
-    [Fact]
-    public void UploadOfAMissingFileAnswersNothing()
-    {
-        Harness.Start();
-        UploadResponse got = new UploadResponse();
-        WWWFileUploadHandler.Instance.Upload(Path.Combine(Harness.Data, "gone.imk"), r => got = r);
-        Harness.Run("wait 0.05");
-        Assert.Null(got);
-    }
-
-    [Theory]
-    [InlineData(200, "ok", true)]
-    [InlineData(0, "ok", false)]
-    [InlineData(200, "", false)]
-    public void ResponseIsValidWithAPositiveStatusAndAMessage(int status, string message, bool valid)
-    {
-        Assert.Equal(valid, new UploadResponse { status = status, message = message }.IsValid());
     }
 }

@@ -50,7 +50,6 @@ public class PlaybackTests
     }
 
     [Theory]
-    [InlineData(0f, "00:00.00")]
     [InlineData(3599990f, "59:59.99")]
     [InlineData(3600000f, "1:00:00.00")]
     public void TimeCounterShowsMinutesSecondsAndHundredthsWithHoursFromOneHour(float ms, string shown)

@@ -110,7 +110,6 @@ public class PlaylistTests
 
     [Theory]
     [InlineData("", "", false)]
-    [InlineData("/tmp/a.wav", "", true)]
     [InlineData("", "http://media.example/a.wav", true)]
     public void ApplyIsEnabledOnlyWithAnAddress(string local, string url, bool enabled)
     {

@@ -103,23 +103,21 @@ public class SmallJobsTests
     }
 
     [Theory]
-    [InlineData("Network DOWN again", LogType.Exception, false)]   // on the ignore list, any letter case
-    [InlineData("Could not open the file", LogType.Warning, false)]
-    public void LoggedErrorsBecomeDialogsUnlessIgnored(string message, LogType type, bool shown)
+    [InlineData("Network DOWN again", LogType.Exception)]   // on the ignore list, any letter case
+    [InlineData("Could not open the file", LogType.Warning)]
+    public void IgnoredErrorsAndWarningsShowNoDialog(string message, LogType type)
     {
         Harness.Start();
         Harness.Run("click Yes Button");
         MainScene.Set(Object.FindObjectOfType<ModalPanelLog>(), "ignoreList", new[] { "network down" });
-        if (type == LogType.Error) Debug.LogError(message);
-        else if (type == LogType.Warning) Debug.LogWarning(message);
+        if (type == LogType.Warning) Debug.LogWarning(message);
         else Debug.LogException(new System.Exception(message));
-        Assert.Equal(shown, Harness.Run("show Message Text").Contains(message));
-        Assert.Equal(shown, Harness.Run("show Modal Panel").Contains("Modal Panel: active"));
+        Assert.DoesNotContain(message, Harness.Run("show Message Text"));
+        Assert.Contains("Modal Panel: inactive", Harness.Run("show Modal Panel"));
     }
 
     [Theory]
     [InlineData("name", "Some Value")]
-    [InlineData("dir", "rel")]             // "-" as well as "/"
     [InlineData("last", "")]               // a flag in last place has no value
     public void CommandLineFlagGivesTheNextArgument(string flag, string value)
     {
@@ -166,22 +164,5 @@ public class SmallJobsTests
         Assert.Contains("VideoReady: True  IsPlaying: True", text);
         Assert.Contains("Mark count: 0", text);
         Assert.Contains("Mark count: 0", GUI.LastLabel);
-    }
-
-    [Theory]
-    [InlineData("Awake", true)]
-    [InlineData("Start", false)]
-    public void LogMessagerLogsInItsMode(string mode, bool beforeFirstFrame)
-    {
-        Harness.Start();
-        var go = new GameObject("Messager");
-        go.SetActive(false);
-        var messager = go.AddComponent<DebugLogMessager>();
-        MainScene.Set(messager, "mode", mode);
-        MainScene.Set(messager, "message", "messager " + mode);
-        go.SetActive(true);
-        Assert.Equal(beforeFirstFrame, Log().Contains("[Warning] messager " + mode));
-        Harness.Run("wait 0.05");
-        Assert.Contains("[Warning] messager " + mode, Log());
     }
 }

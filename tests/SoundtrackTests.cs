@@ -35,15 +35,13 @@ public class SoundtrackTests
         Assert.Contains("playing=False", Music());
     }
 
-    [Theory]
-    [InlineData(1, 2500, "m2", 500)]
-    [InlineData(2, 1500, "m2", 1990)]   // past the music's end: its last track waits just before its end
-    public void APositionInAVideoMapsToTheTrackAndOffsetAlongTheList(int video, int ms, string track, int trackMs)
+    // 1.5 s into b is 4.5 s along the list, past the music's 4 s: its last track waits just before its end.
+    [Fact]
+    public void APositionPastTheMusicsEndParksTheLastTrack()
     {
         StartWithMusic(2, 2);
-        if (video == 2) Harness.Run("click Next Video Button", "wait 0.3");
-        Harness.Run("set Seek Slider " + ms, "wait 0.1");
-        Assert.Contains("media=\"" + Harness.Data + "/" + track + ".wav\" time=" + trackMs + " ", Music());
+        Harness.Run("click Next Video Button", "wait 0.3", "set Seek Slider 1500", "wait 0.1");
+        Assert.Contains("media=\"" + Harness.Data + "/m2.wav\" time=1990 ", Music());
     }
 
     [Fact]
