@@ -93,7 +93,6 @@ public static partial class MainScene
             Btn("Feedback Button", help.transform, "Feedback", help.SendFeedback);
             Btn("Website Button", help.transform, "Website", help.DirectToWebsite);
             Btn("Demo Video Button", help.transform, "Demo", help.PlayDemoVideo);
-            Ui("Playlist Panel", E);
 
             // The store: products listed into the holder from its template (title, buy button with price and hidden id, description).
             GameObject shop = Ui("Shopping Panel", E);

@@ -3,12 +3,8 @@ namespace RenderHeads.Media.AVProVideo
 {
     public interface IMediaControl
     {
-        void Play();
         void Pause();
-        void Stop();
         bool IsPlaying();
-        bool IsPaused();
-        bool IsFinished();
         bool IsSeeking();
         void Seek(float timeMs);
         void SeekFast(float timeMs);
@@ -18,8 +14,6 @@ namespace RenderHeads.Media.AVProVideo
         float GetPlaybackRate();
         void SetVolume(float volume);
         float GetVolume();
-        void MuteAudio(bool mute);
-        bool IsMuted();
         void CloseVideo();
         // Playing, volume, mute and rate as the audio output reads them.
         bool cec();
@@ -32,7 +26,5 @@ namespace RenderHeads.Media.AVProVideo
     {
         float GetDurationMs();
         float GetDuration();
-        int GetVideoWidth();
-        int GetVideoHeight();
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
@@ -15,7 +14,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
@@ -88,11 +86,6 @@ namespace UnityEngine.Purchasing
         {
             this.listener = listener;
             this.products = products;
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(products.WithID(productId));
         }
 
         public void InitiatePurchase(Product product)

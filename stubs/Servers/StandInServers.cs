@@ -16,10 +16,10 @@ namespace StandIns
 	public static class StandInServers
 	{
 		// Starts the servers and points every outside host (UNITY_HOST_MAP) and the SMTP path
-		// (UNITY_SMTP_HOST / UNITY_SMTP_PORT) at them. Port 0 takes a free port.
-		public static StandInServer Start(string folder, int port = 0, int smtpPort = 0)
+		// (UNITY_SMTP_HOST / UNITY_SMTP_PORT) at them, each on a free port.
+		public static StandInServer Start(string folder)
 		{
-			var server = new StandInServer(folder, port == 0 ? FreePort() : port, smtpPort);
+			var server = new StandInServer(folder, FreePort());
 			Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "*=127.0.0.1:" + server.Port);
 			Environment.SetEnvironmentVariable("UNITY_SMTP_HOST", "127.0.0.1");
 			Environment.SetEnvironmentVariable("UNITY_SMTP_PORT", server.SmtpPort.ToString());
@@ -48,9 +48,7 @@ namespace StandIns
 
 	public class StandInFile
 	{
-		public string Field;
 		public string FileName;
-		public string ContentType;
 		public byte[] Contents;
 	}
 
@@ -78,7 +76,7 @@ namespace StandIns
 		public int SmtpPort { get { return smtp.Port; } }
 		public string Folder { get; private set; }
 
-		internal StandInServer(string folder, int port, int smtpPort)
+		internal StandInServer(string folder, int port)
 		{
 			Folder = folder;
 			Port = port;
@@ -94,7 +92,7 @@ namespace StandIns
 			};
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
-			smtp = new SmtpServer(Path.Combine(folder, "smtp"), smtpPort);
+			smtp = new SmtpServer(Path.Combine(folder, "smtp"), 0);
 			Task.Run(Listen);
 		}
 
@@ -205,8 +203,7 @@ namespace StandIns
 				}
 				else
 				{
-					var type = Regex.Match(headers, @"Content-Type:\s*([^\r\n]*)", RegexOptions.IgnoreCase);
-					request.Files.Add(new StandInFile { Field = name, FileName = fileName, ContentType = type.Success ? type.Groups[1].Value : null, Contents = contents });
+					request.Files.Add(new StandInFile { FileName = fileName, Contents = contents });
 				}
 				at = next;
 			}

@@ -32,12 +32,9 @@ namespace UnityEngine.EventSystems
                 return m_DefaultInput;
             }
         }
-
-        public abstract void Process();
     }
 
     public class StandaloneInputModule : BaseInputModule
     {
-        public override void Process() { }
     }
 }

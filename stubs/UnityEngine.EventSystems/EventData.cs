@@ -3,11 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual void Reset() { m_Used = false; }
-        public virtual void Use() { m_Used = true; }
-        public virtual bool used { get { return m_Used; } }
     }
 
     public class BaseEventData : AbstractEventData
@@ -20,12 +15,6 @@ namespace UnityEngine.EventSystems
         }
 
         public BaseInputModule currentInputModule { get { return m_EventSystem.currentInputModule; } }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem.currentSelectedGameObject; }
-            set { m_EventSystem.SetSelectedGameObject(value, this); }
-        }
     }
 
     public class PointerEventData : BaseEventData
@@ -33,16 +22,13 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2
+            Right = 1
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
             eligibleForClick = false;
-            pointerId = -1;
             clickCount = 0;
-            useDragThreshold = true;
             dragging = false;
             button = InputButton.Left;
         }
@@ -54,35 +40,19 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
     }
 
-    public enum MoveDirection
-    {
-        Left,
-        Up,
-        Right,
-        Down,
-        None
-    }
-
     public class AxisEventData : BaseEventData
     {
-        public Vector2 moveVector { get; set; }
-        public MoveDirection moveDir { get; set; }
-
         public AxisEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            moveVector = Vector2.zero;
-            moveDir = MoveDirection.None;
         }
     }
 

@@ -39,12 +39,8 @@ namespace UnityEngine.EventSystems
         IEndDragHandler,
         IDropHandler,
         IScrollHandler,
-        IUpdateSelectedHandler,
         ISelectHandler,
-        IDeselectHandler,
-        IMoveHandler,
-        ISubmitHandler,
-        ICancelHandler
+        IDeselectHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }

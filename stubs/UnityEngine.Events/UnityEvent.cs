@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
@@ -17,11 +16,6 @@ namespace UnityEngine.Events
         protected void AddCall(Delegate call)
         {
             m_Calls.Add(call);
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            m_Calls.RemoveAll(c => c.Equals(call));
         }
 
         // The listeners as they are when Invoke starts; listeners added or removed meanwhile apply next time.
@@ -40,7 +34,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {
@@ -53,7 +46,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -65,21 +57,12 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (var call in GetCalls())
-                ((UnityAction<T0, T1>)call)(arg0, arg1);
-        }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {

@@ -1,11 +1,11 @@
-// Stand-in for Unity's UnityEngine.UI.Button: a left click or submit on an active, interactable button invokes onClick.
+// Stand-in for Unity's UnityEngine.UI.Button: a left click on an active, interactable button invokes onClick.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -29,11 +29,6 @@ namespace UnityEngine.UI
         {
             if (eventData.button != PointerEventData.InputButton.Left)
                 return;
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             Press();
         }
     }

@@ -34,21 +34,17 @@ namespace UnityEngine.UI
         public class DropdownEvent : UnityEvent<int> { }
 
         [SerializeField] private Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
         [SerializeField] private int m_Value;
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
         public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get { return m_CaptionImage; } set { m_CaptionImage = value; RefreshShownValue(); } }
 
         public List<OptionData> options
         {
             get { return m_Options; }
             set { m_Options = value; RefreshShownValue(); }
         }
-
-        public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public int value
         {
@@ -83,12 +79,6 @@ namespace UnityEngine.UI
 
             if (m_CaptionText)
                 m_CaptionText.text = data.text ?? "";
-
-            if (m_CaptionImage)
-            {
-                m_CaptionImage.sprite = data.image;
-                m_CaptionImage.enabled = (m_CaptionImage.sprite != null);
-            }
         }
 
         public void AddOptions(List<OptionData> options)

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         // The renderer's tint that CrossFadeColor/CrossFadeAlpha set; it multiplies color on screen.
         private Color m_CrossFadeColor = Color.white;
@@ -15,12 +14,6 @@ namespace UnityEngine.UI
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         public RectTransform rectTransform

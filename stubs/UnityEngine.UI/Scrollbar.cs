@@ -18,12 +18,6 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        public ScrollEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         // Found by UiSetterHelper through reflection: the first non-public two-parameter Set.
         void Set(float input, bool sendCallback = true)
         {

@@ -9,19 +9,13 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_NormalColor;
         [SerializeField] private Color m_HighlightedColor;
-        [SerializeField] private Color m_PressedColor;
-        [SerializeField] private Color m_SelectedColor;
         [SerializeField] private Color m_DisabledColor;
         [SerializeField] private float m_ColorMultiplier;
-        [SerializeField] private float m_FadeDuration;
 
         public Color normalColor { get { return m_NormalColor; } set { m_NormalColor = value; } }
         public Color highlightedColor { get { return m_HighlightedColor; } set { m_HighlightedColor = value; } }
-        public Color pressedColor { get { return m_PressedColor; } set { m_PressedColor = value; } }
-        public Color selectedColor { get { return m_SelectedColor; } set { m_SelectedColor = value; } }
         public Color disabledColor { get { return m_DisabledColor; } set { m_DisabledColor = value; } }
         public float colorMultiplier { get { return m_ColorMultiplier; } set { m_ColorMultiplier = value; } }
-        public float fadeDuration { get { return m_FadeDuration; } set { m_FadeDuration = value; } }
 
         public static ColorBlock defaultColorBlock
         {
@@ -30,11 +24,8 @@ namespace UnityEngine.UI
                 var c = new ColorBlock();
                 c.m_NormalColor = new Color(1f, 1f, 1f, 1f);
                 c.m_HighlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f);
-                c.m_PressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f);
-                c.m_SelectedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f);
                 c.m_DisabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f);
                 c.m_ColorMultiplier = 1f;
-                c.m_FadeDuration = 0.1f;
                 return c;
             }
         }
@@ -44,22 +35,13 @@ namespace UnityEngine.UI
     {
         public enum Transition
         {
-            None,
-            ColorTint,
-            SpriteSwap,
-            Animation
+            ColorTint
         }
 
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; DoStateTransition(); }
-        }
 
         public ColorBlock colors
         {
@@ -71,12 +53,6 @@ namespace UnityEngine.UI
         {
             get { return m_TargetGraphic; }
             set { m_TargetGraphic = value; DoStateTransition(); }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
         }
 
         public bool interactable
@@ -110,12 +86,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         protected override void OnEnable()

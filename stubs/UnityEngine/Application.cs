@@ -8,11 +8,11 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+		IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
 	public static class Application
@@ -42,10 +42,7 @@ namespace UnityEngine
 
 		public static string version => Environment.GetEnvironmentVariable("UNITY_APP_VERSION") is string v && v != "" ? v : "1.0.0";
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isEditor => false;
 		public static bool isMobilePlatform => false;
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static readonly List<string> OpenedURLs = new List<string>();
 

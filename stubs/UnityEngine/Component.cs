@@ -14,21 +14,15 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
-		public string tag { get => go.tag; set => go.tag = value; }
 		internal override string GetName() => go != null ? go.name : base.GetName();
 		internal override void SetName(string value) { if (go != null) go.name = value; else base.SetName(value); }
 		public bool CompareTag(string t) => go.tag == t;
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
 
 		internal virtual bool IsEnabled => true;
 
@@ -148,7 +142,6 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray()) if (c.Runs(routine)) c.Stop();
 		}
 
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
 		public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));

@@ -10,41 +10,10 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public virtual void Reset() { }
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -101,7 +70,7 @@ namespace UnityEngine
 			waitingFor = null;
 			atEndOfFrame = y is WaitForEndOfFrame;
 			resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : 0;
-			if (y is Coroutine || y is CustomYieldInstruction || (y != null && IsDoneProperty(y.GetType()) != null))
+			if (y is Coroutine || (y != null && IsDoneProperty(y.GetType()) != null))
 				waitingFor = y;
 			else if (y is IEnumerator nested)
 				waitingFor = owner.StartCoroutine(nested);
@@ -122,7 +91,6 @@ namespace UnityEngine
 			{
 				case null: return true;
 				case Coroutine c: return c.done;
-				case CustomYieldInstruction y: return !y.keepWaiting;
 				default: return (bool)IsDoneProperty(waitingFor.GetType()).GetValue(waitingFor);
 			}
 		}

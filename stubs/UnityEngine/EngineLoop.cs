@@ -48,12 +48,6 @@ namespace UnityEngine
 
 		public static void RunSeconds(float seconds) => RunFrames(Mathf.CeilToInt(seconds / FixedStep - 1e-4f));
 
-		// Sends OnApplicationFocus(hasFocus) to every running component, as the engine does when the window gains or loses focus.
-		public static void SendApplicationFocus(bool hasFocus)
-		{
-			foreach (MonoBehaviour mb in Running(Components())) mb.Message("OnApplicationFocus", hasFocus);
-		}
-
 		public static void Reset()
 		{
 			Deferring = false;
@@ -95,7 +89,6 @@ namespace UnityEngine
 		static double scaled, unscaled;
 		public static float time => (float)scaled;
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup => (float)unscaled;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
@@ -105,14 +98,13 @@ namespace UnityEngine
 			frameCount++;
 			deltaTime = step * timeScale;
 			scaled += (double)step * timeScale;
-			unscaledDeltaTime = step;
 			unscaled += step;
 		}
 
 		internal static void Reset()
 		{
 			scaled = unscaled = 0;
-			deltaTime = unscaledDeltaTime = 0;
+			deltaTime = 0;
 			frameCount = 0;
 			timeScale = 1f;
 		}

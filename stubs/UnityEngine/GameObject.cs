@@ -9,12 +9,10 @@ namespace UnityEngine
 	{
 		static readonly List<GameObject> live = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
-		internal bool keepOnLoad;
 		internal bool active = true;
 
 		public string tag { get; set; } = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, Type.EmptyTypes) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -35,7 +33,6 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> Live() => live.ToArray();
 		internal static void Register(IEnumerable<GameObject> objects) => live.AddRange(objects);
-		internal static void Unregister(GameObject go) => live.Remove(go);
 
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
@@ -63,15 +60,12 @@ namespace UnityEngine
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.UpdateActivation();
 		}
 
-		public bool CompareTag(string t) => tag == t;
-
 		// --- Components ---
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
 				if (type == typeof(RectTransform) && !(transform is RectTransform)) transform.BecomeRect();
@@ -90,7 +84,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
@@ -106,31 +99,7 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children) Collect(child.gameObject, type, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		public Component GetComponentInParent(Type type, bool includeInactive)
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-				if ((includeInactive || t.gameObject.activeInHierarchy) && t.gameObject.GetComponent(type) is Component c) return c;
-			return null;
-		}
-
 		// --- Find ---
-		public static GameObject Find(string name)
-		{
-			if (name.Contains('/'))
-			{
-				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-				foreach (GameObject root in live.Where(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy))
-				{
-					Transform t = root.transform.Find(parts[1]);
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			return live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
-
 		public static GameObject[] FindGameObjectsWithTag(string tag) => live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
 		// --- Destruction ---
@@ -147,7 +116,7 @@ namespace UnityEngine
 
 		internal static void DestroyAll(bool includeKept)
 		{
-			foreach (GameObject go in live.Where(g => g.transform.parent == null && (includeKept || !g.keepOnLoad)).ToArray())
+			foreach (GameObject go in live.Where(g => g.transform.parent == null).ToArray())
 				go.DestroyNow();
 			if (includeKept) live.Clear();
 		}

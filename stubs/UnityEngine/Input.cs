@@ -25,52 +25,44 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-		static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-		static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; private set; }
 
-		// --- set by the host: a press shows in GetKeyDown on the next frame, a release in GetKeyUp ---
+		// --- set by the host: a press shows in GetKeyDown on the next frame ---
 		public static void SetKey(KeyCode key, bool isDown)
 		{
 			if (isDown && held.Add(key)) pressed.Add(key);
-			if (!isDown && held.Remove(key)) released.Add(key);
+			if (!isDown) held.Remove(key);
 		}
 
-		public static void SetMouseButton(int button, bool isDown) => SetKey(KeyCode.Mouse0 + button, isDown);
 		public static void SetMousePosition(Vector3 position) => mousePosition = position;
 
 		internal static void NextFrame()
 		{
 			down = pressed;
-			up = released;
 			pressed = new HashSet<KeyCode>();
-			released = new HashSet<KeyCode>();
 		}
 
 		internal static void Reset()
 		{
 			held.Clear();
-			pressed.Clear(); released.Clear(); down.Clear(); up.Clear();
+			pressed.Clear(); down.Clear();
 			mousePosition = Vector3.zero;
 		}
 
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetKeyDown(string name) => GetKeyDown(KeyNamed(name));
 
 		// Unity's key names are the KeyCode names in lower case ("escape", "left shift").
 		static KeyCode KeyNamed(string name) => Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k
 			: throw new ArgumentException("Input Key named: " + name + " is unknown");
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 	}
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
 	}
 
@@ -100,22 +92,16 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorMode { Auto = 0, ForceSoftware = 1 }
+	public enum CursorMode { Auto = 0 }
 
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;
-		public static Texture2D texture { get; private set; }
-		public static Vector2 hotspot { get; private set; }
-		public static CursorMode mode { get; private set; }
 
-		internal static void Reset() { visible = true; texture = null; }
+		internal static void Reset() { visible = true; }
 
 		public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode cursorMode)
 		{
-			texture = tex;
-			Cursor.hotspot = hotspot;
-			mode = cursorMode;
 		}
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal virtual string GetName() => objectName;
 		internal virtual void SetName(string value) => objectName = value;
 
-		public int GetInstanceID() => instanceId;
 		public override int GetHashCode() => instanceId;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
@@ -36,17 +35,12 @@ namespace UnityEngine
 
 		// --- Instantiate ---
 		public static Object Instantiate(Object original) => Instantiate(original, null, false);
-		public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Copy(original, parent, instantiateInWorldSpace, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copy(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Copy(original, parent, true, position, rotation);
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Copy(original, parent, instantiateInWorldSpace);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate(original, parent, false);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
-		static Object Copy(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+		static Object Copy(Object original, Transform parent, bool worldStays)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -62,12 +56,7 @@ namespace UnityEngine
 			root.name = source.name + "(Clone)";
 			Transform t = root.transform, from = source.transform;
 			t.Reparent(parent);
-			if (position.HasValue)
-			{
-				t.position = position.Value;
-				t.rotation = rotation.Value;
-			}
-			else if (parent == null || worldStays) t.PlaceInWorld(from.position, from.rotation, from.lossyScale);
+			if (parent == null || worldStays) t.PlaceInWorld(from.position, from.rotation, from.lossyScale);
 			GameObject.Register(cloner.created);
 			root.UpdateActivation();
 			return original is Component c ? (Object)cloner.Map(c) : root;
@@ -88,12 +77,6 @@ namespace UnityEngine
 		}
 
 		internal virtual void DestroyNow() => destroyed = true;
-
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-		}
 
 		// --- Find ---
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));

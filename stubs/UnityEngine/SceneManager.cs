@@ -6,17 +6,11 @@ using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
+	public enum LoadSceneMode { Single = 0 }
 
 	public static class SceneManager
 	{
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-		static Scene active = new Scene { name = "" };
 		static (string name, LoadSceneMode mode)? pending;
 
 		// The host registers how each scene that the code loads is built (what Unity's scene files hold).
@@ -24,8 +18,6 @@ namespace UnityEngine.SceneManagement
 		{
 			builders[sceneName] = build;
 		}
-
-		public static Scene GetActiveScene() => active;
 
 		// Inside a frame the load happens when the frame ends, as Unity loads on the next frame; outside, at once.
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -52,7 +44,6 @@ namespace UnityEngine.SceneManagement
 		{
 			if (mode == LoadSceneMode.Single) GameObject.DestroyAll(false);
 			var before = new HashSet<GameObject>(GameObject.Live());
-			active = new Scene { name = sceneName };
 			EngineLoop.Deferring = true;
 			try
 			{
@@ -76,7 +67,6 @@ namespace UnityEngine.SceneManagement
 		internal static void Reset()
 		{
 			pending = null;
-			active = new Scene { name = "" };
 		}
 	}
 }

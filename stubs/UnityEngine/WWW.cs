@@ -1,7 +1,6 @@
 // Stand-in for Unity's legacy UnityEngine.WWW (engine: not rebuilt; a real HTTP request through HttpClient, hosts mapped by HostMapping).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -18,7 +17,6 @@ namespace UnityEngine
 		readonly Task request;
 		byte[] body = new byte[0];
 		string failure;
-		Dictionary<string, string> received = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, (byte[])null, null)
 		{
@@ -31,7 +29,6 @@ namespace UnityEngine
 		// A null postData makes a GET, as in Unity; headers are sent as given.
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, HostMapping.Map(url));
 			if (postData != null)
 			{
@@ -59,7 +56,6 @@ namespace UnityEngine
 				using (var response = await client.SendAsync(message, abort.Token).ConfigureAwait(false))
 				{
 					body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					received = response.Headers.Concat(response.Content.Headers).ToDictionary(h => h.Key, h => string.Join(", ", h.Value));
 					if (!response.IsSuccessStatusCode)
 					{
 						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -79,8 +75,6 @@ namespace UnityEngine
 			request.Wait();
 		}
 
-		public string url { get; private set; }
-
 		public bool isDone
 		{
 			get { return request.IsCompleted; }
@@ -91,19 +85,9 @@ namespace UnityEngine
 			get { Wait(); return failure; }
 		}
 
-		public byte[] bytes
-		{
-			get { Wait(); return body; }
-		}
-
 		public string text
 		{
 			get { Wait(); return new UTF8Encoding(false).GetString(body).TrimStart('\uFEFF'); }
-		}
-
-		public Dictionary<string, string> responseHeaders
-		{
-			get { Wait(); return received; }
 		}
 
 		public void Dispose()

@@ -23,15 +23,8 @@ namespace uFileBrowser
                 Custom,
             }
 
-            public string Name;
-            public BookMarkType Type;
-            public string Path;
-
             public BookMark(string name, BookMarkType type, string path)
             {
-                Name = name;
-                Type = type;
-                Path = path;
             }
         }
 
@@ -55,7 +48,6 @@ namespace uFileBrowser
         public string Title { get; set; }
         public string DefaultPath { get; set; }
         public string CurrentPath { get; private set; } = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-        public bool IsLoadMode { get; private set; }
 
         public void SetCurrentPath(string path)
         {
@@ -64,7 +56,6 @@ namespace uFileBrowser
 
         public void SetLoadMode(bool loadMode)
         {
-            IsLoadMode = loadMode;
         }
 
         public void GoUpOneDirectory()
