@@ -223,7 +223,14 @@ public class VideoPanelController : MonoBehaviour
     public void SetVideo(string filePath = null)
     {
         // A webcam entry's texture is named as its file name follows "Webcam Stream:".
-        if (filePath != null && filePath.StartsWith("Webcam Stream:")) webcamTextures.Add(new WebCamTexture { name = filePath.Substring("Webcam Stream:".Length), deviceName = filePath.Substring("Webcam Stream: ".Length) });
+        if (filePath != null && filePath.StartsWith("Webcam Stream:"))
+        {
+            webcamTextures.Add(new WebCamTexture
+            {
+                name = filePath.Substring("Webcam Stream:".Length),
+                deviceName = filePath.Substring("Webcam Stream: ".Length)
+            });
+        }
         if (onVideoSet != null) onVideoSet.Invoke(filePath, playlistUniqueId, videoPanels[0]);
 
         panelIndex = 0;

@@ -1,19 +1,13 @@
-// Stand-in for the operating system's own file dialogs (not to be had here): each dialog takes its
-// answer from Answers, which the host or a test fills; with none queued the user cancelled.
-using System.Collections.Generic;
+// Stand-in for the operating system's own file dialogs (not to be had here): each dialog answers
+// as if the user cancelled. Nothing in the scene opens them (its file dialogs are the in-app browser).
 
 /// <summary>
 /// A filter of the file dialog: its label and the extensions it shows.
 /// </summary>
 public class dj
 {
-    public string Name;
-    public string[] Extensions;
-
     public dj(string name, string[] extensions)
     {
-        Name = name;
-        Extensions = extensions;
     }
 }
 
@@ -22,15 +16,13 @@ public class dj
 /// </summary>
 public static class dk
 {
-    public static readonly Queue<string[]> Answers = new Queue<string[]>();
-
     public static string[] bye(string title, string directory, dj[] filters, bool multiselect)
     {
-        return Answers.Count > 0 ? Answers.Dequeue() : new string[0];
+        return new string[0];
     }
 
     public static string byh(string title, string directory, string defaultName, dj[] filters)
     {
-        return Answers.Count > 0 ? Answers.Dequeue()[0] : "";
+        return "";
     }
 }

@@ -7,14 +7,7 @@ public static class ev
 {
     static readonly Dictionary<string, string> mimeTypes = new Dictionary<string, string>
     {
-        { ".imk", "text/imk" },
-        { ".mp4", "video/mp4" },
-        { ".mov", "video/quicktime" },
-        { ".mp3", "audio/mpeg" },
-        { ".wav", "audio/wav" },
-        { ".png", "image/png" },
-        { ".jpg", "image/jpeg" },
-        { ".txt", "text/plain" }
+        { ".imk", "text/imk" }
     };
 
     public static string cjs(string extension)
