@@ -59,13 +59,12 @@ public class FilesTests
         Assert.Matches(@"a\.wav"" time=8\d{3} ", Harness.Run("show Video Screen 1"));
     }
 
-    [Theory]
-    [InlineData("talk.IMK", "talk.IMK")]
-    public void SaveAddsTheExtensionOnlyWhenMissing(string typed, string written)
+    [Fact]
+    public void SaveAddsTheExtensionOnlyWhenMissing()
     {
         MarksTests.StartWith(("a.wav", 20));
-        Save(typed);
-        Assert.Equal(new[] { written }, Directory.GetFiles(Harness.Data, typed + "*").Select(Path.GetFileName));
+        Save("talk.IMK");
+        Assert.Equal(new[] { "talk.IMK" }, Directory.GetFiles(Harness.Data, "talk.IMK*").Select(Path.GetFileName));
     }
 
     // The replacement takes the playlist id the player gives it, so its marks stay with it.
