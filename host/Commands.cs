@@ -189,19 +189,12 @@ public static class Commands
 
     static PointerEventData Pointer(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
     {
-        var hit = new RaycastResult { gameObject = go, screenPosition = Input.mousePosition };
         return new PointerEventData(EventSystem.current)
         {
             button = button,
             pointerEnter = go,
-            pointerPress = go,
-            rawPointerPress = go,
-            pointerCurrentRaycast = hit,
-            pointerPressRaycast = hit,
+            pointerCurrentRaycast = new RaycastResult { gameObject = go },
             position = Input.mousePosition,
-            pressPosition = Input.mousePosition,
-            clickCount = 1,
-            eligibleForClick = true,
         };
     }
 
@@ -236,13 +229,12 @@ public static class Commands
         EngineLoop.Frame();
 
         Input.SetMousePosition(to);
-        data.delta = to - from;
         data.position = to;
         ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
         EngineLoop.Frame();
 
         data.pointerEnter = drop;
-        data.pointerCurrentRaycast = new RaycastResult { gameObject = drop, screenPosition = to };
+        data.pointerCurrentRaycast = new RaycastResult { gameObject = drop };
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.ExecuteHierarchy(drop, data, ExecuteEvents.dropHandler);
         ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);

@@ -29,7 +29,7 @@ namespace RenderHeads.Media.AVProVideo
 
         MediaPlayerEvent events;
         // Playback state: not copied by Instantiate, so a copy opens its own media.
-        [NonSerialized] bool loaded, playing, started, finished, muted, seeking;
+        [NonSerialized] bool loaded, playing, started, finished, seeking;
         [NonSerialized] int readyCount, width, height;
         [NonSerialized] float durationMs, positionMs, volume = 1f, playbackRate = 1f;
         [NonSerialized] ErrorCode pendingError = ErrorCode.None;
@@ -195,8 +195,6 @@ namespace RenderHeads.Media.AVProVideo
         }
 
         public bool IsPlaying() { return playing; }
-        public bool IsPaused() { return loaded && !playing && !finished; }
-        public bool IsFinished() { return finished; }
         public bool IsSeeking() { return seeking; }
 
         public void Seek(float timeMs)
@@ -213,17 +211,13 @@ namespace RenderHeads.Media.AVProVideo
         public float GetPlaybackRate() { return playbackRate; }
         public void SetVolume(float value) { volume = value; }
         public float GetVolume() { return volume; }
-        public void MuteAudio(bool mute) { muted = mute; }
-        public bool IsMuted() { return muted; }
         bool IMediaControl.cec() { return playing; }
         float IMediaControl.ceu() { return volume; }
-        bool IMediaControl.ces() { return muted; }
+        bool IMediaControl.ces() { return false; } // nothing mutes the player
         float IMediaControl.cep() { return playbackRate; }
 
         // Known once the ready events start, as a player reports it; 0 straight after opening.
         public float GetDurationMs() { return readyCount > 0 ? durationMs : 0f; }
         public float GetDuration() { return GetDurationMs(); }
-        public int GetVideoWidth() { return width; }
-        public int GetVideoHeight() { return height; }
     }
 }

@@ -27,23 +27,14 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            eligibleForClick = false;
-            clickCount = 0;
             dragging = false;
             button = InputButton.Left;
         }
 
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public bool eligibleForClick { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
@@ -65,7 +56,5 @@ namespace UnityEngine.EventSystems
             get { return m_GameObject; }
             set { m_GameObject = value; }
         }
-
-        public Vector2 screenPosition;
     }
 }
