@@ -69,9 +69,10 @@ public class DragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHandler
     public void DropScreen(PointerEventData eventData) {
         if (pickedUp) {
             dropObject = eventData.pointerEnter;
-            // Dropping back on its own panel just restores it; otherwise the screen in the target
-            // panel moves into the source panel and the two swap.
-            if (dropObject == previousParent.gameObject) {
+            // Dropping back on its own panel, or on anything that is not a screen, just restores
+            // it; otherwise the screen in the target panel moves into the source panel and the two
+            // swap.
+            if (dropObject == null || dropObject == previousParent.gameObject || dropObject.GetComponent<VideoScreenTransparency>() == null) {
                 clickedObject.transform.SetParent(previousParent);
                 RestorePosition();
             }
@@ -129,7 +130,7 @@ public class DragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHandler
             // The index is shifted by one, so the first child under the parent is not an entry.
             // The drop target must hold a DisplayUGUI for the new path to load.
             string newPath = VideoInfoButtonController.videoInfoButtons[previousSiblingIndex - 1].FilePath;
-            videoPanelController.SetWebcamVideo(newPath, dropObject.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>());
+            if (dropObject != null) videoPanelController.SetWebcamVideo(newPath, dropObject.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>());
             // The entry always returns to its list place; only the path is handed to the target
             // screen.
             clickedObject.transform.SetParent(previousParent);

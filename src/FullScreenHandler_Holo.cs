@@ -127,7 +127,7 @@ public class FullScreenHandler_Holo : MonoBehaviour
     {
         onWindowed.Invoke();
         isFullScreen = false;
-        background.CrossFadeColor(backgroundColorDefault, 0.5f, true, true);
+        background.CrossFadeColor(Color.white, 0.5f, true, true);
         videoContainerDefault.SetRectTransform(videoContainer, false);
         watermarkDefault.SetRectTransform(watermark, false);
         bottomPanelDefault.SetRectTransform(bottomPanel);

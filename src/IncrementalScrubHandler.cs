@@ -22,6 +22,7 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
     [SerializeField]
     private VideoPanelController videoPanelController;
     private bool pointerIsDown;
+    private Coroutine continuousIncrement;
 
     public void OnPointerDown(PointerEventData eventData)
     {
@@ -43,28 +44,27 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
     }
     public void IncrementBackwardOneSecond()
     {
-        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f);
+        videoPanelController.SeekAll(Mathf.Max(0f, videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f));
     }
     public void StartContinuousIncrementForward()
     {
-        StartCoroutine(IncrementContinuous("forward"));
+        continuousIncrement = StartCoroutine(IncrementContinuous("forward"));
     }
     public void StartContinuousIncrementBackward()
     {
-        StartCoroutine(IncrementContinuous("backward"));
+        continuousIncrement = StartCoroutine(IncrementContinuous("backward"));
     }
     public void StopContinuousIncrement()
     {
         pointerIsDown = false;
-        // StopCoroutine with a new enumerator does not match the running one; clearing
-        // pointerIsDown is what ends the loop.
-        StopCoroutine(IncrementContinuous(null));
+        // The running loop is stopped, so a press again before its next step does not wake it.
+        StopCoroutine(continuousIncrement);
     }
     public void IncrementScroll(PointerEventData eventData)
     {
         // Each scroll notch moves one second, signed: a scrollDelta.y of -2 seeks back two
-        // seconds.
-        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f * eventData.scrollDelta.y);
+        // seconds, and no further back than the start.
+        videoPanelController.SeekAll(Mathf.Max(0f, videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f * eventData.scrollDelta.y));
     }
 
     IEnumerator IncrementContinuous(string direction)
@@ -80,7 +80,7 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
             }
             if (direction == "backward" && pointerIsDown)
             {
-                videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f);
+                videoPanelController.SeekAll(Mathf.Max(0f, videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f));
             }
         }
     }

@@ -296,27 +296,28 @@ public class PlaylistController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Polls every 0.1 s until the checker reports a non-zero duration; a file that never reports
-	/// one stalls every later probe.
+	/// Polls every 0.1 s until the checker reports a non-zero duration or fails to load the file,
+	/// so a file that never reports one does not stall the later probes.
 	/// </summary>
 	System.Collections.IEnumerator GetFileDurationSec(PlayListItem thisItem, System.Action<bool, float> callback, bool isAudio = false) {
 		fileDurationChecker.SetVideo(thisItem.fileName);
 		float duration = 0;
-		while (duration == 0) {
+		while (duration == 0 && fileDurationChecker.mediaPlayer.Control.GetLastError() == ErrorCode.None) {
 			duration = fileDurationChecker.GetDuration();
 			yield return new WaitForSeconds(0.1f);
 		}
 		fileDurationChecker.Stop();
 		fileDurationChecker.Unload();
-		// The struct is a copy, so it is written back at its stored position; that index is the
-		// one taken when the item was added.
-		thisItem.duration = duration;
-		if (isAudio) {
-			musicPlaylist[thisItem.playlistPosition] = thisItem;
-		} else {
-			videoPlaylist[thisItem.playlistPosition] = thisItem;
+		// The struct is a copy and its entry may have moved or gone since it was added, so the
+		// duration goes to the entry of the same id where it stands now.
+		List<PlayListItem> items = isAudio ? musicPlaylist : videoPlaylist;
+		int index = items.FindIndex(item => item.id == thisItem.id);
+		if (index >= 0) {
+			thisItem = items[index];
+			thisItem.duration = duration;
+			items[index] = thisItem;
+			callback(true, duration);
 		}
-		callback(true, duration);
 		// Once the last probe ends, the queue and index reset so the next added file starts a new
 		// chain.
 		if (fileDurationChecks.Count - 1 > currentFileIndex) {

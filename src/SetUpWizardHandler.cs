@@ -49,8 +49,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 			NewPresentation();
 			isNewPresentation = false;
 		}
-
-		if (UnityUsed.Equals(UnityUsed.URPOnwards)) {
+		else if (UnityUsed.Equals(UnityUsed.URPOnwards)) {
 			StartCoroutine(AddExtraVideoPanels());
 		}
 	}
@@ -89,6 +88,7 @@ public class SetUpWizardHandler : MonoBehaviour {
 		iteration = 0;
 		setUpInformation = new string[5];
 		webcamInformation = new List<string>();
+		webcamsAdded = 0;
 
 		VerticalLayoutGroup vlayout = videoPanelContainer.GetComponent<VerticalLayoutGroup>();
 		vlayout.enabled = true;

@@ -128,7 +128,7 @@ public class VideoAlignmentTool : MonoBehaviour
 
         float markerHeight = markerPositions[0].y - markerPositions[1].y;
         float webcamHeight = markerPositions[2].y - markerPositions[3].y;
-        float scaleMultiplier = markerHeight / webcamHeight;
+        float scaleMultiplier = webcamHeight == 0 ? 1 : markerHeight / webcamHeight;
 
         videoPanelMask.transform.GetChild(0).GetComponent<RectTransform>().localScale = new Vector3(videoPanelMask.transform.GetChild(0).GetComponent<RectTransform>().localScale.x * scaleMultiplier,
             videoPanelMask.transform.GetChild(0).GetComponent<RectTransform>().localScale.y * scaleMultiplier, videoPanelMask.transform.GetChild(0).GetComponent<RectTransform>().localScale.z); // Scale to lower marker.
@@ -179,7 +179,9 @@ public class VideoAlignmentTool : MonoBehaviour
     /// </summary>
     private void ProcessBackgroundColor()
     {
-        Color[] colors = videoPanelDisplayUGUI._mediaPlayer.ExtractFrame(null, videoPanelDisplayUGUI._mediaPlayer.Control.GetCurrentTime() / 1000.0f, false, 1000, 100).GetPixels(); // Position at which to process.
+        Texture2D frame = videoPanelDisplayUGUI._mediaPlayer.ExtractFrame(null, videoPanelDisplayUGUI._mediaPlayer.Control.GetCurrentTime() / 1000.0f, false, 1000, 100); // Position at which to process.
+        Color[] colors = frame.GetPixels();
+        Destroy(frame);
         float r = 0;
         float g = 0;
         float b = 0;

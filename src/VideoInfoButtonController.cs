@@ -39,10 +39,10 @@ public class VideoInfoButtonController : MonoBehaviour
     MediaPlayer currentMP;
 
     /// <summary>
-    /// Matching is by substring with Contains, and the entries without a dot, "mp3" and "wav",
-    /// match anywhere in the path.
+    /// Matched against the end of the lower-case path, so the entries without a dot, "mp3" and
+    /// "wav", match only as the extension.
     /// </summary>
-    static public string[] audioFileExtensions = {"mp3", ".acc", ".au", ".m4a", ".wma", ".flac", "wav", ".mp2" };
+    static public string[] audioFileExtensions = {"mp3", ".aac", ".au", ".m4a", ".wma", ".flac", "wav", ".mp2" };
 
     void Awake()
     {
@@ -106,6 +106,7 @@ public class VideoInfoButtonController : MonoBehaviour
         // currentMP points at the player of the item added last. The listener drives audio
         // detection and thumbnail generation.
         currentMP = newInfoButton.mediaPlayer;
+        currentMP.Events.RemoveListener(newInfoButton.MediaPlayEventHandler);
         currentMP.Events.AddListener(newInfoButton.MediaPlayEventHandler);
         currentMP.m_VideoPath = videoPathCopy;
     }

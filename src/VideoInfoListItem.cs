@@ -25,6 +25,7 @@ public class VideoInfoListItem : MonoBehaviour
     public GameObject MuteIcon;
     public GameObject waveformGenerationIcon;
     [HideInInspector] public Texture2D waveformImage;
+    private Texture2D extractedFrame;
 
     /// <summary>
     /// handles all application logic for audio
@@ -43,7 +44,7 @@ public class VideoInfoListItem : MonoBehaviour
                 bool isAudio = false;
                 for (int i=0; i<VideoInfoButtonController.audioFileExtensions.Length; i++)
                 {
-                    if (mediaPlayer.m_VideoPath.Contains(VideoInfoButtonController.audioFileExtensions[i])) 
+                    if (mediaPlayer.m_VideoPath.ToLowerInvariant().EndsWith(VideoInfoButtonController.audioFileExtensions[i])) 
                     { 
                         isAudio = true;
                     }
@@ -68,11 +69,17 @@ public class VideoInfoListItem : MonoBehaviour
         // Waits 0.75 s after the first frame before grabbing a frame, to let the player settle.
         yield return new WaitForSeconds(0.75f);
         // Duration is in ms, so /1000 gives seconds and /2 the midpoint: 60000 ms gives 30 s.
-        // Extraction allows a timeout of 1000 ms.
-        thumbnail.texture = mediaPlayer.ExtractFrame(null, (mediaPlayer.Info.GetDuration() / 1000) / 2, false, 1000, 100);
+        // Extraction allows a timeout of 1000 ms, into the frame extracted before if there is one.
+        thumbnail.texture = extractedFrame = mediaPlayer.ExtractFrame(extractedFrame, (mediaPlayer.Info.GetDuration() / 1000) / 2, false, 1000, 100);
         // Returns to the start and pauses after extraction, so the item is ready to play from
         // zero.
         mediaPlayer.Control.Seek(0f);
         mediaPlayer.Control.Pause();
+    }
+
+    void OnDestroy()
+    {
+        // The extracted frame is this item's own texture.
+        Destroy(extractedFrame);
     }
 }

@@ -459,7 +459,7 @@ public class VideoPanelController : MonoBehaviour
                         // state reflects whether any extension matched.
                         foreach(string ext in VideoInfoButtonController.audioFileExtensions)
                         {
-                            if(videoPanels[i].videoPanelHandler.filePath.Contains(ext))
+                            if(videoPanels[i].videoPanelHandler.filePath.ToLowerInvariant().EndsWith(ext))
                             {
                                 audioFileImage.gameObject.SetActive(true);                                
                                 intellimarkButtons[2].gameObject.SetActive(false);
@@ -1099,7 +1099,7 @@ public class VideoPanelController : MonoBehaviour
                 // later in PlaceVideoSeconds, in addition to the MetaDataReady handling below.
                 foreach(string ext in VideoInfoButtonController.audioFileExtensions)
                 {
-                    if(mp.m_VideoPath.Contains(ext))
+                    if(mp.m_VideoPath.ToLowerInvariant().EndsWith(ext))
                     {
                         StartCoroutine(PlaceVideoSeconds());
                         break;
@@ -1112,10 +1112,9 @@ public class VideoPanelController : MonoBehaviour
                 DefineMaxLengthVideoHandler();
                 VideoReady = true;
 
-                // If the current item has marks, playback is not resumed here; a JumpForward mark
-                // whose Time is at most 0.5 seeks to its Value, read as seconds and turned into ms
-                // (Value 12.5 gives SeekAll(12500)). SeekAll then plays or pauses according to the
-                // play/pause toggle.
+                // A JumpForward mark whose Time is at most 0.5 seeks to its Value, read as seconds
+                // and turned into ms (Value 12.5 gives SeekAll(12500)). SeekAll then plays or
+                // pauses according to the play/pause toggle, and playback resumes if it was on.
                 MediaClip markCollection = GetMarkCollection();
                 TimelineTrigger[] marks = markCollection.GetMarks();
                 if (marks.Length > 0) {
@@ -1126,7 +1125,8 @@ public class VideoPanelController : MonoBehaviour
                             }
                         }
                     }
-                } else if (isPlaying)
+                }
+                if (isPlaying)
                 {
                     PlayAll();
                 }

@@ -28,7 +28,7 @@ public class WebCamDisplay : MonoBehaviour {
         // The image gets an identity rotation when eu.cjo(eu.a.oy) is true, otherwise it is turned
         // 180 degrees about Y, which mirrors it horizontally.
         if(eu.cjo(eu.a.oy)){
-            videoPanel.displayUGui.rectTransform.rotation = new Quaternion(0, 0, 0, 0);
+            videoPanel.displayUGui.rectTransform.rotation = Quaternion.identity;
         }else{
             videoPanel.displayUGui.rectTransform.rotation = new Quaternion(0, 180, 0, 0);
         }
@@ -56,7 +56,7 @@ public class WebCamDisplay : MonoBehaviour {
             videoPanel.displayUGui._defaultTexture = null;
         }
         webCamTexture.Stop();
-        videoPanel.displayUGui.rectTransform.rotation = new Quaternion(0, 0, 0, 0);
+        videoPanel.displayUGui.rectTransform.rotation = Quaternion.identity;
         // The texture is destroyed, so callers must not use webCamTexture after Clear.
         Destroy(webCamTexture);
     }

@@ -81,6 +81,10 @@ public class PlaybackTests
         Assert.Equal(2000, Time());
         Harness.Run("scroll Increment Backward Button -1");
         Assert.Equal(1000, Time());
+        // Released and pressed again before its first step, the button still steps once every 0.75 s.
+        Harness.Run("scroll Increment Backward Button -1", "down Increment Forward Button", "up Increment Forward Button",
+            "down Increment Forward Button", "wait 1.6", "up Increment Forward Button", "wait 1");
+        Assert.Equal(2000, Time());
     }
 
     // The scroll step asks for 0.5 - 1 s; the player keeps its position within the media.
@@ -90,15 +94,16 @@ public class PlaybackTests
         StartWithTwoClips();
         Harness.Run("set Seek Slider 500", "scroll Increment Backward Button -1");
         Assert.Equal(0, Time());
+        Assert.Contains("text=\"00:00.00 / 00:03.00\"", Harness.Run("show Video Time Counter"));
     }
 
-    // Pressed again and held, the step button keeps two repeats going (each every 0.76 s, 0.24 s apart), so the
-    // icon's check a second after the slider's release finds the screen seeking again; once the seeks stop it hides.
+    // Both step buttons held keep two repeats going (each every 0.76 s, 0.24 s apart), so the icon's check a second
+    // after the slider's release finds the screen seeking again; once the seeks stop it hides.
     [Fact]
     public void TheLoadingIconShowsWhileTheScreenKeepsSeekingAfterTheSliderIsReleased()
     {
         MarksTests.StartWith(("a.wav", 20));
-        Harness.Run("down Increment Forward Button", "up Increment Forward Button", "wait 0.18", "down Increment Forward Button", "wait 0.48", "up Seek Slider", "wait 1");
+        Harness.Run("down Increment Forward Button", "wait 0.2", "down Increment Backward Button", "wait 0.48", "up Seek Slider", "wait 1");
         Assert.StartsWith("Loading Icon: active", Harness.Run("show Loading Icon"));
         Harness.Run("up Increment Forward Button", "wait 1");
         Assert.StartsWith("Loading Icon: inactive", Harness.Run("show Loading Icon"));

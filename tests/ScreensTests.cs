@@ -35,6 +35,23 @@ public class ScreensTests
         Harness.Run("drag Video Screen 1 100 100 700 300 Video Screen 2");
         Assert.Contains("v.avi", Harness.Run("show Video Panel 2/Video Screen 1"));
         Assert.Contains("Cam A", Harness.Run("show Video Panel 1/Video Screen 2"));
+
+        // Dropped on what is not a screen, the carried screen goes back to its panel, opaque again.
+        Harness.Run("drag Video Screen 1 100 100 700 300 Speed Indicator");
+        Assert.Contains("alpha=1 ", Harness.Run("show Video Panel 2/Video Screen 1"));
+        Assert.Contains("no object", Harness.Run("show Video Panel 2/Speed Indicator"));
+    }
+
+    // Set up again from the file menu, the wizard takes a webcam as it did the first time (Cam A, which failed to open as a
+    // playlist entry, is not offered again).
+    [Fact]
+    public void ASecondSetUpTakesAWebcamAgain()
+    {
+        Start("Cam A,Cam B");
+        Harness.Run("click New Presentation Button", "wait 0.6", "click Set Up Button 1", "click Set Up Button 2", "click Webcam Option(Clone)#1/Webcam Option Button", "wait 0.5");
+        Harness.Run("click File Button", "click Set Up Screens Button", "wait 0.6", "click Set Up Button 1", "click Set Up Button 2", "click Webcam Option(Clone)#1/Webcam Option Button", "wait 0.5");
+        Assert.Contains("Set Up Wizard: inactive", Harness.Run("show Set Up Wizard"));
+        Assert.Contains("Webcam Stream: Cam B", Harness.Run("show Video Playlist item(Clone)#2/Label"));
     }
 
     [Fact]

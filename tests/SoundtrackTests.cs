@@ -5,12 +5,17 @@ public class SoundtrackTests
     // Starts with the videos a (3 s) and b (2 s), then adds the music tracks through Add Music Button and the file browser.
     static void StartWithMusic(float first, float second)
     {
+        StartWithVideos();
+        Harness.Run("click Add Music Button", "call FileBrowser.Submit " + Harness.Wav("m1.wav", first), "wait 0.5",
+            "click Add Music Button", "call FileBrowser.Submit " + Harness.Wav("m2.wav", second), "wait 0.5");
+    }
+
+    static void StartWithVideos()
+    {
         Harness.Start();
         Harness.Run("click Yes Button");
         Harness.Run("type Local Address Input " + Harness.Wav("a.wav", 3), "click Apply Button",
             "type Local Address Input " + Harness.Wav("b.wav", 2), "click Apply Button", "wait 0.3");
-        Harness.Run("click Add Music Button", "call FileBrowser.Submit " + Harness.Wav("m1.wav", first), "wait 0.5",
-            "click Add Music Button", "call FileBrowser.Submit " + Harness.Wav("m2.wav", second), "wait 0.5");
     }
 
     static string Music() => Harness.Run("show Music Player");
@@ -74,5 +79,25 @@ public class SoundtrackTests
         Harness.Run("click " + Item(1) + "/Options Panel/Remove Button", "wait 0.1");
         Assert.Contains("m1.wav\" time=500 duration=2000 playing=False volume=0.5", Music());
         Assert.Contains("max 2000)", Harness.Run("show Audio Slider"));
+    }
+
+    // Tracks moved before their durations are read keep their places, and an unreadable track does not hold up the rest.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void DurationsReadLateOrNeverKeepTheTracksInPlace(bool unreadableFirst)
+    {
+        StartWithVideos();
+        if (unreadableFirst)
+        {
+            string bad = System.IO.Path.Combine(Harness.Data, "bad.wav");
+            System.IO.File.WriteAllText(bad, "not a sound");
+            Harness.Run("click Add Music Button", "call FileBrowser.Submit " + bad);
+        }
+        Harness.Run("click Add Music Button", "call FileBrowser.Submit " + Harness.Wav("m1.wav", 2), "click Add Music Button", "call FileBrowser.Submit " + Harness.Wav("m2.wav", 4));
+        if (!unreadableFirst) Harness.Run("rightclick " + Item(2), "click " + Item(2) + "/Options Panel/Move Up Button");
+        Harness.Run("wait 1");
+        Assert.Contains("max 6000)", Harness.Run("show Audio Slider"));
+        if (!unreadableFirst) Assert.Contains("m2.wav\" time=500 ", Harness.Run("set Seek Slider 500", "wait 0.1", "show Music Player"));
     }
 }

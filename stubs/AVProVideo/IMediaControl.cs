@@ -15,6 +15,7 @@ namespace RenderHeads.Media.AVProVideo
         void SetVolume(float volume);
         float GetVolume();
         void CloseVideo();
+        ErrorCode GetLastError();
         // Playing, volume, mute and rate as the audio output reads them.
         bool cec();
         float ceu();

@@ -32,7 +32,7 @@ namespace RenderHeads.Media.AVProVideo
         [NonSerialized] bool loaded, playing, started, finished, seeking;
         [NonSerialized] int readyCount, width, height;
         [NonSerialized] float durationMs, positionMs, volume = 1f, playbackRate = 1f;
-        [NonSerialized] ErrorCode pendingError = ErrorCode.None;
+        [NonSerialized] ErrorCode pendingError = ErrorCode.None, lastError = ErrorCode.None;
 
         public IMediaControl Control { get { return this; } }
         public IMediaInfo Info { get { return this; } }
@@ -76,7 +76,7 @@ namespace RenderHeads.Media.AVProVideo
             catch (Exception e)
             {
                 Debug.LogError("[AVProVideo] Failed to open " + path + ": " + e.Message);
-                pendingError = ErrorCode.LoadFailed;
+                pendingError = lastError = ErrorCode.LoadFailed;
                 return false;
             }
             loaded = true;
@@ -174,7 +174,7 @@ namespace RenderHeads.Media.AVProVideo
             loaded = false;
             started = false;
             finished = false;
-            pendingError = ErrorCode.None;
+            pendingError = lastError = ErrorCode.None;
             durationMs = 0f;
             width = 0;
             height = 0;
@@ -196,6 +196,7 @@ namespace RenderHeads.Media.AVProVideo
 
         public bool IsPlaying() { return playing; }
         public bool IsSeeking() { return seeking; }
+        public ErrorCode GetLastError() { return lastError; }
 
         public void Seek(float timeMs)
         {

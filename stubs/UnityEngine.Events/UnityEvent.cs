@@ -18,6 +18,11 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
+        protected void RemoveCall(Delegate call)
+        {
+            m_Calls.Remove(call);
+        }
+
         // The listeners as they are when Invoke starts; listeners added or removed meanwhile apply next time.
         protected Delegate[] GetCalls()
         {
@@ -34,6 +39,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
+        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {
@@ -63,6 +69,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
+        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {
