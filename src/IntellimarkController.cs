@@ -180,6 +180,7 @@ public partial class IntellimarkController : MonoBehaviour
 		catch (Exception ex)
 		{
 			Debug.LogException(ex);
+			return;
 		}
 
 		onFileSaved.Invoke(intellimark.GetMarkCollections().Length);
@@ -290,6 +291,7 @@ public partial class IntellimarkController : MonoBehaviour
 					}
 
 					var switched = false;
+					UnityAction unswitch = delegate { switched = false; };
 					// "none added" is the handler's marker for no URL being chosen. The inner wait
 					// holds while the video selection panel is open.
 					while (urlPlaylistEntryHandler.addedURL == "none added")
@@ -299,6 +301,8 @@ public partial class IntellimarkController : MonoBehaviour
 						{
 							yield return new WaitForEndOfFrame();
 						}
+						videoPanelApplyButton.onClick.RemoveListener(unswitch);
+						videoPanelCancelButton.onClick.RemoveListener(unswitch);
 
 						yield return new WaitForSeconds(.75f);
 
@@ -310,8 +314,8 @@ public partial class IntellimarkController : MonoBehaviour
 								editorUIControl.ShowSelectVideoPanel();
 								switched = true;
 								answered = true;
-								videoPanelApplyButton.onClick.AddListener(delegate { switched = false; });
-								videoPanelCancelButton.onClick.AddListener(delegate { switched = false; });
+								videoPanelApplyButton.onClick.AddListener(unswitch);
+								videoPanelCancelButton.onClick.AddListener(unswitch);
 							}, () => {
 								answered = true;
 								HandleNewPresentation();
@@ -376,7 +380,7 @@ public partial class IntellimarkController : MonoBehaviour
 							markCollections[i].SetUniqueId(videoPanelController.playlistUniqueId);
 							Unsaved = true;
 							videoPanelController.SetVideo(selectedPath);
-							videoInfoButtonController.ChangeCurrentButtonLabel(Path.GetFileNameWithoutExtension(selectedPath), markCollections[i].Name);
+							videoInfoButtonController.ChangeCurrentButtonLabel(selectedPath, Path.GetFileNameWithoutExtension(markCollections[i].Name));
 						}
 						fileSelected = true;
 						videoNotFoundFileBrowser.OnFileSelected.RemoveAllListeners();
@@ -441,6 +445,8 @@ public partial class IntellimarkController : MonoBehaviour
 		{
 			intellimarkInfoButtonController.RemoveAll();
 			markPlacer.ClearIcons();
+			// This video's marks are counted again below; a mark being added still counts as one.
+			markCount = userAddMarkState == MarkingProcessState.Nothing ? 0 : 1;
 			//only add marks here if single panel.
 			if(intellimark.playbackType == PlaybackType.SingleScreen)
 			{
@@ -1397,10 +1403,7 @@ public partial class IntellimarkController : MonoBehaviour
 		{
 			onAllMarksCleared.Invoke();
 		}
-		if(markCount > 0)
-		{
-			Unsaved = true;
-		}
+		Unsaved = true;
 
 		if (markCount < 0)
 		{
@@ -1543,7 +1546,7 @@ public partial class IntellimarkController : MonoBehaviour
 	/// </summary>
 	bool CheckQuitStatus()
 	{
-		MediaPlayer player = new MediaPlayer();
+		MediaPlayer player = videoPanelController.videoPanels[0].videoPanelHandler.mediaPlayer;
 
 
 		if (Application.isMobilePlatform)
@@ -1580,6 +1583,9 @@ public partial class IntellimarkController : MonoBehaviour
 			saveIntellimarkFileBrowser.enabled = true;
 			saveIntellimarkFileBrowser.onDisabled.AddListener(delegate
 			{
+				// Heard once, as a later close of the browser is not this prompt's; closed without a save, the work stays.
+				saveIntellimarkFileBrowser.onDisabled.RemoveAllListeners();
+				if (Unsaved) return;
 				if (File.Exists(TempSavePath))
 				{//delete temp file on save so you cant reload it later
 					System.IO.File.Delete(TempSavePath);
@@ -1595,6 +1601,8 @@ public partial class IntellimarkController : MonoBehaviour
 			saveIntellimarkFileBrowser.enabled = true;
 			saveIntellimarkFileBrowser.onDisabled.AddListener(delegate
 			{
+				saveIntellimarkFileBrowser.onDisabled.RemoveAllListeners();
+				if (Unsaved) return;
 				if (File.Exists(TempSavePath))
 				{//delete temp file on save so you cant reload it later
 					System.IO.File.Delete(TempSavePath);
@@ -1614,7 +1622,7 @@ public partial class IntellimarkController : MonoBehaviour
 		yield return new WaitForSeconds(2.0f);
 		if(quitAfterSave)
 		{
-			MediaPlayer player = new MediaPlayer();
+			MediaPlayer player = videoPanelController.videoPanels[0].videoPanelHandler.mediaPlayer;
 			player.CloseMedia();
 			Application.Quit();
 		} else
@@ -1641,7 +1649,7 @@ public partial class IntellimarkController : MonoBehaviour
 				System.IO.File.Delete(TempSavePath);
 			}
 			//need to close AVPro media player to prevent crash
-			MediaPlayer player = new MediaPlayer();
+			MediaPlayer player = videoPanelController.videoPanels[0].videoPanelHandler.mediaPlayer;
 			player.CloseMedia();
 			Application.Quit();
 		}

@@ -90,9 +90,9 @@ public class IntellimarkInfoButton : MonoBehaviour
 
 
     /// <summary>
-    /// Times under an hour are shown as mm:ss.d. The decimal part is milliseconds divided by 10
-    /// using integer division, with no zero padding. For example, 65.05 s gives 01:05.5, not
-    /// 01:05.05. From one hour up, et.TimeAsDecimalString is used.
+    /// Times under an hour are shown as mm:ss.dd. The decimal part is milliseconds divided by 10
+    /// using integer division, padded to two digits. For example, 65.05 s gives 01:05.05. From one
+    /// hour up, et.TimeAsDecimalString is used.
     /// </summary>
     private string DateFromTime(float time)
     {
@@ -108,7 +108,7 @@ public class IntellimarkInfoButton : MonoBehaviour
             // get the decimal from "Milliseconds" if the video is too small to have proper decimal
             string decimalTimestring = "";
             float milliSeconds = ts.Milliseconds/10;
-            decimalTimestring = "." + ((int)milliSeconds).ToString();
+            decimalTimestring = "." + ((int)milliSeconds).ToString("00");
 
             string resultMinute = "";
             if (ts.Minutes < 10)

@@ -215,7 +215,7 @@ public partial class MediaClip {
     }
 
     public override int GetHashCode() {
-        return base.GetHashCode();
+        return HashCode.Combine(FilePath, Name, UniqueID);
     }
 
     public override string ToString() {

@@ -32,8 +32,8 @@ public class ModalPanelLog : MonoBehaviour
         }
     }
 
-    // Start is called before the first frame update
-    void Start()
+    // Subscribed each time the component is enabled, as OnDisable unsubscribes.
+    void OnEnable()
     {
         Application.logMessageReceived += HandleLog;
     }

@@ -87,7 +87,7 @@ public class WWWSharingController : SharingController
         form.AddField("file", "file");
         var bytes = File.ReadAllBytes(fileName);
         form.AddBinaryData("file", bytes, fileName, "text/imk");
-        var www = new WWW(URL, form);
+        using var www = new WWW(URL, form);
         yield return www;
 
         if (!string.IsNullOrEmpty(www.error))

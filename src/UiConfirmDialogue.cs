@@ -47,8 +47,7 @@ public class UiConfirmDialogue : MonoBehaviour {
 			useExistingButton.onClick.RemoveAllListeners();
 			useExistingButton.onClick.AddListener(CloseDialogue);
 		}
-		// Continue is added even when useExistingButton is null, which throws.
-		if (Continue != null) {
+		if (Continue != null && useExistingButton != null) {
 			useExistingButton.onClick.AddListener(Continue);
 		}
 		gameObject.SetActive(true);

@@ -49,7 +49,7 @@ public class VersionChecker : MonoBehaviour
     /// <returns></returns>
     IEnumerator CheckVersion()
     {
-        WWW www = new WWW(URL);
+        using WWW www = new WWW(URL);
         yield return www;
 
         if (!string.IsNullOrEmpty(www.error))
@@ -107,15 +107,20 @@ public class VersionChecker : MonoBehaviour
     //if an anomaly occurs (file is loaded after start, file path was not correct, we need to call the varification again)
     public void DisplayAvailableUpdate()
     {
-        // A fresh request is issued, and the text is read after a fixed one-second wait rather
-        // than on completion.
+        // A fresh request is issued, and the text is read once it completes.
         WWW www = new WWW(URL);
         StartCoroutine(DisplayUpdateWithDelay(www));
     }
 
     IEnumerator DisplayUpdateWithDelay(WWW www)
     {
-        yield return new WaitForSeconds(1.0f);
+        using WWW request = www;
+        yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogErrorFormat("Failed to get response from server at '{0}'. Error: {1}", URL, www.error);
+            yield break;
+        }
         UploadResponse response = JsonUtility.FromJson<UploadResponse>(www.text);
         ModalPanel.Instance.ShowYesNo("A new version of VideoHop is available [v" + response.message + "]. Would you like to update?", FetchUpdate, delegate
         {

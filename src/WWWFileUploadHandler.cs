@@ -70,7 +70,7 @@ public class WWWFileUploadHandler : MonoBehaviour
 		form.AddBinaryData("file", fileData, fileName, "text/imk");
 
 		// make the POST request
-		var www = new WWW(URL, form);
+		using var www = new WWW(URL, form);
 		yield return www;
 
 		// check if www did well or error...

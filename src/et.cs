@@ -13,6 +13,6 @@ public static class et
     {
         TimeSpan ts = TimeSpan.FromMilliseconds((double)(time * 1000f));
         int hours = (int)ts.TotalHours;
-        return (padHours ? hours.ToString("00") : hours.ToString()) + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00") + "." + (ts.Milliseconds / 10);
+        return (padHours ? hours.ToString("00") : hours.ToString()) + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00") + "." + (ts.Milliseconds / 10).ToString("00");
     }
 }

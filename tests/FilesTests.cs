@@ -40,8 +40,9 @@ public class FilesTests
         Assert.Contains("label=\"a\"", Harness.Run("show Video Playlist item(Clone)"));
         Assert.Contains("label=\"b\"", Harness.Run("show Video Playlist item(Clone)#2"));
         Assert.Contains("value=0.3", Harness.Run("show Video Playlist item(Clone)/Volume Slider"));
-        Assert.Contains("Start: 00:04.0\\nEnd: 00:06.0\\nLooping: 2x", Harness.Run("show Mark Info Button(Clone)"));
+        Assert.Contains("Start: 00:04.00\\nEnd: 00:06.00\\nLooping: 2x", Harness.Run("show Mark Info Button(Clone)"));
         Assert.Contains("m.wav", Harness.Run("show Music Info Button(Clone)"));
+        Assert.Contains("media=\"\"", Harness.Run("quit", "show Video Screen 1"));
     }
 
     // Removing the playing later entry in the reset starts a delayed load of an earlier one, which must not take the screen.
@@ -54,7 +55,7 @@ public class FilesTests
         Messages();
         Harness.Run("click Video Playlist item(Clone)#3", "wait 0.5");
         Open(Path.Combine(Harness.Data, "talk.imk"));
-        Assert.Contains("Start: 00:02.0\\nEnd: 00:08.0", Harness.Run("show Mark Info Button(Clone)"));
+        Assert.Contains("Start: 00:02.00\\nEnd: 00:08.00", Harness.Run("show Mark Info Button(Clone)"));
         Harness.Run("set Seek Slider 1000", "click Play Pause Toggle", "wait 1.5");
         Assert.Matches(@"a\.wav"" time=8\d{3} ", Harness.Run("show Video Screen 1"));
     }
@@ -82,7 +83,20 @@ public class FilesTests
         Harness.Run("wait 0.1", "call FileBrowser.Submit " + Harness.Wav("d.wav", 10), "wait 2");
         Harness.Run("click Video Playlist item(Clone)#2", "wait 0.5");
         Assert.Contains("d.wav", Harness.Run("show Video Screen 1"));
+        Assert.Contains("label=\"c\"", Harness.Run("show Video Playlist item(Clone)#2"));
         Assert.Contains("1x speed", Harness.Run("show Mark Info Button(Clone)"));
+    }
+
+    // A save that cannot be written keeps the work unsaved and its autosave.
+    [Fact]
+    public void AFailedSaveKeepsTheAutosave()
+    {
+        MarksTests.StartWith(("a.wav", 20));
+        Harness.Run("set Seek Slider 2000", "click Speed Mark Button", "click Mark Apply Button");
+        Save(Path.Combine("a.wav", "talk"));   // a.wav is a file, not a folder
+        Assert.DoesNotContain("File saved to", Messages());
+        Assert.True(File.Exists(Temp));
+        Assert.Contains("ShowUnsavedPanel=True", Harness.Run("quit", "show Editor UI"));
     }
 
     [Fact]
@@ -124,9 +138,15 @@ public class FilesTests
         Assert.Contains("1x speed", Harness.Run("show Mark Info Button(Clone)"));
         Assert.Contains("kept running", Harness.Run("quit"));
         Assert.Contains("ShowUnsavedPanel=True", Harness.Run("show Editor UI"));
+        // Save, then the save browser closed without a name: nothing is lost and the program keeps running.
+        Harness.Run("click Save Unsaved Button", "click Cancel File Button", "wait 2.5");
+        Assert.False(EngineLoop.QuitRequested);
+        Assert.True(File.Exists(Temp));
+        Assert.Contains("ShowUnsavedPanel=True", Harness.Run("quit", "show Editor UI"));
         Harness.Run("click Don't Save Button");
         Assert.True(EngineLoop.QuitRequested);
         Assert.False(File.Exists(Temp));
+        Assert.Contains("media=\"\"", Harness.Run("show Video Screen 1"));
     }
 
     [Fact]

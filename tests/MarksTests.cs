@@ -22,11 +22,21 @@ public class MarksTests
     public void JumpMarkSeeksFromItsStartToItsEnd()
     {
         StartWith(("a.wav", 20));
-        Harness.Run("set Seek Slider 2000", "click Jump Mark Button", "set Seek Slider 8000", "click Mark Apply Button");
-        Assert.Contains("Start: 00:02.0\\nEnd: 00:08.0", Harness.Run("show Mark Info Button(Clone)"));
+        Harness.Run("set Seek Slider 2050", "click Jump Mark Button", "set Seek Slider 8000", "click Mark Apply Button");
+        Assert.Contains("Start: 00:02.05\\nEnd: 00:08.00", Harness.Run("show Mark Info Button(Clone)"));
         Assert.Contains("active", Harness.Run("show Mark Icon Template(Clone)#2"));
         Harness.Run("set Seek Slider 1000", "click Play Pause Toggle", "wait 1.5");
         Assert.InRange(Time(), 8000, 9000);
+    }
+
+    // Reached by the clip before it, a video whose marks do not seek at its start plays on.
+    [Fact]
+    public void AClipWithMarksPlaysOnWhenTheOneBeforeItEnds()
+    {
+        StartWith(("a.avi", 2), ("b.avi", 20));
+        Harness.Run("click Next Video Button", "wait 0.3", "set Seek Slider 5000", "click Speed Mark Button", "click Mark Apply Button",
+            "click Previous Video Button", "wait 0.3", "click Play Pause Toggle", "wait 3");
+        Assert.Matches(@"b\.avi"" time=\d+ duration=20000 playing=True", Harness.Run("show Video Screen 1"));
     }
 
     // Both times are rounded to whole seconds: an end in the same second as the start is refused too.
@@ -116,7 +126,7 @@ public class MarksTests
         Harness.Run("click Mark Info Button(Clone)#2/Edit Mark Button", "click Use Existing Button");
         Assert.Contains("04.00", Harness.Run("show Video Time Counter"));
         Harness.Run("set Seek Slider 9000", "set Loop Count Dropdown 2x", "click Mark Apply Button", "wait 2");
-        Assert.Contains("End: 00:09.0\\nLooping: 2x", Harness.Run("show Mark Info Button(Clone)#2"));
+        Assert.Contains("End: 00:09.00\\nLooping: 2x", Harness.Run("show Mark Info Button(Clone)#2"));
         Assert.Contains("no object", Harness.Run("show Mark Info Button(Clone)#3"));
         Harness.Run("click Mark Info Button(Clone)/Remove Mark Button");
         Assert.Contains("Looping", Harness.Run("show Mark Info Button(Clone)"));
@@ -129,7 +139,7 @@ public class MarksTests
         StartWith(("a.wav", 20), ("b.wav", 10));
         Harness.Run("set Seek Slider 5000", "click Jump Mark Button", "click Video Playlist item(Clone)#2", "wait 0.5");
         Harness.Run("set Seek Slider 3000", "click Mark Apply Button", "click Video Playlist item(Clone)", "wait 0.5");
-        Assert.Contains("Start: 00:05.0\\nEnd: 00:20.0", Harness.Run("show Mark Info Button(Clone)"));
+        Assert.Contains("Start: 00:05.00\\nEnd: 00:20.00", Harness.Run("show Mark Info Button(Clone)"));
         Harness.Run("set Seek Slider 4000", "click Play Pause Toggle", "wait 1.5");
         Assert.Contains("b.wav", Harness.Run("show Video Screen 1"));
         Assert.InRange(Time(), 3000, 4000);

@@ -232,6 +232,7 @@ public class NetworkTests
     [InlineData("click Upload Button", "could not be shared")]
     [InlineData("click Register Button", "Oops something went wrong")]
     [InlineData("call VersionChecker.UpdateVersionText", "Failed to get response from server")]
+    [InlineData("call VersionChecker.DisplayAvailableUpdate", "Failed to get response from server")]
     [InlineData("call TwitchTesting.StartTokenRequest", "failure!")]
     public void UnreachableServerReportsFailure(string action, string shown)
     {
