@@ -44,7 +44,7 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
     }
     public void IncrementBackwardOneSecond()
     {
-        videoPanelController.SeekAll(Mathf.Max(0f, videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f));
+        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f);
     }
     public void StartContinuousIncrementForward()
     {
@@ -63,8 +63,8 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
     public void IncrementScroll(PointerEventData eventData)
     {
         // Each scroll notch moves one second, signed: a scrollDelta.y of -2 seeks back two
-        // seconds, and no further back than the start.
-        videoPanelController.SeekAll(Mathf.Max(0f, videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f * eventData.scrollDelta.y));
+        // seconds.
+        videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() + 1000f * eventData.scrollDelta.y);
     }
 
     IEnumerator IncrementContinuous(string direction)
@@ -80,7 +80,7 @@ public class IncrementalScrubHandler : MonoBehaviour, IPointerDownHandler, IPoin
             }
             if (direction == "backward" && pointerIsDown)
             {
-                videoPanelController.SeekAll(Mathf.Max(0f, videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f));
+                videoPanelController.SeekAll(videoPanelController.maxLengthVideoPanelHandler.GetCurrentTime() - 1000f);
             }
         }
     }

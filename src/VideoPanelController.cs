@@ -1003,6 +1003,8 @@ public class VideoPanelController : MonoBehaviour
 
     public void SeekAll(float time)
     {
+        // A time before the start, such as a one-second step back from under a second, seeks to the start.
+        time = Mathf.Max(0f, time);
         for (int i = 0; i < videoPanels.Length; i++)
         {
             // An active panel asked to seek past its own end is parked at its last position and
