@@ -3,14 +3,13 @@ using UnityEngine;
 public class AndroidForceAwake : MonoBehaviour {
 
     private void OnApplicationFocus(bool hasFocus) {
-        // The sleep timeout only changes when eu.cjo(eu.a.oy) is true. -1 is Unity's
-        // SleepTimeout.NeverSleep and -2 is SleepTimeout.SystemSetting.
-        if (eu.cjo(eu.a.oy)) {
+        // The sleep timeout only changes on Android.
+        if (PlatformCheck.IsPlatform(PlatformCheck.Platform.oy)) {
             if (hasFocus) {
-                Screen.sleepTimeout = -1;
+                Screen.sleepTimeout = SleepTimeout.NeverSleep;
             }
             else {
-                Screen.sleepTimeout = -2;
+                Screen.sleepTimeout = SleepTimeout.SystemSetting;
             }
         }
     }

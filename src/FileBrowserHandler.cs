@@ -82,9 +82,7 @@ public partial class FileBrowserHandler : MonoBehaviour
             PlayerPrefs.SetString("lastDirectory" + gameObject.name, lastDirectory);
         }
 
-        dc browser = null;
-
-        browser = new FileBrowserSave();
+        FileDialog browser = new FileBrowserSave();
 
         if (browser == null)
         {

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// In-app save/load dialog built on a uFileBrowser.FileBrowser found in the scene. Callers get a
 /// path array or string on submit and null on cancel.
 /// </summary>
-public class FileBrowserSave : dc
+public class FileBrowserSave : FileDialog
 {
     uFileBrowser.FileBrowser savebrowser;
 

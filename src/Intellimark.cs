@@ -56,7 +56,7 @@ public class Intellimark
     /// The listener goes to the video's marks of that type and, through the collection, to the ones
     /// added later.
     /// </summary>
-    public void RegisterCallback(MarkType type, int uniqueId, @do listener)
+    public void RegisterCallback(MarkType type, int uniqueId, MarkListener listener)
     {
         MediaClip collection = GetMarkCollection(uniqueId);
         if (collection != null)

@@ -92,7 +92,7 @@ public class IntellimarkInfoButton : MonoBehaviour
     /// <summary>
     /// Times under an hour are shown as mm:ss.dd. The decimal part is milliseconds divided by 10
     /// using integer division, padded to two digits. For example, 65.05 s gives 01:05.05. From one
-    /// hour up, et.TimeAsDecimalString is used.
+    /// hour up, TimeFormatter.TimeAsDecimalString is used.
     /// </summary>
     private string DateFromTime(float time)
     {
@@ -101,7 +101,7 @@ public class IntellimarkInfoButton : MonoBehaviour
         string timeString;
         if (ts.Hours > 0)
         {
-            timeString = et.TimeAsDecimalString(time, false);
+            timeString = TimeFormatter.TimeAsDecimalString(time, false);
         }
         else
         {

@@ -29,7 +29,7 @@ public partial class MediaClip {
 
     public MediaClip(string name, string filePath, int uniqueId, TimelineTrigger[] initialMarks = null) {
         marks = new List<TimelineTrigger>();
-        gi = new Dictionary<MarkType, @do>();
+        targetsByType = new Dictionary<MarkType, MarkListener>();
         Name = name;
         FilePath = filePath;
         UniqueID = uniqueId;
@@ -44,8 +44,8 @@ public partial class MediaClip {
     public TimelineTrigger AddMark(MarkType type, float time, float length, bool applyTarget = true, int id = 0, float[] values = null, string text = null) {
         TimelineTrigger mark = new TimelineTrigger(type, time, length, id, false, 0, values, text);
         marks.Add(mark);
-        if (applyTarget && gi.ContainsKey(type)) {
-            mark.AddListener(gi[type]);
+        if (applyTarget && targetsByType.ContainsKey(type)) {
+            mark.AddListener(targetsByType[type]);
         }
         return mark;
     }
@@ -74,12 +74,12 @@ public partial class MediaClip {
     /// A style is recorded only when a mark of this type already exists, and only the first style
     /// per type is kept for later AddMark calls.
     /// </summary>
-    public void SetTargetForType(MarkType type, @do style) {
+    public void SetTargetForType(MarkType type, MarkListener style) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
                 marks[i].AddListener(style);
-                if (!gi.ContainsKey(type)) {
-                    gi.Add(type, style);
+                if (!targetsByType.ContainsKey(type)) {
+                    targetsByType.Add(type, style);
                 }
             }
         }
@@ -88,7 +88,7 @@ public partial class MediaClip {
     /// <summary>
     /// Leaves any recorded style in place, so marks added later still receive it.
     /// </summary>
-    public void RemoveTargetForType(MarkType type, @do style) {
+    public void RemoveTargetForType(MarkType type, MarkListener style) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
                 marks[i].RemoveListener(style);
@@ -120,7 +120,7 @@ public partial class MediaClip {
             types = (MarkType[])Enum.GetValues(typeof(MarkType));
         }
         if (time < lastSeekTime) {
-            float num = float.NegativeInfinity;
+            float latestTime = float.NegativeInfinity;
             TimelineTrigger latest = null;
             for (int i = 0; i < marks.Count; i++) {
                 if (marks[i].Type == MarkType.ZoomToDefault || marks[i].Type == default(MarkType)) {
@@ -128,8 +128,8 @@ public partial class MediaClip {
                 }
                 // Picks the largest Time not after the target, with the first one in list order
                 // winning ties. Marks at 2, 5 and 8 with a seek from 9 to 6 pick the mark at 5.
-                if (marks[i].Time <= time && marks[i].Time > num) {
-                    num = marks[i].Time;
+                if (marks[i].Time <= time && marks[i].Time > latestTime) {
+                    latestTime = marks[i].Time;
                     latest = marks[i];
                 }
             }

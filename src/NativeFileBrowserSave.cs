@@ -1,10 +1,11 @@
 using System;
+using SFB;
 
 /// <summary>
-/// Save/load through dk's dialog calls, with one dj filter built from DefaultName and the
+/// Save/load through StandaloneFileBrowser's dialog calls, with one ExtensionFilter built from DefaultName and the
 /// filetypes.
 /// </summary>
-public class NativeFileBrowserSave : dc
+public class NativeFileBrowserSave : FileDialog
 {
     public override void ShowLoad(
         string windowTitle,
@@ -21,9 +22,9 @@ public class NativeFileBrowserSave : dc
             throw new ArgumentNullException("onComplete cannot be null!");
         }
 
-        dj[] dialogFilters = new dj[] { new dj(DefaultName, FileFiletypes) };
+        ExtensionFilter[] dialogFilters = new ExtensionFilter[] { new ExtensionFilter(DefaultName, FileFiletypes) };
 
-        string[] r = dk.bye(windowTitle, SavePath, dialogFilters, DirectorySelect);
+        string[] r = StandaloneFileBrowser.OpenFilePanel(windowTitle, SavePath, dialogFilters, DirectorySelect);
 
         onComplete(r);
     }
@@ -40,11 +41,11 @@ public class NativeFileBrowserSave : dc
             throw new ArgumentNullException("onComplete cannot be null!");
         }
 
-        dj[] dialogFilters = new dj[] { new dj(DefaultName, FileFiletypes) };
+        ExtensionFilter[] dialogFilters = new ExtensionFilter[] { new ExtensionFilter(DefaultName, FileFiletypes) };
 
         // An empty string is passed in the third argument, so DefaultName is used only as the
         // filter label.
-        string r = dk.byh(windowTitle, SavePath, "", dialogFilters);
+        string r = StandaloneFileBrowser.SaveFilePanel(windowTitle, SavePath, "", dialogFilters);
 
         onComplete(r);
     }

@@ -31,7 +31,7 @@ public class ShareAndroid {
                     preUriAppendage = "/";
                 }
 
-                mimeType = ev.cjs(System.IO.Path.GetExtension(content));
+                mimeType = MimeTypes.GetMimeType(System.IO.Path.GetExtension(content));
                 content = "file://" + preUriAppendage + content;
 
                 break;

@@ -23,7 +23,7 @@ public partial class TimelineTrigger
     [IgnoreDataMember]
     public int firedCount { get; private set; }
 
-    public @do OnChangeOccurs { get; private set; }
+    public MarkListener OnChangeOccurs { get; private set; }
 
     [IgnoreDataMember]
     public bool changeDone { get; private set; }
@@ -46,14 +46,14 @@ public partial class TimelineTrigger
         ExtraData = extraData;
     }
 
-    public void AddListener(@do listener)
+    public void AddListener(MarkListener listener)
     {
-        OnChangeOccurs = (@do)System.Delegate.Combine(OnChangeOccurs, listener);
+        OnChangeOccurs = (MarkListener)System.Delegate.Combine(OnChangeOccurs, listener);
     }
 
-    public void RemoveListener(@do listener)
+    public void RemoveListener(MarkListener listener)
     {
-        OnChangeOccurs = (@do)System.Delegate.Remove(OnChangeOccurs, listener);
+        OnChangeOccurs = (MarkListener)System.Delegate.Remove(OnChangeOccurs, listener);
     }
 
     public void ClearListeners()

@@ -25,9 +25,9 @@ public class WebCamDisplay : MonoBehaviour {
     //set displayUGUI's defaultTexture to webcam texture and play the webcam
     public static void Set(VideoPanel videoPanel, WebCamTexture webCamTexture) {
         videoPanel.displayUGui._defaultTexture = webCamTexture;
-        // The image gets an identity rotation when eu.cjo(eu.a.oy) is true, otherwise it is turned
+        // The image gets an identity rotation on Android, otherwise it is turned
         // 180 degrees about Y, which mirrors it horizontally.
-        if(eu.cjo(eu.a.oy)){
+        if(PlatformCheck.IsPlatform(PlatformCheck.Platform.oy)){
             videoPanel.displayUGui.rectTransform.rotation = Quaternion.identity;
         }else{
             videoPanel.displayUGui.rectTransform.rotation = new Quaternion(0, 180, 0, 0);

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A save/load dialog: the in-app browser (FileBrowserSave) or the system's own (NativeFileBrowserSave).
 /// </summary>
-public abstract class dc
+public abstract class FileDialog
 {
     public abstract void ShowLoad(
         string windowTitle,

@@ -4,5 +4,5 @@ public partial class MediaClip {
     /// <summary>
     /// The listener recorded per mark type by SetTargetForType; AddMark gives it to later marks.
     /// </summary>
-    Dictionary<MarkType, @do> gi;
+    Dictionary<MarkType, MarkListener> targetsByType;
 }

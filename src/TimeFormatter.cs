@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Time text for times of an hour or more.
 /// </summary>
-public static class et
+public static class TimeFormatter
 {
     /// <summary>
     /// Seconds as h:mm:ss.d, the decimal being milliseconds divided by 10 as in the mark list
