@@ -9,7 +9,7 @@ namespace RenderHeads.Media.AVProVideo
         public static readonly AudioFilterHub Instance = new AudioFilterHub();
 
         // output is the AudioOutput and mode its output mode (both declared with the audio output).
-        public void cdi(MonoBehaviour output, MediaPlayer mediaPlayer, float[] buffer, int channelMask, int channels, Enum mode)
+        public void RequestAudio(MonoBehaviour output, MediaPlayer mediaPlayer, float[] buffer, int channelMask, int channels, Enum mode)
         {
             for (int i = 0; i < buffer.Length; i++)
             {

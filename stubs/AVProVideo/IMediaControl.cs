@@ -16,11 +16,7 @@ namespace RenderHeads.Media.AVProVideo
         float GetVolume();
         void CloseVideo();
         ErrorCode GetLastError();
-        // Playing, volume, mute and rate as the audio output reads them.
-        bool cec();
-        float ceu();
-        bool ces();
-        float cep();
+        bool IsMuted();
     }
 
     public interface IMediaInfo

@@ -212,10 +212,7 @@ namespace RenderHeads.Media.AVProVideo
         public float GetPlaybackRate() { return playbackRate; }
         public void SetVolume(float value) { volume = value; }
         public float GetVolume() { return volume; }
-        bool IMediaControl.cec() { return playing; }
-        float IMediaControl.ceu() { return volume; }
-        bool IMediaControl.ces() { return false; } // nothing mutes the player
-        float IMediaControl.cep() { return playbackRate; }
+        public bool IsMuted() { return false; } // nothing mutes the player
 
         // Known once the ready events start, as a player reports it; 0 straight after opening.
         public float GetDurationMs() { return readyCount > 0 ? durationMs : 0f; }

@@ -1,7 +1,7 @@
 namespace RenderHeads.Media.AVProVideo {
     public partial class AudioOutput {
-        public enum a { hd }
+        public enum AudioOutputMode { Multiple }
 
-        a _audioOutputMode;
+        AudioOutputMode _audioOutputMode;
     }
 }

@@ -9,7 +9,7 @@ namespace RenderHeads.Media.AVProVideo {
         [HideInInspector] public int _channelMask;
 
         public AudioOutput() {
-            _audioOutputMode = AudioOutput.a.hd;
+            _audioOutputMode = AudioOutputMode.Multiple;
             // -1 has every bit set.
             _channelMask = -1;
         }
@@ -27,8 +27,8 @@ namespace RenderHeads.Media.AVProVideo {
         }
 
         void Update() {
-            // Syncs volume, mute and pitch every frame, but only while Control reports cec().
-            if (_mediaPlayer != null && _mediaPlayer.Control != null && _mediaPlayer.Control.cec()) {
+            // Syncs volume, mute and pitch every frame, but only while the player is playing.
+            if (_mediaPlayer != null && _mediaPlayer.Control != null && _mediaPlayer.Control.IsPlaying()) {
                 SetAudioSourceProperties(_mediaPlayer, _audioSource);
             }
         }
@@ -67,9 +67,9 @@ namespace RenderHeads.Media.AVProVideo {
 
         static void SetAudioSourceProperties(MediaPlayer mediaPlayer, AudioSource audioSource) {
             if (mediaPlayer != null && mediaPlayer.Control != null) {
-                float volume = mediaPlayer.Control.ceu();
-                bool mute = mediaPlayer.Control.ces();
-                float pitch = mediaPlayer.Control.cep();
+                float volume = mediaPlayer.Control.GetVolume();
+                bool mute = mediaPlayer.Control.IsMuted();
+                float pitch = mediaPlayer.Control.GetPlaybackRate();
                 audioSource.volume = volume;
                 audioSource.mute = mute;
                 audioSource.pitch = pitch;
@@ -80,7 +80,7 @@ namespace RenderHeads.Media.AVProVideo {
         /// Unity calls this on the audio thread, not the main thread.
         /// </summary>
         void OnAudioFilterRead(float[] buffer, int channels) {
-            AudioFilterHub.Instance.cdi(this, _mediaPlayer, buffer, _channelMask, channels, _audioOutputMode);
+            AudioFilterHub.Instance.RequestAudio(this, _mediaPlayer, buffer, _channelMask, channels, _audioOutputMode);
         }
     }
 }
