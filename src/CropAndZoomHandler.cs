@@ -27,14 +27,14 @@ public class CropAndZoomHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
     /// can roll back a move that leaves the mask.
     /// </summary>
     public void PositionCropArea(PointerEventData eventData) {
-        RectTransform bv = cropAreaBorder.GetComponent<RectTransform>();
-        previousOffsetMax = bv.offsetMax;
-        previousOffsetMin = bv.offsetMin;
+        RectTransform borderRect = cropAreaBorder.GetComponent<RectTransform>();
+        previousOffsetMax = borderRect.offsetMax;
+        previousOffsetMin = borderRect.offsetMin;
 
         float xDelta = eventData.position.x - previousPointerPosition.x;
         float yDelta = eventData.position.y - previousPointerPosition.y;
-        bv.offsetMax = new Vector2(bv.offsetMax.x + xDelta, bv.offsetMax.y + yDelta);
-        bv.offsetMin = new Vector2(bv.offsetMin.x + xDelta, bv.offsetMin.y + yDelta);
+        borderRect.offsetMax = new Vector2(borderRect.offsetMax.x + xDelta, borderRect.offsetMax.y + yDelta);
+        borderRect.offsetMin = new Vector2(borderRect.offsetMin.x + xDelta, borderRect.offsetMin.y + yDelta);
         previousPointerPosition = eventData.position;
 
         UpdateCropArea();
@@ -43,47 +43,47 @@ public class CropAndZoomHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
     //SIZE CROP AREA
     public void SizeCropArea(PointerEventData evd) {
         //Get the border object
-        RectTransform bv = cropAreaBorder.GetComponent<RectTransform>();
+        RectTransform borderRect = cropAreaBorder.GetComponent<RectTransform>();
 
         // A zero coordinate counts as no previous position, so the first call only records the
         // pointer position. A real position with x or y at 0 is also skipped.
         if (previousPointerPosition.x != 0 && previousPointerPosition.y != 0) {
             float xDelta = evd.position.x - previousPointerPosition.x;
             float yDelta = evd.position.y - previousPointerPosition.y;
-            previousOffsetMax = bv.offsetMax;
-            previousOffsetMin = bv.offsetMin;
+            previousOffsetMax = borderRect.offsetMax;
+            previousOffsetMin = borderRect.offsetMin;
 
             // The handle grabbed in OnBeginDrag decides which edges move. offsetMax holds the
             // right and top edges, offsetMin the left and bottom.
             string cornerName = draggingObject.name;
             switch (cornerName) {
                 case "NW Corner":
-                    bv.offsetMax = new Vector2(bv.offsetMax.x, bv.offsetMax.y + yDelta);
-                    bv.offsetMin = new Vector2(bv.offsetMin.x + xDelta, bv.offsetMin.y);
+                    borderRect.offsetMax = new Vector2(borderRect.offsetMax.x, borderRect.offsetMax.y + yDelta);
+                    borderRect.offsetMin = new Vector2(borderRect.offsetMin.x + xDelta, borderRect.offsetMin.y);
                     break;
                 // SE moves right via offsetMax.x and bottom via offsetMin.y; NW is the mirror
                 // case.
                 case "SE Corner":
-                    bv.offsetMax = new Vector2(bv.offsetMax.x + xDelta, bv.offsetMax.y);
-                    bv.offsetMin = new Vector2(bv.offsetMin.x, bv.offsetMin.y + yDelta);
+                    borderRect.offsetMax = new Vector2(borderRect.offsetMax.x + xDelta, borderRect.offsetMax.y);
+                    borderRect.offsetMin = new Vector2(borderRect.offsetMin.x, borderRect.offsetMin.y + yDelta);
                     break;
                 case "NE Corner":
-                    bv.offsetMax = new Vector2(bv.offsetMax.x + xDelta, bv.offsetMax.y + yDelta);
+                    borderRect.offsetMax = new Vector2(borderRect.offsetMax.x + xDelta, borderRect.offsetMax.y + yDelta);
                     break;
                 case "SW Corner":
-                    bv.offsetMin = new Vector2(bv.offsetMin.x + xDelta, bv.offsetMin.y + yDelta);
+                    borderRect.offsetMin = new Vector2(borderRect.offsetMin.x + xDelta, borderRect.offsetMin.y + yDelta);
                     break;
                 case "North Side":
-                    bv.offsetMax = new Vector2(bv.offsetMax.x, bv.offsetMax.y + yDelta);
+                    borderRect.offsetMax = new Vector2(borderRect.offsetMax.x, borderRect.offsetMax.y + yDelta);
                     break;
                 case "South Side":
-                    bv.offsetMin = new Vector2(bv.offsetMin.x, bv.offsetMin.y + yDelta);
+                    borderRect.offsetMin = new Vector2(borderRect.offsetMin.x, borderRect.offsetMin.y + yDelta);
                     break;
                 case "West Side":
-                    bv.offsetMin = new Vector2(bv.offsetMin.x + xDelta, bv.offsetMin.y);
+                    borderRect.offsetMin = new Vector2(borderRect.offsetMin.x + xDelta, borderRect.offsetMin.y);
                     break;
                 case "East Side":
-                    bv.offsetMax = new Vector2(bv.offsetMax.x + xDelta, bv.offsetMax.y);
+                    borderRect.offsetMax = new Vector2(borderRect.offsetMax.x + xDelta, borderRect.offsetMax.y);
                     break;
             }
 
@@ -98,12 +98,12 @@ public class CropAndZoomHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
     /// the area gets too small or leaves the mask.
     /// </summary>
     public void UpdateCropArea() {
-        RectTransform bv = cropAreaBorder.GetComponent<RectTransform>();
+        RectTransform borderRect = cropAreaBorder.GetComponent<RectTransform>();
 
         // Crop size is the mask size shrunk by the inset offsets. Example: a mask 1000 wide with
         // offsetMax.x=-100 and offsetMin.x=50 gives cropX=850.
-        float cropX = videoPanelMask.GetComponent<RectTransform>().sizeDelta.x - (-bv.offsetMax.x + bv.offsetMin.x);
-        float cropY = videoPanelMask.GetComponent<RectTransform>().sizeDelta.y - (-bv.offsetMax.y + bv.offsetMin.y);
+        float cropX = videoPanelMask.GetComponent<RectTransform>().sizeDelta.x - (-borderRect.offsetMax.x + borderRect.offsetMin.x);
+        float cropY = videoPanelMask.GetComponent<RectTransform>().sizeDelta.y - (-borderRect.offsetMax.y + borderRect.offsetMin.y);
 
         // The grid lines are placed at fixed fractions of the crop size from the center.
         float topVert = 0.17218f * cropY;
@@ -130,9 +130,9 @@ public class CropAndZoomHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
         // The area must stay at least 35 in each direction and inside the mask, where offsetMax is
         // never positive and offsetMin never negative. Otherwise the offsets saved before the last
         // change are restored.
-        if (cropX < 35 || cropY < 35 || bv.offsetMax.x > 0 || bv.offsetMax.y > 0 || bv.offsetMin.x < 0 || bv.offsetMin.y < 0) {
-            bv.offsetMax = previousOffsetMax;
-            bv.offsetMin = previousOffsetMin;
+        if (cropX < 35 || cropY < 35 || borderRect.offsetMax.x > 0 || borderRect.offsetMax.y > 0 || borderRect.offsetMin.x < 0 || borderRect.offsetMin.y < 0) {
+            borderRect.offsetMax = previousOffsetMax;
+            borderRect.offsetMin = previousOffsetMin;
         }
 
     }

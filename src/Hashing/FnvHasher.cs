@@ -10,11 +10,11 @@ namespace Hashing
             if (value != null)
             {
                 hashedValue = 2166136261u;
-                for (int index0 = 0; index0 < value.Length; index0++)
+                for (int index = 0; index < value.Length; index++)
                 {
                     // Each whole 16-bit char is XORed in. In the default unchecked context the
                     // uint multiply wraps modulo 2^32.
-                    hashedValue = ((uint)value[index0] ^ hashedValue) * 16777619u;
+                    hashedValue = ((uint)value[index] ^ hashedValue) * 16777619u;
                 }
             }
             return hashedValue;
