@@ -82,9 +82,8 @@ public partial class IntellimarkController : MonoBehaviour
 			HandleJumpNextVideoYes(url);
 			HandleVolumeKeyframesAtMediaLoad(url, uniqueId, videoPanelController);
 		});
-		videoPanelController.onVideoSet.AddListener(delegate (string url, int uniqueID, VideoPanel videoPanel)
+		videoPanelController.onVideoSet.AddListener(delegate (string url, int id, VideoPanel videoPanel)
 		{
-			var id = uniqueID;
 			var infoButton = videoInfoButtonController.GetVideoInfoButtonFromPath(url, id);
 			var metaData = intellimark.GetMarkCollection(id);
 
@@ -409,13 +408,13 @@ public partial class IntellimarkController : MonoBehaviour
 		var playlist = UnityEngine.Object.FindObjectOfType<PlaylistController>();
 		var missingPaths = new List<string>();
 
-		var i1 = 0;
+		var waitSteps = 0;
 		// wait until any audio tracks are properly setup before trying to add them
 		// Add a timeout so we don't wait forever if something fails
-		while (videoPanelController.GetMarkCollection() == null && i1 < (int)(4.0f / 0.1f))
+		while (videoPanelController.GetMarkCollection() == null && waitSteps < (int)(4.0f / 0.1f))
 		{
 			yield return new WaitForSeconds(0.1f);
-			i1++;
+			waitSteps++;
 		}
 		if (videoPanelController.GetMarkCollection() == null)
 		{
@@ -513,7 +512,7 @@ public partial class IntellimarkController : MonoBehaviour
 					throw new NotImplementedException(marks[i].Type.ToString());
 			}
 
-			var temp = marks[i];
+			var mark = marks[i];
 
 			var markIconObj = markIcon.gameObject;
 			GameObject markStopIconObj = null;
@@ -524,13 +523,13 @@ public partial class IntellimarkController : MonoBehaviour
 			var markName = intellimark.GetMarkCollection(videoPanelController.GetMarkCollection().UniqueID).Name;
 			markName = Path.GetFileNameWithoutExtension(markName);
 			intellimarkInfoButtonController.AddButton(
-				temp.Type == MarkType.Loop ? temp.Value : temp.Time,
-				temp.Type == MarkType.Loop ? temp.Time : temp.Value,
-				temp.RepeatCount,
+				mark.Type == MarkType.Loop ? mark.Value : mark.Time,
+				mark.Type == MarkType.Loop ? mark.Time : mark.Value,
+				mark.RepeatCount,
 				markName,
-				temp.Type,
-				() => { HandleMarkInfoButtonClicked(temp, markIconObj, markStopIconObj); },
-				() => { HandleMarkInfoButtonEdit(temp, markIconObj, markStopIconObj); }
+				mark.Type,
+				() => { HandleMarkInfoButtonClicked(mark, markIconObj, markStopIconObj); },
+				() => { HandleMarkInfoButtonEdit(mark, markIconObj, markStopIconObj); }
 			);
 		}
 	}
@@ -951,11 +950,11 @@ public partial class IntellimarkController : MonoBehaviour
 		// keeps the marking state intact, because the new video's half is still open.
 		if (!isNextVideo)
 		{
-			GameObject temp = startIcon.gameObject;
-			GameObject temp2 = null;
+			GameObject startIconObj = startIcon.gameObject;
+			GameObject stopIconObj = null;
 			if (stopIcon != null)
 			{
-				temp2 = stopIcon.gameObject;
+				stopIconObj = stopIcon.gameObject;
 			}
 			var markName = intellimark.GetMarkCollection(uniqueID).Name;
 			markName = Path.GetFileNameWithoutExtension(markName);
@@ -965,8 +964,8 @@ public partial class IntellimarkController : MonoBehaviour
 				repeatCount, 
 				markName, 
 				type, 
-				() => { HandleMarkInfoButtonClicked(mark, temp, temp2); }, 
-				() => { HandleMarkInfoButtonEdit(mark, temp, temp2); }
+				() => { HandleMarkInfoButtonClicked(mark, startIconObj, stopIconObj); }, 
+				() => { HandleMarkInfoButtonEdit(mark, startIconObj, stopIconObj); }
 			);
 
 			startIcon = null;
@@ -1013,7 +1012,7 @@ public partial class IntellimarkController : MonoBehaviour
 					break;
 				case MarkType.JumpForward:
 					intellimark.RegisterCallback(type, uniqueID, delegate (float timeToJumpTo, float[] param, string desc) {
-						timeToJumpTo = (float)timeToJumpTo * 1000.0f;
+						timeToJumpTo = timeToJumpTo * 1000.0f;
 
 						Debug.LogFormat("onChangedListener - current: {0}  jump to: {1}", videoPanelController.GetCurrent().mediaPlayer.Control.GetCurrentTimeMs(), timeToJumpTo );
 
@@ -1032,7 +1031,7 @@ public partial class IntellimarkController : MonoBehaviour
 					{
 						if (!waitingOnLoop)
 						{
-							timeToJumpTo = (float)timeToJumpTo * 1000.0f;
+							timeToJumpTo = timeToJumpTo * 1000.0f;
 							foreach (var videoPanel in videoPanelController.GetComponent<VideoPanelController>().videoPanels)
 							{
 								videoPanel.videoPanelHandler.mediaPlayer.Control.Seek(timeToJumpTo);
@@ -1101,9 +1100,8 @@ public partial class IntellimarkController : MonoBehaviour
 
 	List<string> ParseJsonObject(string jsonObject)
 	{
-		string jsonString = jsonObject;
 		List<string> jsonLines = new List<string>();
-		RecurseJsonObject(jsonLines, jsonString, 10);
+		RecurseJsonObject(jsonLines, jsonObject, 10);
 		return jsonLines;
 	}
 
@@ -1291,12 +1289,11 @@ public partial class IntellimarkController : MonoBehaviour
 
 	void HandleEditButtonsAction(TimelineTrigger mark)
 	{
-		var temp = mark;
-		var markIconTimeMS = temp.Time * 1000f;
+		var markIconTimeMS = mark.Time * 1000f;
 
 		
 		uiConfirmDialogue.HideDropdowns();
-		if (temp.Type == MarkType.ZoomToDefault)
+		if (mark.Type == MarkType.ZoomToDefault)
 		{
 			uiConfirmDialogue.SetMessage("Set new mark time", null, delegate
 			{//going to edit again
@@ -1309,7 +1306,7 @@ public partial class IntellimarkController : MonoBehaviour
 			});
 			editorUIControl.ShowMarkConfirmDialogue(true);
 		}
-		else if (temp.Type == MarkType.SimpleZoom)
+		else if (mark.Type == MarkType.SimpleZoom)
 		{
 			uiConfirmDialogue.SetMessage("Set new mark time", null, delegate
 			{
@@ -1321,7 +1318,7 @@ public partial class IntellimarkController : MonoBehaviour
 			});
 			editorUIControl.ShowMarkConfirmDialogue(true);
 		}
-		else if (temp.Type == MarkType.JumpForward)
+		else if (mark.Type == MarkType.JumpForward)
 		{
 			uiConfirmDialogue.SetMessage("Set new jump start time", null, delegate
 			{
@@ -1333,7 +1330,7 @@ public partial class IntellimarkController : MonoBehaviour
 			});
 			editorUIControl.ShowMarkConfirmDialogue(true);
 		}
-		else if (temp.Type == MarkType.Loop)
+		else if (mark.Type == MarkType.Loop)
 		{
 			uiConfirmDialogue.SetMessage("Set new loop start time", null, delegate
 			{//going to edit again, no need to seek
@@ -1341,7 +1338,7 @@ public partial class IntellimarkController : MonoBehaviour
 			}, delegate
 			{//just want to set time
 				// Loop marks keep their start in Value, so this seeks there and not to Time.
-				videoPanelController.SeekAll(temp.Value * 1000f);//the loop start is stored in Value
+				videoPanelController.SeekAll(mark.Value * 1000f);//the loop start is stored in Value
 				StartLoopMark();
 			});
 			editorUIControl.ShowMarkConfirmDialogue(true);
