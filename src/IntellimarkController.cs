@@ -853,28 +853,27 @@ public partial class IntellimarkController : MonoBehaviour
 	/// -1 mean "take from the current player". startTime below zero throws, which catches a call
 	/// made while no mark was started, since intellimarkStartTime is then negative infinity.
 	/// </summary>
-	void AddMark(MarkType type, float startTime, float endTime = float.NaN, int repeatCount = 0, string filePath = null, int uniqueID = -1, float playerTotalTime = float.NaN, float player1TotalTime = float.NaN, bool isNextVideo = false, string annotationText = null) {
+	void AddMark(MarkType type, float startTime, float endTime = float.NaN, int repeatCount = 0, string filePath = null, int uniqueID = -1, float stopTimeMs = float.NaN, float durationMs = float.NaN, bool isNextVideo = false, string annotationText = null) {
 		if (startTime < 0) {
 			throw new Exception("intellimarkStartTime < 0");
 		}
 
-		if(float.IsNaN(playerTotalTime))
+		if(float.IsNaN(stopTimeMs))
 		{
-			// When no value is given, playerTotalTime is the current playhead in ms, not the
-			// duration. It becomes the default end time and the stop icon position, while
-			// player1TotalTime holds the duration.
-			playerTotalTime = videoPanelController.GetCurrent().GetCurrentTime();
+			// When no value is given, stopTimeMs is the current playhead. It becomes the default
+			// end time and the stop icon position, while durationMs holds the duration.
+			stopTimeMs = videoPanelController.GetCurrent().GetCurrentTime();
 		}
 
-		if(float.IsNaN(player1TotalTime))
+		if(float.IsNaN(durationMs))
 		{
-			player1TotalTime = videoPanelController.GetCurrent().GetDuration();
+			durationMs = videoPanelController.GetCurrent().GetDuration();
 		}
 
 		if(float.IsNaN(endTime))
 		{
 			// The default end is the current playhead, in seconds.
-			endTime = playerTotalTime/1000f;
+			endTime = stopTimeMs/1000f;
 		}
 
 		if(filePath == null)
@@ -890,7 +889,7 @@ public partial class IntellimarkController : MonoBehaviour
 		if (type == MarkType.Loop)
 		{
 			Debug.Log("AddMark repeatCount: " + repeatCount);
-			mark = intellimark.AddMark(filePath, uniqueID, type, endTime, startTime, player1TotalTime / 1000.0f, repeatCount, null, null);
+			mark = intellimark.AddMark(filePath, uniqueID, type, endTime, startTime, durationMs / 1000.0f, repeatCount, null, null);
 		}
 		else if (type == MarkType.ZoomToDefault)
 		{
@@ -902,7 +901,7 @@ public partial class IntellimarkController : MonoBehaviour
 			offsets[2] = zoomCropAreaBorder.GetComponent<RectTransform>().offsetMin.y;
 			offsets[3] = zoomCropAreaBorder.GetComponent<RectTransform>().offsetMin.x;
 
-			mark = intellimark.AddMark(filePath, uniqueID, type, startTime, endTime, player1TotalTime / 1000.0f, 0, offsets, null);
+			mark = intellimark.AddMark(filePath, uniqueID, type, startTime, endTime, durationMs / 1000.0f, 0, offsets, null);
 
 			zoomCropAreaBorder.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 			zoomCropAreaBorder.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
@@ -913,11 +912,11 @@ public partial class IntellimarkController : MonoBehaviour
 		}
 		else if (type == MarkType.Annotation)
 		{
-			mark = intellimark.AddMark(filePath, uniqueID, type, startTime, endTime, player1TotalTime / 1000.0f, 0, null, annotationText);
+			mark = intellimark.AddMark(filePath, uniqueID, type, startTime, endTime, durationMs / 1000.0f, 0, null, annotationText);
 		}
 		else
 		{
-			mark = intellimark.AddMark(filePath, uniqueID, type, startTime, endTime, player1TotalTime / 1000.0f, 0, null, null);
+			mark = intellimark.AddMark(filePath, uniqueID, type, startTime, endTime, durationMs / 1000.0f, 0, null, null);
 		}
 		RegisterMarkCallbackForMediaBehavior(uniqueID, type);
 
@@ -928,12 +927,12 @@ public partial class IntellimarkController : MonoBehaviour
 			case MarkType.JumpForward:
 				if (!isNextVideo)
 				{
-					stopIcon = markPlacer.PlaceMarkerIcon(MarkType.JumpForward, playerTotalTime / player1TotalTime, null, MarkIcon.SideType.Right);
+					stopIcon = markPlacer.PlaceMarkerIcon(MarkType.JumpForward, stopTimeMs / durationMs, null, MarkIcon.SideType.Right);
 				}
 				break;
 
 			case MarkType.Loop:
-				stopIcon = markPlacer.PlaceMarkerIcon(MarkType.Loop, playerTotalTime / player1TotalTime, null, MarkIcon.SideType.Right);
+				stopIcon = markPlacer.PlaceMarkerIcon(MarkType.Loop, stopTimeMs / durationMs, null, MarkIcon.SideType.Right);
 				break;
 
 			case MarkType.SimpleZoom:
