@@ -45,15 +45,14 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
     /// </summary>
     public void ConfigureForJump(UnityAction onConfirmMarkEdit)
     {
-        UnityAction localOnConfirmMarkEdit = onConfirmMarkEdit;
         this.HideDropdowns();
         // Configure texts
-        SetMessage("Select end of jump.", null, localOnConfirmMarkEdit, 
+        SetMessage("Select end of jump.", null, onConfirmMarkEdit, 
             () => 
             {
                 // Bring mark into focus
                 this.videoPanelController.SeekAll(intellimarkController.markBeingEdited.Value * 1000f);
-                localOnConfirmMarkEdit();
+                onConfirmMarkEdit();
             });
 
         // Configure buttons
@@ -75,21 +74,20 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
     /// </summary>
     public void ConfigureForSpeedSelection(UnityAction<float> onConfirmMarkEdit)
     {
-        UnityAction<float> localOnConfirmMarkEdit = onConfirmMarkEdit;
         this.HideDropdowns();
         this.speedSelectionDropdown.gameObject.SetActive(true);
         this.playPauseToggle.interactable = false;
         this.seekSlider.interactable = false;
 
         // Configure texts
-        SetMessage("Select speed", null, () => HandleJumpOnConfirmOverride(localOnConfirmMarkEdit), () => HandleJumpOnCancelOverride(localOnConfirmMarkEdit));
+        SetMessage("Select speed", null, () => HandleSpeedOnConfirmOverride(onConfirmMarkEdit), () => HandleSpeedOnCancelOverride(onConfirmMarkEdit));
 
         // Configure buttons
         this.editorUIControl.ShowMarkConfirmDialogue(false);
 
     }
 
-    private void HandleJumpOnConfirmOverride(UnityAction<float> onConfirmMarkEdit)
+    private void HandleSpeedOnConfirmOverride(UnityAction<float> onConfirmMarkEdit)
     {
         // Translate confirm dialogue value
         float val = GetSpeedFromIndex(this.speedSelectionDropdown.value);
@@ -103,7 +101,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
     /// <summary>
     /// On cancel the callback gets the mark's existing value, so the mark stays unchanged.
     /// </summary>
-    private void HandleJumpOnCancelOverride(UnityAction<float> onConfirmMarkEdit)
+    private void HandleSpeedOnCancelOverride(UnityAction<float> onConfirmMarkEdit)
     {
         // Keep the mark's current value
         float val = this.intellimarkController.markBeingEdited.Value;
@@ -120,7 +118,6 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
     /// </summary>
     public void ConfigureForCropAndZoom(UnityAction<float> onConfirmMarkEdit)
     {
-        UnityAction<float> localOnConfirmMarkEdit = onConfirmMarkEdit;
         this.HideDropdowns();
 
         // Lock toggle 
@@ -129,7 +126,7 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         this.seekSlider.interactable = false;
 
         // Configure texts
-        this.SetMessage("Select Area to Zoom", null, () => HandleCropOnConfirmOverride(localOnConfirmMarkEdit), () => HandleCropOnCancelOverride(localOnConfirmMarkEdit));
+        this.SetMessage("Select Area to Zoom", null, () => HandleCropOnConfirmOverride(onConfirmMarkEdit), () => HandleCropOnCancelOverride(onConfirmMarkEdit));
 
         // Configure buttons
         this.editorUIControl.ShowMarkConfirmDialogue(true);
@@ -149,18 +146,17 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
     /// </summary>
     public void ConfigureForLooping(UnityAction<int> onConfirmMarkEdit)
     {
-        UnityAction<int> localOnConfirmMarkEdit = onConfirmMarkEdit;
         this.HideDropdowns();
         this.loopCountSelectionDropdown.gameObject.SetActive(true);
 
         // Configure texts
         this.SetMessage("How many times?", null, 
-            () => HandleLoopOnConfirmOverride(localOnConfirmMarkEdit),
+            () => HandleLoopOnConfirmOverride(onConfirmMarkEdit),
             () =>
             {
                 // Bring mark into focus
                 this.videoPanelController.SeekAll(intellimarkController.markBeingEdited.Time * 1000f);
-                HandleLoopoOnCancelOverride(localOnConfirmMarkEdit);
+                HandleLoopOnCancelOverride(onConfirmMarkEdit);
             });
 
         // Configure buttons
@@ -174,9 +170,9 @@ public class IntellimarkConfirmDialogue : UiConfirmDialogue {
         onConfirmMarkEdit(val);
     }
 
-    private void HandleLoopoOnCancelOverride(UnityAction<int> onConfirmMarkEdit)
+    private void HandleLoopOnCancelOverride(UnityAction<int> onConfirmMarkEdit)
     {
-        int val = System.Convert.ToInt32(this.intellimarkController.markBeingEdited.RepeatCount); 
+        int val = this.intellimarkController.markBeingEdited.RepeatCount; 
         Debug.Log("HandleLoopOnConf val: " + val);
         onConfirmMarkEdit(val);
     }
