@@ -78,10 +78,9 @@ public class DemoVideoHandler : MonoBehaviour
 
             //if a demo video exists restore display info,
             var demoVideoPath = Application.streamingAssetsPath + demoVideoName;
-            VideoInfoButton vButtonOfDemoVid;
             // The button is looked up by the demo path within the current playlist id, which
             // LoadDemoVideo set.
-            vButtonOfDemoVid = videoInfoButtonController.GetVideoInfoButtonFromPath(demoVideoPath, vpc.currentPUI);
+            VideoInfoButton vButtonOfDemoVid = videoInfoButtonController.GetVideoInfoButtonFromPath(demoVideoPath, vpc.currentPUI);
             videoInfoButtonController.RemoveVideoInfoButton(vButtonOfDemoVid);
         }
         else//single video

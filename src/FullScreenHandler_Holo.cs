@@ -18,7 +18,7 @@ public class FullScreenHandler_Holo : MonoBehaviour
 
     // INFO ABOUT INTERFACE ELEMENTS
     [SerializeField]
-    private UnityEngine.RectTransform videoContainer;
+    private RectTransform videoContainer;
 
     [SerializeField]
     private RectTransform fsContainer;

@@ -15,11 +15,8 @@ public class IncrementButtonTextHandler : MonoBehaviour
 
     void Update()
     {
-        KeyCode shiftKey = KeyCode.LeftShift;
-        KeyCode rightShiftKey = KeyCode.RightShift;
-
         // Change text according to shift keys
-        if (Input.GetKey(shiftKey) || Input.GetKey(rightShiftKey))
+        if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
         {
             // While an input field has focus, Shift leaves the labels unchanged. Without Shift,
             // the labels always go back to ±1.

@@ -24,9 +24,7 @@ public class IntellimarkControllerDebug : MonoBehaviour
             return;
         }
 
-        string debugText;
-
-        if (style == null && style == null)
+        if (style == null)
         {
             style = new GUIStyle();
             int minScreenSize = Mathf.Min(Screen.width, Screen.height);
@@ -34,7 +32,7 @@ public class IntellimarkControllerDebug : MonoBehaviour
             style.fontSize = (int)(minScreenSize / 20f);
         }
 
-        debugText = debugString();
+        string debugText = debugString();
         GUI.Label(new Rect(0f, 0f, Screen.width, Screen.height), debugText, style);
     }
 

@@ -96,7 +96,7 @@ public class IntellimarkInfoButton : MonoBehaviour
     /// </summary>
     private string DateFromTime(float time)
     {
-        TimeSpan ts = TimeSpan.FromMilliseconds((double)(time * 1000f));
+        TimeSpan ts = TimeSpan.FromMilliseconds(time * 1000f);
 
         string timeString;
         if (ts.Hours > 0)
@@ -106,9 +106,8 @@ public class IntellimarkInfoButton : MonoBehaviour
         else
         {
             // get the decimal from "Milliseconds" if the video is too small to have proper decimal
-            string decimalTimestring = "";
             float milliSeconds = ts.Milliseconds/10;
-            decimalTimestring = "." + ((int)milliSeconds).ToString("00");
+            string decimalTimestring = "." + ((int)milliSeconds).ToString("00");
 
             string resultMinute = "";
             if (ts.Minutes < 10)

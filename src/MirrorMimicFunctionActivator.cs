@@ -152,7 +152,7 @@ public class MirrorMimicFunctionActivator : MonoBehaviour
 
         // Scaling the panel to the parent's height keeps the camera's aspect ratio; the texture
         // size may still be a placeholder right after Play.
-        float scale = (canvasRect.height / (float)webcamTexture.height) * 1.0f;
+        float scale = canvasRect.height / webcamTexture.height;
 
         webcamPanel.rectTransform.sizeDelta = new Vector2(webcamTexture.width, webcamTexture.height);
         webcamPanel.transform.localScale = scale * Vector3.one;
