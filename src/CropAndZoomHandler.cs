@@ -166,10 +166,9 @@ public class CropAndZoomHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
     /// horizontal, 5 none.
     /// </summary>
     private int GetPointerType(PointerEventData eventData) {
-        var x = eventData.pointerCurrentRaycast.gameObject;
-        if (x) {
-            string name = x.name;
-            switch (name) {
+        GameObject hovered = eventData.pointerCurrentRaycast.gameObject;
+        if (hovered) {
+            switch (hovered.name) {
                 case "Zoom Mark Crop Area":
                     return 0;
                 case "NW Corner":

@@ -143,31 +143,31 @@ public class DragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHandler
     }
 
     private void SavePosition() {
-        RectTransform tmp = clickedObject.GetComponent<RectTransform>();
-        previousPositionData[0] = tmp.anchoredPosition3D.x;
-        previousPositionData[1] = tmp.anchoredPosition3D.y;
-        previousPositionData[2] = tmp.anchoredPosition3D.z;
-        previousPositionData[3] = tmp.anchorMax.x;
-        previousPositionData[4] = tmp.anchorMax.y;
-        previousPositionData[5] = tmp.anchorMin.x;
-        previousPositionData[6] = tmp.anchorMin.y;
-        previousPositionData[7] = tmp.pivot.x;
-        previousPositionData[8] = tmp.pivot.y;
-        previousPositionData[9] = tmp.sizeDelta.x;
-        previousPositionData[10] = tmp.sizeDelta.y;
+        RectTransform rectTransform = clickedObject.GetComponent<RectTransform>();
+        previousPositionData[0] = rectTransform.anchoredPosition3D.x;
+        previousPositionData[1] = rectTransform.anchoredPosition3D.y;
+        previousPositionData[2] = rectTransform.anchoredPosition3D.z;
+        previousPositionData[3] = rectTransform.anchorMax.x;
+        previousPositionData[4] = rectTransform.anchorMax.y;
+        previousPositionData[5] = rectTransform.anchorMin.x;
+        previousPositionData[6] = rectTransform.anchorMin.y;
+        previousPositionData[7] = rectTransform.pivot.x;
+        previousPositionData[8] = rectTransform.pivot.y;
+        previousPositionData[9] = rectTransform.sizeDelta.x;
+        previousPositionData[10] = rectTransform.sizeDelta.y;
     }
 
     private void RestorePosition() {
-        RectTransform tmp = clickedObject.GetComponent<RectTransform>();
-        tmp.anchoredPosition3D = new Vector3(previousPositionData[0], previousPositionData[1], previousPositionData[2]);
-        tmp.anchorMax = new Vector2(previousPositionData[3], previousPositionData[4]);
-        tmp.anchorMin = new Vector2(previousPositionData[5], previousPositionData[6]);
-        tmp.pivot = new Vector2(previousPositionData[7], previousPositionData[8]);
-        tmp.sizeDelta = new Vector2(previousPositionData[9], previousPositionData[10]);
+        RectTransform rectTransform = clickedObject.GetComponent<RectTransform>();
+        rectTransform.anchoredPosition3D = new Vector3(previousPositionData[0], previousPositionData[1], previousPositionData[2]);
+        rectTransform.anchorMax = new Vector2(previousPositionData[3], previousPositionData[4]);
+        rectTransform.anchorMin = new Vector2(previousPositionData[5], previousPositionData[6]);
+        rectTransform.pivot = new Vector2(previousPositionData[7], previousPositionData[8]);
+        rectTransform.sizeDelta = new Vector2(previousPositionData[9], previousPositionData[10]);
         // Zero offsets come after the saved size and override it, so the item stretches across its
         // parent when its anchors allow.
-        tmp.offsetMax = new Vector2(0, 0);
-        tmp.offsetMin = new Vector2(0, 0);
+        rectTransform.offsetMax = new Vector2(0, 0);
+        rectTransform.offsetMin = new Vector2(0, 0);
     }
 
     private void SetRaycastBlocking(bool block) {

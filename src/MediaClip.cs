@@ -71,27 +71,27 @@ public partial class MediaClip {
     }
 
     /// <summary>
-    /// A style is recorded only when a mark of this type already exists, and only the first style
-    /// per type is kept for later AddMark calls.
+    /// A listener is recorded only when a mark of this type already exists, and only the first
+    /// listener per type is kept for later AddMark calls.
     /// </summary>
-    public void SetTargetForType(MarkType type, MarkListener style) {
+    public void SetTargetForType(MarkType type, MarkListener listener) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
-                marks[i].AddListener(style);
+                marks[i].AddListener(listener);
                 if (!targetsByType.ContainsKey(type)) {
-                    targetsByType.Add(type, style);
+                    targetsByType.Add(type, listener);
                 }
             }
         }
     }
 
     /// <summary>
-    /// Leaves any recorded style in place, so marks added later still receive it.
+    /// Leaves any recorded listener in place, so marks added later still receive it.
     /// </summary>
-    public void RemoveTargetForType(MarkType type, MarkListener style) {
+    public void RemoveTargetForType(MarkType type, MarkListener listener) {
         for (int i = 0; i < marks.Count; i++) {
             if (type == marks[i].Type) {
-                marks[i].RemoveListener(style);
+                marks[i].RemoveListener(listener);
             }
         }
     }
@@ -147,8 +147,8 @@ public partial class MediaClip {
     }
 
     /// <summary>
-    /// MemberwiseClone is shallow, so the clone shares the marks list and style dictionary with the
-    /// original.
+    /// MemberwiseClone is shallow, so the clone shares the marks list and listener dictionary with
+    /// the original.
     /// </summary>
     public MediaClip Clone() {
         return (MediaClip)MemberwiseClone();

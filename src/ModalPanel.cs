@@ -114,9 +114,9 @@ public class ModalPanel : MonoBehaviour {
     }
     
     // A messzsages but with 1 buttons with events, image and txt 
-    public void ShowOkMessageWithIcon(string message, Sprite smap, UnityAction okEvent, string okStr = "OK") {
+    public void ShowOkMessageWithIcon(string message, Sprite icon, UnityAction okEvent, string okStr = "OK") {
         if(ContainerObject.activeSelf) {
-            actionList.Add(() => { ShowOkMessageWithIcon(message, smap, okEvent, okStr ); } );
+            actionList.Add(() => { ShowOkMessageWithIcon(message, icon, okEvent, okStr ); } );
             return;
         }
         
@@ -130,7 +130,7 @@ public class ModalPanel : MonoBehaviour {
         CancelButton.onClick.AddListener(CloseAndShowNext);
         
         MessageText.text = message;
-        IconImage.sprite = smap;
+        IconImage.sprite = icon;
         IconImage.gameObject.SetActive(true);
         YesButton.gameObject.SetActive(false);
         NoButton.gameObject.SetActive(false);
@@ -224,9 +224,9 @@ public class ModalPanel : MonoBehaviour {
     }
 
     // displays an image and a message with 2 buttons with events
-    public void ShowYesNoWithIcon(string message, Sprite smap, UnityAction yesEvent, UnityAction noEvent) {
+    public void ShowYesNoWithIcon(string message, Sprite icon, UnityAction yesEvent, UnityAction noEvent) {
         if(ContainerObject.activeSelf) {
-            actionList.Add(() => { ShowYesNoWithIcon(message, smap, yesEvent, noEvent); } );
+            actionList.Add(() => { ShowYesNoWithIcon(message, icon, yesEvent, noEvent); } );
             return;
         }
         ContainerObject.SetActive(true);
@@ -240,7 +240,7 @@ public class ModalPanel : MonoBehaviour {
         NoButton.onClick.AddListener(CloseAndShowNext);
 
         MessageText.text = message;
-        IconImage.sprite = smap;
+        IconImage.sprite = icon;
         IconImage.gameObject.SetActive(true);
         YesButton.gameObject.SetActive(true);
         NoButton.gameObject.SetActive(true);
@@ -307,9 +307,9 @@ public class ModalPanel : MonoBehaviour {
 	}
 
     // image and cancel event
-	public void ShowYesNoCancelWithIcon(string message, Sprite smap, UnityAction yesEvent, UnityAction noEvent, UnityAction cancelEvent) {
+	public void ShowYesNoCancelWithIcon(string message, Sprite icon, UnityAction yesEvent, UnityAction noEvent, UnityAction cancelEvent) {
         if(ContainerObject.activeSelf) {
-            actionList.Add(() => { ShowYesNoCancelWithIcon(message, smap, yesEvent, noEvent, cancelEvent); } );
+            actionList.Add(() => { ShowYesNoCancelWithIcon(message, icon, yesEvent, noEvent, cancelEvent); } );
             return;
         }
         ContainerObject.SetActive(true);
@@ -327,7 +327,7 @@ public class ModalPanel : MonoBehaviour {
         CancelButton.onClick.AddListener(CloseAndShowNext);
 
         MessageText.text = message;
-        IconImage.sprite = smap;
+        IconImage.sprite = icon;
         IconImage.gameObject.SetActive(true);
         YesButton.gameObject.SetActive(true);
         NoButton.gameObject.SetActive(true);
