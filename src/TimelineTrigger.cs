@@ -48,12 +48,12 @@ public partial class TimelineTrigger
 
     public void AddListener(MarkListener listener)
     {
-        OnChangeOccurs = (MarkListener)System.Delegate.Combine(OnChangeOccurs, listener);
+        OnChangeOccurs += listener;
     }
 
     public void RemoveListener(MarkListener listener)
     {
-        OnChangeOccurs = (MarkListener)System.Delegate.Remove(OnChangeOccurs, listener);
+        OnChangeOccurs -= listener;
     }
 
     public void ClearListeners()
@@ -137,7 +137,7 @@ public partial class TimelineTrigger
         if (other == null) {
             return false;
         }
-        var obj = (TimelineTrigger)((other is TimelineTrigger) ? other : null);
+        var obj = other as TimelineTrigger;
         return obj != null && obj.Time == Time && obj.Value == Value && obj.Type == Type && obj.RepeatCount == RepeatCount;
     }
 
@@ -148,6 +148,6 @@ public partial class TimelineTrigger
 
     public override string ToString()
     {
-        return string.Format("Type: {0}  Time: {1}  Value: {2}  RepeatCount: {3}  changeDone: {4}  firedCount: {5} resetFcTime: {6}  resetFcCount: {7}", new object[] { Type, Time, Value, RepeatCount, changeDone, firedCount, resetFcTime, resetFcCount });
+        return string.Format("Type: {0}  Time: {1}  Value: {2}  RepeatCount: {3}  changeDone: {4}  firedCount: {5} resetFcTime: {6}  resetFcCount: {7}", Type, Time, Value, RepeatCount, changeDone, firedCount, resetFcTime, resetFcCount);
     }
 }
