@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace RenderHeads.Media.AVProVideo {
     [RequireComponent(typeof(AudioSource)), AddComponentMenu("AVPro Video/Audio Output", 400), HelpURL("https://avpro-video.example/product/avpro-video/")]
@@ -41,12 +40,12 @@ namespace RenderHeads.Media.AVProVideo {
             if (_mediaPlayer != null) {
                 // A new delegate for the same method and target compares equal to the one
                 // subscribed.
-                _mediaPlayer.Events.Unsubscribe(new UnityAction<MediaPlayer, MediaPlayerEvent.PlayerEventType, PlayerEventData>(OnMediaPlayerEvent));
+                _mediaPlayer.Events.Unsubscribe(OnMediaPlayerEvent);
                 _mediaPlayer = null;
             }
             _mediaPlayer = mediaPlayer;
             if (_mediaPlayer != null) {
-                _mediaPlayer.Events.Subscribe(new UnityAction<MediaPlayer, MediaPlayerEvent.PlayerEventType, PlayerEventData>(OnMediaPlayerEvent));
+                _mediaPlayer.Events.Subscribe(OnMediaPlayerEvent);
             }
         }
 

@@ -13,6 +13,6 @@ namespace RenderHeads.Media.AVProVideo
         /// <summary>
         /// The parameterless constructor lets Unity create the event when deserializing.
         /// </summary>
-        public StreamParserEvent() : base() { }
+        public StreamParserEvent() { }
     }
 }
