@@ -398,7 +398,7 @@ public class VideoPanelController : MonoBehaviour
 	private int SetVideo(string fileName, int uid)
     {
 
-        int x = 0; //number of video screens triggered. this sets the _screenCount at the end of the function
+        int screensTriggered = 0; //number of video screens triggered. this sets the _screenCount at the end of the function
         int currentPanel = 0;
 
         // A webcam entry is a file name starting with "Webcam Stream:" followed by the
@@ -488,13 +488,13 @@ public class VideoPanelController : MonoBehaviour
 					}
                 }
 
-                x++;
+                screensTriggered++;
 
 			}
 		}
 
         DefineMaxLengthVideoHandler();
-        _screenCount = x;
+        _screenCount = screensTriggered;
 
         // The playback position reported to the playlist controller starts at 0 for the newly set
         // item.
@@ -505,12 +505,12 @@ public class VideoPanelController : MonoBehaviour
 
     public void SetWebcamVideo(string filePath, DisplayUGUI displayUGui)
     {
-        string test = "0";
+        string webCamCheck = "0";
         if (filePath.Length >= "Webcam Stream:".Length) {
-            test = filePath.Substring(0, "Webcam Stream:".Length);
+            webCamCheck = filePath.Substring(0, "Webcam Stream:".Length);
         }
 		bool isWebcamVideo = false;
-		if (test == "Webcam Stream:") {
+		if (webCamCheck == "Webcam Stream:") {
 			isWebcamVideo = true;
 			for (int i = 0; i < videoPanels.Length; i++)
 			{
@@ -551,10 +551,10 @@ public class VideoPanelController : MonoBehaviour
 			// Messy, but works to prevent out of index exception
 			for (int i = playlist.Count - 1; i >= 0; i--) {
 				if (playlist[i].uid == uid) {
-					string s = playlist[i].fileName;
+					string fileName = playlist[i].fileName;
 					playlist.Remove(playlist[i]);
                     for (int j = 0; j < videoPanels.Length; j++) {
-                        if (videoPanels[j].videoPanelHandler.filePath == s) {
+                        if (videoPanels[j].videoPanelHandler.filePath == fileName) {
                             videoPanels[j].videoPanelHandler.Unload();
                             videoPanels[j].displayUGui._defaultTexture = videoPanelDefaultTexture;
                         }
@@ -676,7 +676,7 @@ public class VideoPanelController : MonoBehaviour
         }
     }
 
-    private IEnumerator SetVideoCounterMax(float f)
+    private IEnumerator SetVideoCounterMax(float currentTimeMs)
     {
         while (seekSlider.maxValue == 0)
         {
@@ -684,7 +684,7 @@ public class VideoPanelController : MonoBehaviour
             SetSeekBarSize();
         }
         maxCounterTime = seekSlider.maxValue;
-        SetVideoCounterBySlider(maxCounterTime, f);
+        SetVideoCounterBySlider(maxCounterTime, currentTimeMs);
     }
 
     private RectTransform timeCounterContainer = null;
@@ -739,10 +739,10 @@ public class VideoPanelController : MonoBehaviour
         }
 
         // Integer division truncates to hundredths, so 999 ms shows as .99.
-        float right = t.Milliseconds / 10;
+        int hundredths = t.Milliseconds / 10;
 
-        timeStringMS = ((int)right).ToString();
-        if ((int)right < 10)
+        timeStringMS = hundredths.ToString();
+        if (hundredths < 10)
         {
             timeStringMS = "0" + timeStringMS;
         }
@@ -1271,12 +1271,12 @@ public class VideoPanelController : MonoBehaviour
     }
 
     /// <summary>
-    /// v is "up" or "down". Moves at the ends are ignored. playlistPosition follows the playing
+    /// direction is "up" or "down". Moves at the ends are ignored. playlistPosition follows the playing
     /// item when it is one of the two swapped. Marks are moved with the same arguments even when
     /// the swap was ignored.
     /// </summary>
-    public void UpdateVideoPlaylist(string v, int index) {
-        if (v == "up") {
+    public void UpdateVideoPlaylist(string direction, int index) {
+        if (direction == "up") {
             if (index > 0) {
                 PlayListItem temp = playlist[index];
                 playlist[index] = playlist[index-1];
@@ -1288,7 +1288,7 @@ public class VideoPanelController : MonoBehaviour
                 }
             }
         }
-        if (v == "down") {
+        if (direction == "down") {
             if (index < playlist.Count-1) {
                 PlayListItem temp = playlist[index];
                 playlist[index] = playlist[index+1];
@@ -1300,6 +1300,6 @@ public class VideoPanelController : MonoBehaviour
                 }
             }
         }
-        intellimarkController.intellimark.MoveMarkById(v, index);
+        intellimarkController.intellimark.MoveMarkById(direction, index);
     }
 }
