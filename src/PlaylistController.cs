@@ -106,10 +106,10 @@ public class PlaylistController : MonoBehaviour {
 		// Only an empty queue starts a coroutine; otherwise the running probe chain will pick this
 		// one up.
 		if (fileDurationChecks.Count == 0) {
-			fileDurationChecks.Add(GetFileDurationSec(item, PlaylistFileBeingRemoved, true));
+			fileDurationChecks.Add(GetFileDurationSec(item, AdjustMusicPlaylistDuration, true));
 			StartCoroutine(fileDurationChecks[0]);
 		} else {
-			fileDurationChecks.Add(GetFileDurationSec(item, PlaylistFileBeingRemoved, true));
+			fileDurationChecks.Add(GetFileDurationSec(item, AdjustMusicPlaylistDuration, true));
 		}
 
 		if (onMusicSet != null) {
@@ -187,10 +187,10 @@ public class PlaylistController : MonoBehaviour {
 		PlayListItem newItem = new PlayListItem(fileName, id, 0, timePosition);
 		videoPlaylist.Add(newItem);
 		if (fileDurationChecks.Count == 0) {
-			fileDurationChecks.Add(GetFileDurationSec(newItem, VideoFileBeingRemoved, false));
+			fileDurationChecks.Add(GetFileDurationSec(newItem, AdjustVideoPlaylistDuration, false));
 			StartCoroutine(fileDurationChecks[0]);
 		} else {
-			fileDurationChecks.Add(GetFileDurationSec(newItem, VideoFileBeingRemoved, false));
+			fileDurationChecks.Add(GetFileDurationSec(newItem, AdjustVideoPlaylistDuration, false));
 		}
 	}
 
@@ -257,7 +257,7 @@ public class PlaylistController : MonoBehaviour {
 	public void RemoveVideoPlaylistEntry(string fileName) {
 		foreach (PlayListItem item in videoPlaylist) {
 			if (item.fileName == fileName) {
-				VideoFileBeingRemoved(false, item.duration);
+				AdjustVideoPlaylistDuration(false, item.duration);
 				videoPlaylist.Remove(item);
 				break;
 			}
@@ -289,7 +289,7 @@ public class PlaylistController : MonoBehaviour {
 					tempItem.playlistPosition = i;
 					musicPlaylist[i] = tempItem;
 				}
-				PlaylistFileBeingRemoved (false, item.duration);
+				AdjustMusicPlaylistDuration (false, item.duration);
 				break;
 			}
 		}
@@ -333,21 +333,21 @@ public class PlaylistController : MonoBehaviour {
 	/// The first argument picks add or subtract; probes call it with true on completion and
 	/// removals call it with false.
 	/// </summary>
-	void PlaylistFileBeingRemoved(bool add, float s) {
+	void AdjustMusicPlaylistDuration(bool add, float durationMs) {
 		if (add) {
-			musicPlaylistDurationMs += s;
+			musicPlaylistDurationMs += durationMs;
 		} else {
-			musicPlaylistDurationMs -= s;
+			musicPlaylistDurationMs -= durationMs;
 		}
 		audioSlider.maxValue = musicPlaylistDurationMs;
 		CheckTime(videoPanelController.GetMarkCollection().UniqueID, videoPanelController.GetMaxLengthVideoPaneHandler().GetCurrentTime());
 	}
 
-	void VideoFileBeingRemoved(bool add, float s) {
+	void AdjustVideoPlaylistDuration(bool add, float durationMs) {
 		if (add) {
-			videoPlaylistDurationMs += s;
+			videoPlaylistDurationMs += durationMs;
 		} else {
-			videoPlaylistDurationMs -= s;
+			videoPlaylistDurationMs -= durationMs;
 		}
 	}
 
@@ -373,11 +373,11 @@ public class PlaylistController : MonoBehaviour {
 			timeMs_start_video += timeMs;
 			//find out which files of the videoPanelHandlers playlist have corresponding files in the audio playlist
 			bool playlistItemFound = false;
-			int playlistItemX = 0;
+			int playlistItemIndex = 0;
 			for (int i = 0; i < musicPlaylist.Count; i++) {
 				timeMs_end_video += musicPlaylist[i].duration;
 				if (timeMs_end_video > timeMs_start_video) {
-					playlistItemX = i;
+					playlistItemIndex = i;
 					seekTimeTarget = timeMs_start_video - (timeMs_end_video - musicPlaylist[i].duration);
 					playlistItemFound = true;
 					break;
@@ -398,10 +398,10 @@ public class PlaylistController : MonoBehaviour {
 			} else {
 				isWithinPlaylistDuration = true;
 				// A different track must load first, so the seek waits for FirstFrameReady.
-				if (currentPlaylistPosition != playlistItemX || currentAudioIsRemoved) {
+				if (currentPlaylistPosition != playlistItemIndex || currentAudioIsRemoved) {
 					isWaitingToSeek = true;
 					currentAudioIsRemoved = false;
-					SetHandlerVideo(musicPlaylist[playlistItemX].fileName, musicPlaylist[playlistItemX].id, musicPlaylist[playlistItemX].volume);
+					SetHandlerVideo(musicPlaylist[playlistItemIndex].fileName, musicPlaylist[playlistItemIndex].id, musicPlaylist[playlistItemIndex].volume);
 				} else {
 					playlistHandler.mediaPlayer.Control.Seek(seekTimeTarget);
 				}
