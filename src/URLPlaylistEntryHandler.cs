@@ -53,7 +53,7 @@ public class URLPlaylistEntryHandler : MonoBehaviour
         }
     }
 
-    IEnumerator SetURLPlayer(string URL, bool er = false)
+    IEnumerator SetURLPlayer(string URL, bool isReplacement = false)
     {
         // The frame is let to finish before the test panel loads the URL. The half second after
         // that gives the player time to report an error through ModalPanelLog before the flag is
@@ -83,7 +83,7 @@ public class URLPlaylistEntryHandler : MonoBehaviour
         }
         else
         {
-            if (!er)
+            if (!isReplacement)
             {
                 testVideoPanel.videoPanelHandler.ClearFilePath();
                 testVideoPanel.videoPanelHandler.Stop();

@@ -24,8 +24,8 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
     //Returns the instantiated icon transform
     public RectTransform PlaceMarkerIcon(MarkType type, float screenMarkTime, object refObj = null, MarkIcon.SideType size = MarkIcon.SideType.Flat)
     {
-        MarkIcon intellimark = icons.GetIcon(type, size);
-        if (intellimark == null)
+        MarkIcon markIcon = icons.GetIcon(type, size);
+        if (markIcon == null)
         {
             // Every MarkType in use needs an icon in the container for the requested size.
             throw new NotImplementedException(type.ToString());
@@ -63,7 +63,7 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
         Vector3[] markIconCorners = new Vector3[4];
         newMarkIcon.GetWorldCorners(markIconCorners);
         float calculatedMarkIconWidth = Mathf.Abs(markIconCorners[0].x - markIconCorners[2].x);
-        switch (intellimark.offset)
+        switch (markIcon.offset)
         {
             case MarkIcon.OffsetType.left:
 
@@ -93,15 +93,15 @@ public class UiMarkSeekBarPlacer : MonoBehaviour
         newMarkIcon.position = posFromScreenMarkTime;
 
         newMarkIcon.gameObject.SetActive(true);
-        newMarkIcon.GetComponent<Image>().sprite = intellimark.icon;
+        newMarkIcon.GetComponent<Image>().sprite = markIcon.icon;
 
-        var tempWrapper = intellimark.Clone();
+        var tempWrapper = markIcon.Clone();
         tempWrapper.gameObject = newMarkIcon.gameObject;
         // Each icon stores a wrapper with its GameObject, which lets GetIcon and
         // RemoveMarkerIcon find it.
         markIcons.Add(tempWrapper);
 
-        if (!string.IsNullOrEmpty(intellimark.labelFormat) && refObj != null)
+        if (!string.IsNullOrEmpty(markIcon.labelFormat) && refObj != null)
         {
             SetMarkLabel(tempWrapper.gameObject, refObj);
         }

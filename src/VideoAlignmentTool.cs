@@ -165,10 +165,10 @@ public class VideoAlignmentTool : MonoBehaviour
     private void CheckMarkerOutOfBounds()
     {
         RectTransform alignmentMarkerRectTransform = alignmentMarker.GetComponent<RectTransform>();
-        float halfScreenWidth = videoPanelMask.GetComponent<RectTransform>().sizeDelta.x;
-        float halfScreenHeight = videoPanelMask.GetComponent<RectTransform>().sizeDelta.y;
-        if (alignmentMarkerRectTransform.anchoredPosition.x > halfScreenWidth / 2.0f || alignmentMarkerRectTransform.anchoredPosition.y > halfScreenHeight / 2.0f ||
-            alignmentMarkerRectTransform.anchoredPosition.x < -halfScreenWidth / 2.0f || alignmentMarkerRectTransform.anchoredPosition.y < -halfScreenHeight / 2.0f) // Check if marker is outside bounds.
+        float screenWidth = videoPanelMask.GetComponent<RectTransform>().sizeDelta.x;
+        float screenHeight = videoPanelMask.GetComponent<RectTransform>().sizeDelta.y;
+        if (alignmentMarkerRectTransform.anchoredPosition.x > screenWidth / 2.0f || alignmentMarkerRectTransform.anchoredPosition.y > screenHeight / 2.0f ||
+            alignmentMarkerRectTransform.anchoredPosition.x < -screenWidth / 2.0f || alignmentMarkerRectTransform.anchoredPosition.y < -screenHeight / 2.0f) // Check if marker is outside bounds.
         {
             alignmentMarkerRectTransform.anchoredPosition = previousMarkerPosition; // If marker has moved outside bounds, return marker to the last good position.
         }

@@ -134,9 +134,8 @@ public class VideoInfoButtonController : MonoBehaviour
     }
 
 
-    public void RemoveVideoInfoButton(VideoInfoButton deleteMe) //Remove the button from VIBC
+    public void RemoveVideoInfoButton(VideoInfoButton videoInfoButton) //Remove the button from VIBC
     {
-        VideoInfoButton videoInfoButton = deleteMe;
         videoInfoButtons.Remove(videoInfoButton);
         Destroy(videoInfoButton.Button.gameObject);
         if (onVideoRemoved != null)
