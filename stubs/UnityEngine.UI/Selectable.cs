@@ -22,7 +22,7 @@ namespace UnityEngine.UI
             get
             {
                 var c = new ColorBlock();
-                c.m_NormalColor = new Color(1f, 1f, 1f, 1f);
+                c.m_NormalColor = Color.white;
                 c.m_HighlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f);
                 c.m_DisabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f);
                 c.m_ColorMultiplier = 1f;
