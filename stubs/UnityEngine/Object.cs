@@ -37,7 +37,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) => Instantiate(original, null, false);
 		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Copy(original, parent, instantiateInWorldSpace);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate(original, parent, false);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
 
 		static Object Copy(Object original, Transform parent, bool worldStays)

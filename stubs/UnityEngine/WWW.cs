@@ -19,7 +19,7 @@ namespace UnityEngine
 		byte[] body = new byte[0];
 		string failure;
 
-		public WWW(string url) : this(url, (byte[])null, null)
+		public WWW(string url) : this(url, null, null)
 		{
 		}
 
