@@ -1,4 +1,4 @@
-// Files (issue 6, job 6): saving and loading .imk documents, the autosave, missing media and the unsaved prompt.
+// Files: saving and loading .imk documents, the autosave, missing media and the unsaved prompt.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 9: fullscreen (both handlers) and the controls' fades, the menu panels, side panels, watermark, cursor and loading icon.
+// Fullscreen (both handlers) and the controls' fades, the menu panels, side panels, watermark, cursor and loading icon.
 using Xunit;
 
 public class LayoutTests

@@ -1,4 +1,4 @@
-// Marks (issue 6, job 5): each kind added through its dialogue in the scene, acting during playback.
+// Marks: each kind added through its dialogue in the scene, acting during playback.
 using System.IO;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue 8: sharing, registration, store, version check and Twitch against the stand-in servers, and the rules they rest on.
+// Sharing, registration, store, version check and Twitch against the stand-in servers, and the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;

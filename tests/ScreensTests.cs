@@ -1,4 +1,4 @@
-// Jobs 7 and 8: the set-up wizard, webcams and drag and drop of screens; crop-and-zoom, alignment and mirror-mimic.
+// The set-up wizard, webcams and drag and drop of screens; crop-and-zoom, alignment and mirror-mimic.
 using System;
 using System.IO;
 using Xunit;

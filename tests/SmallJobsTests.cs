@@ -1,4 +1,4 @@
-// Jobs 15 to 18 (issue 9): help links and the demo video, the dialogs' queue and logged errors,
+// Help links and the demo video, the dialogs' queue and logged errors,
 // the command line flags, and the diagnostics.
 using System.IO;
 using System.Linq;
