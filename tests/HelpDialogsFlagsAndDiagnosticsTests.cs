@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SmallJobsTests
+public class HelpDialogsFlagsAndDiagnosticsTests
 {
     static string Log() => File.ReadAllText(Path.Combine(Application.dataPath, "output_log.txt"));
 
