@@ -151,10 +151,10 @@ public static partial class MainScene
 
     static void Trigger(GameObject go, EventTriggerType id, UnityAction<BaseEventData> call)
     {
-        EventTrigger et = go.GetComponent<EventTrigger>() ?? Add<EventTrigger>(go);
+        EventTrigger trigger = go.GetComponent<EventTrigger>() ?? Add<EventTrigger>(go);
         var entry = new EventTrigger.Entry { eventID = id };
         entry.callback.AddListener(call);
-        et.triggers.Add(entry);
+        trigger.triggers.Add(entry);
     }
 
     // A listener that sets an object's activity, bound to that object so a template's copy acts on its own part.
