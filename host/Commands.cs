@@ -312,7 +312,7 @@ public static class Commands
         object instance = null;
         if (methods.Any(m => !m.IsStatic))
         {
-            instance = AllObjects().SelectMany(g => g.GetComponents(type)).OrderBy(c => ((Component)c).gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+            instance = AllObjects().SelectMany(g => g.GetComponents(type)).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
             if (instance == null && methods.All(m => !m.IsStatic)) return "error: no " + typeName + " in the scene";
         }
         foreach (MethodInfo m in methods.OrderBy(m => Rank(m, arg)))

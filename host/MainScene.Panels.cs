@@ -45,7 +45,7 @@ public static partial class MainScene
             slide.onToggleOffEvent.AddListener(speedSlide.PositionSpeedIndicator);
             Set(Add<SetRtAnchoredPositionOnAwake>(rightPanel.gameObject), "anchoredPosOnAwake", new Vector2(500, 0));
             var swipe = Add<DrawerHandlerSwipeController>(rightPanel.gameObject);
-            ((UnityEventBase)Get(swipe, "onBegineDrag") as UnityEvent<PointerEventData>).AddListener(e => rightToggle.onClick.Invoke());
+            (Get(swipe, "onBegineDrag") as UnityEvent<PointerEventData>).AddListener(e => rightToggle.onClick.Invoke());
 
             filePanel = Ui("File Panel", E);
             Btn("New File Button", filePanel.transform, "New", imc.HandleNewPresentation);
@@ -569,8 +569,8 @@ public static partial class MainScene
                 }
                 foreach (var dnd in vibc.listItemPrefab.GetComponents<DragAndDropHandler>()) Drag(dnd);
             }
-            ((UnityEventBase)Get(videoButtons, "onVideoRemoved") as UnityEvent<int>).AddListener(vpc.RemoveVideo);
-            ((UnityEventBase)Get(musicButtons, "onVideoRemoved") as UnityEvent<int>).AddListener(playlist.RemoveMusicPlaylistEntry);
+            (Get(videoButtons, "onVideoRemoved") as UnityEvent<int>).AddListener(vpc.RemoveVideo);
+            (Get(musicButtons, "onVideoRemoved") as UnityEvent<int>).AddListener(playlist.RemoveMusicPlaylistEntry);
             foreach (VideoPanel p in panels) Drag(p.displayUGui.GetComponent<DragAndDropHandler>());
 
             Set(urlHandler, "urlInputField", urlAddress.to);
