@@ -25,11 +25,11 @@ public static partial class MainScene
 
         void Menus()
         {
-            editorGo = Ui("Editor UI", C, typeof(Animator), typeof(EditorUIControl), typeof(PanelActivationHandler), typeof(AnimatorParameterSetter));
+            editorGo = Ui("Editor UI", canvasRoot, typeof(Animator), typeof(EditorUIControl), typeof(PanelActivationHandler), typeof(AnimatorParameterSetter));
             editor = editorGo.GetComponent<EditorUIControl>();
             Set(editorGo.GetComponent<AnimatorParameterSetter>(), "animator", editorGo.GetComponent<Animator>());
             Transform E = editorGo.transform;
-            leftPanel = Rect(Ui("Left Panel", C));
+            leftPanel = Rect(Ui("Left Panel", canvasRoot));
             sideButtons = new[]
             {
                 Btn("File Button", leftPanel, "File", editor.ShowFilePanel),
@@ -126,7 +126,7 @@ public static partial class MainScene
         Button PanelToggle(string name, RectTransform panel, float start, float toggled)
         {
             panel.anchoredPosition = new Vector2(start, panel.anchoredPosition.y);
-            Button b = Btn(name, C, null);
+            Button b = Btn(name, canvasRoot, null);
             Add<CanvasGroup>(b.gameObject);
             var state = Add<ToggleHandler>(b.gameObject);
             var slide = Add<RightPanelToggle>(b.gameObject);
@@ -143,7 +143,7 @@ public static partial class MainScene
         {
             // The mark dialogue; child 4 is what VideoAlignmentTool hides while it runs (not the confirm button, which its steps use),
             // children 5 and 6 are the add and edit variants that IntellimarkController switches (Use Existing only in the edit one).
-            confirm = Ui<IntellimarkConfirmDialogue>("Mark Confirm Dialogue", C, typeof(Image));
+            confirm = Ui<IntellimarkConfirmDialogue>("Mark Confirm Dialogue", canvasRoot, typeof(Image));
             Stretch(confirm);
             Transform D = confirm.transform;
             Set(confirm, "message", Label("Message", D, ""));
@@ -175,7 +175,7 @@ public static partial class MainScene
             Set(confirm, "intellimarkController", imc);
             Set(confirm, "videoAlignmentTool", alignment = Ctl<VideoAlignmentTool>("Video Alignment Tool"));
 
-            updatePanel = Off(Ui("Update Panel", C));
+            updatePanel = Off(Ui("Update Panel", canvasRoot));
             updateHeader = Label("Update Panel Header Text", updatePanel.transform, "");
             Btn("Get Update Button", updatePanel.transform, "Update", versionChecker.FetchUpdate);
             Btn("Close Update Panel Button", updatePanel.transform, "Close", Show(updatePanel, false));
@@ -184,25 +184,25 @@ public static partial class MainScene
             versionChecker.OnUpdated.AddListener(Show(updatePanel, true));
 
             // Fullscreen: the footer with its fades, the click and hover areas, and both handlers.
-            fullscreenContainer = Off(Ui("Fullscreen Container", C, typeof(CanvasGroup), typeof(UiFadeController), typeof(PointerEnterHandler), typeof(PointerExitHandler)));
+            fullscreenContainer = Off(Ui("Fullscreen Container", canvasRoot, typeof(CanvasGroup), typeof(UiFadeController), typeof(PointerEnterHandler), typeof(PointerExitHandler)));
             Size(fullscreenContainer.transform, 1725, 100); // the footer: the 1665 slider and the fullscreen button narrowed to 60
             controlsFade = fullscreenContainer.GetComponent<UiFadeController>();
             Set(controlsFade, "autoFadeOut", true);
             Set(controlsFade, "autoFadeOutTime", 3f);
-            fadeControls = Ui<FullscreenControlsFadeController>("Click To Show Playback Controls", C, typeof(Image), typeof(Button), typeof(CanvasGroup));
+            fadeControls = Ui<FullscreenControlsFadeController>("Click To Show Playback Controls", canvasRoot, typeof(Image), typeof(Button), typeof(CanvasGroup));
             fadeControls.onPointerClick.AddListener(e => fadeControls.MakePlaybackControlsVisible());
             Set(fadeControls, "fullscreenContainer", fullscreenContainer);
             Set(fadeControls, "uiFadeController", controlsFade);
             Set(fadeControls, "clickToShowPlaybackControls", fadeControls.gameObject);
             fullscreenContainer.GetComponent<PointerEnterHandler>().onHover.AddListener(e => fadeControls.HandlePlaybackControlsHover());
             fullscreenContainer.GetComponent<PointerExitHandler>().onUnhover.AddListener(e => fadeControls.HandlePlaybackControlsStopHover());
-            var hover = Ui<PlaybackHoverController>("Hover To Show Playback Controls", C, typeof(CanvasGroup));
+            var hover = Ui<PlaybackHoverController>("Hover To Show Playback Controls", canvasRoot, typeof(CanvasGroup));
             Set(hover, "canvas", canvas);
-            exitTutorial = Btn("Exit Tutorial Button", C, "Exit", demo.CloseDemoVideo);
+            exitTutorial = Btn("Exit Tutorial Button", canvasRoot, "Exit", demo.CloseDemoVideo);
             Off(exitTutorial.gameObject);
             Set(controlsFade, "exitTutorialButton", exitTutorial);
 
-            watermark = Ui<WatermarkController>("Watermark", C, typeof(Image));
+            watermark = Ui<WatermarkController>("Watermark", canvasRoot, typeof(Image));
             Set(watermark, "image", watermark.GetComponent<Image>());
             Set(watermark, "bounds", videoContainer);
 
@@ -225,11 +225,11 @@ public static partial class MainScene
             fullscreenButton.onClick.AddListener(fullscreen.ToggleFullscreen);
 
             holo = Ctl<FullScreenHandler_Holo>("Fullscreen Handler Holo");
-            Btn("Holo Fullscreen Button", C, null, holo.ToggleFullscreen);
-            Set(holo, "background", C.Find("Background").GetComponent<Image>());
+            Btn("Holo Fullscreen Button", canvasRoot, null, holo.ToggleFullscreen);
+            Set(holo, "background", canvasRoot.Find("Background").GetComponent<Image>());
             Set(holo, "backgroundColorFullScreen", Color.black);
             Set(holo, "videoContainer", videoContainer);
-            GameObject holoContainer = Ui("Holo Fullscreen Container", C, typeof(CanvasGroup));
+            GameObject holoContainer = Ui("Holo Fullscreen Container", canvasRoot, typeof(CanvasGroup));
             Stretch(holoContainer.transform);
             Set(holo, "fsContainer", Rect(holoContainer));
             Set(holo, "uiToggleSpriteSwitcher", playPause.GetComponent<UiToggleSpriteSwitcher>());
@@ -245,7 +245,7 @@ public static partial class MainScene
             foreach (var (part, rt) in new[] { ("bottomPanelFS", Rect(bottomPanel)), ("markerAndTimestampPanelFS", Rect(markerPanel)), ("annotationDisplayFS", Rect(annotationText.transform.parent)) })
                 Set(holo, part, new FullScreenHandler_Holo.RectInfo(rt) { parent = holoContainer.transform });
 
-            modal = Ui<ModalPanel>("Modal Panel", C, typeof(CanvasGroup), typeof(UiFadeController));
+            modal = Ui<ModalPanel>("Modal Panel", canvasRoot, typeof(CanvasGroup), typeof(UiFadeController));
             Set(modal.GetComponent<UiFadeController>(), "startFadedOut", false);
             Set(modal.GetComponent<UiFadeController>(), "exitTutorialButton", exitTutorial);
             GameObject window = Ui("Window", modal.transform, typeof(Image));
@@ -263,7 +263,7 @@ public static partial class MainScene
         // The set-up wizard, webcam choices, mirror-mimic webcam panel and the alignment tool.
         void Screens()
         {
-            setUpWizard = Ui("Set Up Wizard", C);
+            setUpWizard = Ui("Set Up Wizard", canvasRoot);
             Button existing = Btn("Existing Presentation Button", setUpWizard.transform, "Open", () => loadBrowser.enabled = true, Show(setUpWizard, false));
             Button fresh = Btn("New Presentation Button", setUpWizard.transform, "New", wizard.NewPresentation);
             newPresentationPanel = Off(Ui("New Presentation Panel", setUpWizard.transform));
@@ -272,7 +272,7 @@ public static partial class MainScene
                 .Select((s, i) => Btn("Set Up Button " + (i + 1), newPresentationPanel.transform, s, wizard.MoveToNextStage)).ToArray();
 
             // Children 0 and 1 of the webcam panel are its header and the option template.
-            webcamSelection = Off(Ui("Webcam Selection Panel", C));
+            webcamSelection = Off(Ui("Webcam Selection Panel", canvasRoot));
             Label("Webcam Selection Header", webcamSelection.transform, "Select a Webcam");
             webcamOption = Ui("Webcam Option", webcamSelection.transform);
             Ui<DisplayUGUI>("Webcam Option Display", webcamOption.transform);
@@ -304,7 +304,7 @@ public static partial class MainScene
             Set(webCamDisplay, "setUpWizardHandler", wizard);
             Set(webCamDisplay, "blackTexture", blank);
 
-            GameObject mm = Ui("Mirror Mimic Panel", C);
+            GameObject mm = Ui("Mirror Mimic Panel", canvasRoot);
             var webcamHolder = Ui<CanvasGroup>("Webcam Panel Holder", mm.transform);
             var webcamPanel = Ui<RawImage>("Webcam Panel", webcamHolder.transform);
             GameObject options = Off(Ui("Webcam Options Panel", mm.transform));
@@ -373,7 +373,7 @@ public static partial class MainScene
         // Registration dialogue and the store handler's parts.
         void Network()
         {
-            registrationWindow = Off(Ui("Registration Dialogue Window", C, typeof(Image)));
+            registrationWindow = Off(Ui("Registration Dialogue Window", canvasRoot, typeof(Image)));
             Transform R = registrationWindow.transform;
             InputField email = Field("Email Address Field", R);
             email.onValueChanged.AddListener(s => registration.EmailAddressFormat());
@@ -425,7 +425,7 @@ public static partial class MainScene
             placerOnResize.uiMarkSeekBarPlacer = placer;
             var version = Ctl<VersionInfo>("Version Info");
             Set(version, "texts", new[] { Label("Version Text", leftPanel, "") });
-            Set(Add<SetUiColor>(C.Find("Background").gameObject), "image", C.Find("Background").GetComponent<Image>());
+            Set(Add<SetUiColor>(canvasRoot.Find("Background").gameObject), "image", canvasRoot.Find("Background").GetComponent<Image>());
             Set(Add<UiTextSetter>(speedIndicator.gameObject), "text", speedIndicator);
             foreach (Button b in new[] { nextButton, previousButton })
             {
@@ -437,21 +437,21 @@ public static partial class MainScene
             Set(Add<OnPointerEnterPlatformSpecific>(leftToggle.gameObject), "platforms", new[] { RuntimePlatform.Android });
 
             // Debug overlays stay off until their toggle is switched on.
-            var debug = Ui<IntellimarkControllerDebug>("Marks Debug Overlay", C);
+            var debug = Ui<IntellimarkControllerDebug>("Marks Debug Overlay", canvasRoot);
             Set(debug, "intellimarkController", imc);
             Set(debug, "videoPanelController", vpc);
             Set(debug, "text", Label("Marks Debug Text", debug.transform, ""));
             Off(debug.gameObject);
-            Tog("Marks Debug Toggle", C, false, debug.gameObject.SetActive);
+            Tog("Marks Debug Toggle", canvasRoot, false, debug.gameObject.SetActive);
             // The same overlay without a text draws itself through OnGUI.
             var guiDebug = Ctl<IntellimarkControllerDebug>("Marks Debug GUI Overlay");
             Set(guiDebug, "intellimarkController", imc);
             Set(guiDebug, "videoPanelController", vpc);
             Off(guiDebug.gameObject);
-            Tog("Marks Debug GUI Toggle", C, false, guiDebug.gameObject.SetActive);
+            Tog("Marks Debug GUI Toggle", canvasRoot, false, guiDebug.gameObject.SetActive);
             var twitch = Ctl<TwitchAPI.TwitchTesting>("Twitch Testing");
             Off(twitch.gameObject);
-            Tog("Twitch Testing Toggle", C, false, twitch.gameObject.SetActive);
+            Tog("Twitch Testing Toggle", canvasRoot, false, twitch.gameObject.SetActive);
         }
 
         FileBrowserHandler Browser(string name, string label, string filter, string[] extensions, string type)
@@ -467,7 +467,7 @@ public static partial class MainScene
 
         void Wire()
         {
-            var fbw = Ui<uFileBrowser.FileBrowser>("File Browser", C, typeof(Image));
+            var fbw = Ui<uFileBrowser.FileBrowser>("File Browser", canvasRoot, typeof(Image));
             fbw.m_NameInput = Field("File Name Input", fbw.transform);
             fbw.m_FileTypeDropDpwn = Drop("File Type Dropdown", fbw.transform);
             Btn("UpButton", fbw.transform, "Up", fbw.GoUpOneDirectory);
@@ -484,7 +484,7 @@ public static partial class MainScene
             saveBrowser.OnFileSelected.AddListener(imc.SaveIntellimark);
             notFoundBrowser = Browser("Video Not Found File Browser", "Find Video", "Video Files", VideoExtensions, "File");
 
-            var scrub = Ui<Image>("Scrub Time Display", C);
+            var scrub = Ui<Image>("Scrub Time Display", canvasRoot);
             var audioImage = Ui<RawImage>("Audio File Image", videoContainer);
             Off(audioImage.gameObject);
             vpc.videoPanels = panels;
@@ -604,7 +604,7 @@ public static partial class MainScene
             Set(dnd, "leftPanelToggle", leftToggle);
             Set(dnd, "clickToShowPlaybackControls", fadeControls.GetComponent<Button>());
             Set(dnd, "playbackControls", playbackControls.GetComponent<Button>());
-            Set(dnd, "hoverToShowPlaybackControls", C.Find("Hover To Show Playback Controls").gameObject);
+            Set(dnd, "hoverToShowPlaybackControls", canvasRoot.Find("Hover To Show Playback Controls").gameObject);
             Set(dnd, "mainCanvas", canvas);
         }
     }

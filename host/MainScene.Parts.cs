@@ -14,7 +14,7 @@ public static partial class MainScene
         Sprite blankSprite;
         Canvas canvas;
         EventSystem eventSystem;
-        Transform C, ctl;
+        Transform canvasRoot, ctl;
 
         VideoPanelController vpc;
         PlaylistController playlist;
@@ -65,7 +65,7 @@ public static partial class MainScene
             new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
             eventSystem = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule)).GetComponent<EventSystem>();
             canvas = Ui<Canvas>("Main Canvas", null, typeof(CanvasScaler));
-            C = canvas.transform;
+            canvasRoot = canvas.transform;
             Size(canvas, 1920, 1080);
             Controllers();
             Video();
@@ -124,9 +124,9 @@ public static partial class MainScene
         // The screens: four masks with a screen each; one is shown until the set-up wizard asks for more.
         void Video()
         {
-            Ui<Image>("Background", C);
+            Ui<Image>("Background", canvasRoot);
             // Stretched (1420x968 on a 1920x1080 screen), so FullScreenHandler_MM's fullscreen offsets of 2 past each edge fill the screen.
-            videoContainer = Stretch(Ui("Video Container", C).transform);
+            videoContainer = Stretch(Ui("Video Container", canvasRoot).transform);
             videoContainer.offsetMin = new Vector2(250, 56);
             videoContainer.offsetMax = new Vector2(-250, -56);
             panelContainer = Ui("Video Panel Container", videoContainer, typeof(VerticalLayoutGroup));
@@ -183,7 +183,7 @@ public static partial class MainScene
         // The bar under the screens: seek slider and counter, fullscreen, playback controls, marker bar, mark buttons.
         void Playback()
         {
-            bottomPanel = Ui("Bottom Panel", C);
+            bottomPanel = Ui("Bottom Panel", canvasRoot);
             Size(bottomPanel.transform, 1620, 100);
             sliderContainer = Ui("Video Slider Container", bottomPanel.transform);
             Size(sliderContainer.transform, 1500, 40);
@@ -259,7 +259,7 @@ public static partial class MainScene
                     offset = side == MarkIcon.SideType.Start ? MarkIcon.OffsetType.left : side == MarkIcon.SideType.Right ? MarkIcon.OffsetType.right : MarkIcon.OffsetType.center,
                 })).ToArray());
 
-            markerPanel = Ui("Marker And Timestamp Panel", C);
+            markerPanel = Ui("Marker And Timestamp Panel", canvasRoot);
             markButtonsBar = new[]
             {
                 Btn("Jump Mark Button", markerPanel.transform, "Jump", imc.StartJumpForward),
@@ -269,8 +269,8 @@ public static partial class MainScene
             };
             speedIndicator = Label("Speed Indicator", markerPanel.transform, "1x");
             Set(Add<SpeedIndicatorPositionToggle>(speedIndicator.gameObject), "speedIndicator", speedIndicator);
-            annotationText = Label("Annotation Text", Off(Ui("Annotation Display", C)).transform, "").gameObject;
-            loadingIcon = Ui<Image>("Loading Icon", C, typeof(LoadingIconAnimator));
+            annotationText = Label("Annotation Text", Off(Ui("Annotation Display", canvasRoot)).transform, "").gameObject;
+            loadingIcon = Ui<Image>("Loading Icon", canvasRoot, typeof(LoadingIconAnimator));
             Set(loadingIcon.GetComponent<LoadingIconAnimator>(), "loadingIcon", loadingIcon);
             Off(loadingIcon.gameObject);
         }
@@ -302,7 +302,7 @@ public static partial class MainScene
         // The side lists: videos, music and marks, each with its inactive template first.
         void Lists()
         {
-            rightPanel = Rect(Ui("Right Panel", C));
+            rightPanel = Rect(Ui("Right Panel", canvasRoot));
             rightPanel.anchoredPosition = new Vector2(500, 0);
             Btn("Video Playlist Tab", rightPanel, "Videos");
             audioTab = Btn("Audio Playlist Tab", rightPanel, "Music");
