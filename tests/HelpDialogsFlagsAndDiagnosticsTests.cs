@@ -1,4 +1,4 @@
-// Jobs 15 to 18 (issue 9): help links and the demo video, the dialogs' queue and logged errors,
+// Help links and the demo video, the dialogs' queue and logged errors,
 // the command line flags, and the diagnostics.
 using System.IO;
 using System.Linq;
@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SmallJobsTests
+public class HelpDialogsFlagsAndDiagnosticsTests
 {
     static string Log() => File.ReadAllText(Path.Combine(Application.dataPath, "output_log.txt"));
 
