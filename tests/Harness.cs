@@ -21,7 +21,7 @@ public static class Harness
         MirrorMimicFunctionActivator.addingNewWebcam = URLPlaylistEntryHandler.addingURLVideo = ModalPanelLog.errorIsDetected = false;
         Data = Path.Combine(Path.GetTempPath(), "vpp-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_DATA_DIR", Data);
-        if (servers == null) servers = StandIns.StandInServers.Start(Path.Combine(Path.GetTempPath(), "vpp-tests", "servers"));
+        if (servers == null) servers = StandIns.StandInServers.Start(Path.Combine(Path.GetTempPath(), "vpp-tests", "servers-" + Guid.NewGuid().ToString("N")));
         Program.Start();
     }
 

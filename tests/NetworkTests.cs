@@ -27,7 +27,7 @@ public class NetworkTests
 
     static void SeeDialog(string text)
     {
-        Until(() => Harness.Run("show Message Text").Contains(text));
+        Until(() => Harness.Run("show Message Text") is string shown && shown.Contains("Message Text: active") && shown.Contains(text));
         Assert.Contains(text, Dialogs());
     }
 
